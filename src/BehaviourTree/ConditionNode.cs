@@ -1,0 +1,12 @@
+namespace TorvaRio.BehaviourTree
+{
+    /// <summary>
+    /// Base for condition nodes; it adds nothing beyond ActionNode.
+    /// </summary>
+    public abstract class ConditionNode : ActionNode
+    {
+        protected ConditionNode()
+        {
+        }
+    }
+}

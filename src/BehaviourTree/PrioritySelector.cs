@@ -1,0 +1,60 @@
+using UnityEngine;
+
+namespace TorvaRio.BehaviourTree
+{
+    /// <summary>
+    /// Re-ticks from the first child on every update and stops at the first child that does not
+    /// fail. No children gives Success; if all children fail, the last one's Failure is returned.
+    /// </summary>
+    [System.Serializable]
+    [NodeInfo(
+        category = "Composite/",
+        icon = "PrioritySelector",
+        description = "Similar to the Selector node, but always starts its execution from the first node"
+    )]
+    public class PrioritySelector : CompositeNode
+    {
+        [SerializeField]
+        protected string name = "PrioritySelector";
+
+        public PrioritySelector()
+        {
+        }
+
+        public override void ResetStatus()
+        {
+            base.ResetStatus();
+            lastTickedIndex = -1;
+        }
+
+        public override string Name { get { return name; } }
+
+        private int lastTickedIndex;
+
+        public override Status Update()
+        {
+            Status result = Status.Success;
+            for (int i = 0; i < Children.Count; i++)
+            {
+                Children[i].OnTick();
+                result = Children[i].Status;
+                if (result != StatusType.Failure)
+                {
+                    // An earlier child took over from a later one that ran before, so every child
+                    // after it is reset.
+                    if (lastTickedIndex > i) // If backtracking, reset next childs
+                    {
+                        for (int j = i + 1; j < Children.Count; j++)
+                        {
+                            Children[j].ResetStatus();
+                        }
+                    }
+
+                    lastTickedIndex = i;
+                    break;
+                }
+            }
+            return result;
+        }
+    }
+}

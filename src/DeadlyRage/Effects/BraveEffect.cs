@@ -1,0 +1,81 @@
+using UnityEngine;
+
+namespace TorvaRio.DeadlyRage.Effects
+{
+    /// <summary>
+    /// Forces an AI state and a damage multiplier delta, and can remove control and shielding.
+    /// Detach reverses each change.
+    /// </summary>
+    [CreateAssetMenu(fileName = "BraveEffect", menuName = "Data/Effect/BraveEffect")]
+    public class BraveEffect : Effect
+    {
+        #region Fields
+
+        [SerializeField] private string aiStateName;
+        [SerializeField] private bool changeAIStateBack;
+        [SerializeField] private string changeAIStateBackName;
+        [SerializeField] private bool offControll;
+        [SerializeField] private bool offShild;
+        [SerializeField] private float modifierDamageMultiplier;
+
+        #endregion
+        
+        #region Methods
+
+        protected override void OnAttach(Context context)
+        {
+            // The state change on attach is unconditional, but restoring it on detach is optional.
+            _target.AI.ChangeState(aiStateName);
+            _target.ChangeDamageMultiplier(modifierDamageMultiplier);
+            if (offControll)
+            {
+                _target.ConrollOn = false;
+            }
+
+            if (offShild)
+            {
+                _target.CanShield = false;
+            }
+        }
+
+        protected override void OnUpdate(float deltaTime)
+        {
+        }
+
+        protected override void OnDetach()
+        {
+            if (changeAIStateBack)
+            {
+                if (string.IsNullOrEmpty(changeAIStateBackName))
+                {
+                    // An empty back-state name falls back to "Previous".
+                    _target.AI.ChangeState("Previous");
+                }
+                else
+                {
+                    _target.AI.ChangeState(changeAIStateBackName);
+                }
+            }
+
+            // Removes the same delta that attach added. ChangeModifierDamageMultiplier is called
+            // while attached, so it must keep attach and detach in balance.
+            _target.ChangeDamageMultiplier(-modifierDamageMultiplier);
+            if (offControll)
+            {
+                _target.ConrollOn = true;
+            }
+
+            if (offShild)
+            {
+                _target.CanShield = true;
+            }
+        }
+
+        public void ChangeModifierDamageMultiplier(float value)
+        {
+            modifierDamageMultiplier += value;
+        }
+        
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+namespace GooglePlayGames.BasicApi
+{
+    /// <summary>
+    /// Numbering starts at 1, so default(LeaderboardCollection), which is 0, matches no member.
+    /// </summary>
+    public enum LeaderboardCollection
+    {
+        Public = 1,
+        Social = 2
+    }
+}

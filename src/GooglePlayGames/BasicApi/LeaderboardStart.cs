@@ -1,0 +1,11 @@
+namespace GooglePlayGames.BasicApi
+{
+    /// <summary>
+    /// Numbering starts at 1, so a zero value matches no member.
+    /// </summary>
+    public enum LeaderboardStart
+    {
+        TopScores = 1,
+        PlayerCentered = 2,
+    }
+}

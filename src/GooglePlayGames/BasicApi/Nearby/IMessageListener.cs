@@ -1,0 +1,11 @@
+namespace GooglePlayGames.BasicApi.Nearby
+{
+    public interface IMessageListener
+    {
+        /// <summary>
+        /// isReliableMessage reports whether the data came over the reliable channel.
+        /// </summary>
+        void OnMessageReceived(string remoteEndpointId, byte[] data, bool isReliableMessage);
+        void OnRemoteEndpointDisconnected(string remoteEndpointId);
+    }
+}
