@@ -66,7 +66,8 @@ namespace TorvaRio.BehaviourTree
 
             // With a null parent the copied roots are appended, so the position argument has no
             // effect.
-            clone.AddElements(clonedRootNodes, null, 0);
+            if (clonedRootNodes.Count > 0)
+                clone.AddElements(clonedRootNodes, null, 0);
 
             return clone;
         }
@@ -281,7 +282,7 @@ namespace TorvaRio.BehaviourTree
             return tempHashSet;
         }
 
-        public void AddElements(IList<ActionNode> elements, BranchNode parent, int insertPosition = -1)
+        public void AddElements(IList<ActionNode> elements, BranchNode parent = null, int insertPosition = -1)
         {
             if (elements == null)
             {

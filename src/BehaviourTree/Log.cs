@@ -26,7 +26,7 @@ namespace TorvaRio.BehaviourTree
             LogError,
         }
 
-        public override string Name { get { return "Log " + message.Value; } }
+        public override string Name { get { return "Log " + message.ToPrettyString(); } }
 
         public override void Reset()
         {
@@ -47,20 +47,20 @@ namespace TorvaRio.BehaviourTree
         /// </summary>
         public override Status Update()
         {
-            if (message.State == VarState.None)
+            if (message.State == VariableState.None)
                 return Status.Error(id, "Field(message) is None");
             switch (logType)
             {
                 case LogType.Log:
                     // Passing Tree as the context object lets a click on the console entry select
                     // it.
-                    Debug.Log(message.Value, Tree);
+                    Debug.Log(message.GetValue(Owner), Tree);
                     break;
                 case LogType.LogWarning:
-                    Debug.LogWarning(message.Value, Tree);
+                    Debug.LogWarning(message.GetValue(Owner), Tree);
                     break;
                 case LogType.LogError:
-                    Debug.LogError(message.Value, Tree);
+                    Debug.LogError(message.GetValue(Owner), Tree);
                     break;
             }
             return Status.Success;

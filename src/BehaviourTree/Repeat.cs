@@ -25,6 +25,11 @@ namespace TorvaRio.BehaviourTree
 
         public override string Name { get { return $"Repeat {times.ToPrettyString()}"; } }
 
+        public override void Init(Context context)
+        {
+            times.Init(Owner, context);
+        }
+
         public override Status Start()
         {
             if (!times.CanGetValue(Owner, false))

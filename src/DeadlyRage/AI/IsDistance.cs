@@ -217,7 +217,7 @@ namespace TorvaRio.DeadlyRage.AI
             IPerson person = AI.Person;
             
             PersonSelectType selectType = _targetType == BehaviorAITargetType.AllNotTarget
-                ? PersonSelectType.AllNotTarget
+                ? PersonSelectType.All
                 : PersonSelectType.Enemy;
 
             if (_toward)

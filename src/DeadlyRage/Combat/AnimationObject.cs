@@ -13,6 +13,16 @@ namespace TorvaRio.DeadlyRage.Combat
 	/// </summary>
 	public class AnimationObject : MonoBehaviour
 	{
+		/// <summary>
+		/// Animation name index of each stage: Up plays once, Idle loops, Down ends.
+		/// </summary>
+		public enum AnimationType
+		{
+			Up,
+			Idle,
+			Down
+		}
+
 		[FormerlySerializedAs("animationNames")]
 		[SerializeField] private string[] _animationNames;
 		[FormerlySerializedAs("slotName")]
@@ -62,6 +72,10 @@ namespace TorvaRio.DeadlyRage.Combat
 				_skeletonAnimation.AnimationState.SetAnimation(0, _animationNames[index], false);
 			}
 		}
+
+		public void SetAnimation(AnimationType type) => SetAnimation((int)type);
+
+		public void SetAnimation(MotionType type) => SetAnimation((int)type);
 
 		public void LateUpdate()
 		{

@@ -103,7 +103,7 @@ namespace TorvaRio.DeadlyRage.Combat
         void ChangeEffectVelocity(float value);
         bool IsMove();
         bool IsDead();
-        void Dead(bool front);
+        void Dead(bool front = false);
         bool IsCastSkill(string skillName);
         void Clear();
         void Suicide();
@@ -113,7 +113,7 @@ namespace TorvaRio.DeadlyRage.Combat
         void AttachEffect(Effect effect, ActionInfo actionInfo);
         bool Visible { get; set; }
 
-        void PlaySound(AudioClip clip, float delay = 0f, bool additional = false, bool loop = false);
+        void PlaySound(AudioClip clip, float delay = 0f, bool priority = false, bool loop = false);
         void PlayOneShotSound(AudioClip clip);
 
         /// <summary>

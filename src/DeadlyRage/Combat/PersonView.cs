@@ -156,7 +156,7 @@ namespace TorvaRio.DeadlyRage.Combat
         }
 
         /// <param name="animationName">: if animationName == null, just clear the track</param>
-        public void SetAnimation(string animationName, bool loop, int track = 0)
+        public void SetAnimation(string animationName, bool loop = false, int track = 0)
         {
             if (animationName == null)
             {
@@ -176,7 +176,7 @@ namespace TorvaRio.DeadlyRage.Combat
             }
         }
 
-        public void AddAnimation(string animationName, bool loop, int track)
+        public void AddAnimation(string animationName, bool loop = true, int track = 0)
         {
             if (animationName == null)
             {

@@ -1,6 +1,5 @@
 using TorvaRio.BehaviourTree;
 using TorvaRio.DeadlyRage.Triggers;
-using TorvaRio.Utilities.ContentSystem;
 using UnityEngine;
 
 namespace TorvaRio.DeadlyRage.Combat

@@ -63,9 +63,7 @@ namespace TorvaRio.DeadlyRage.Effects
             targetSkill.ChangeHealHpPct(modifierHealHpPct);
             targetSkill.SetAnimationName(modifierAnimationName);
             targetSkill.ChangeCostFury(modifierCostFury);
-            // The immortal duration field is passed to ChangeDebuffDuration, and the debuff
-            // duration below goes to the same method, so both reach one setting.
-            targetSkill.ChangeDebuffDuration(modifierImmortalEffectDuration);
+            targetSkill.ChangeImmortalEffectDuration(modifierImmortalEffectDuration);
 
             // A null debuff keeps the skill's existing debuff.
             if (modifierDebuff != null)

@@ -67,7 +67,7 @@ namespace TorvaRio.DeadlyRage.Items
 		int IMarketProduct.Number => 0;
 		int IMarketProduct.Discount => 0;
 		
-		public virtual void GetParams(List<StringStringEntry> stringParams, int upgradeLevel)
+		public virtual void GetParams(List<StringStringEntry> stringParams, int upgradeLevel = 0)
 		{
 		}
 		

@@ -14,8 +14,8 @@ namespace TorvaRio.DeadlyRage.Managers
 		protected override void OnInit(Context context)
 		{
 			_eventManager = context.Get<IEventManager>();
-			_eventManager.AddListener<LevelComplete>(OnLevelComplete);
-			_eventManager.AddListener<SetContextSceneName>(SetContextSceneName);
+			_eventManager.AddListener<LevelComplete>(OnLevelComplete, false);
+			_eventManager.AddListener<SetContextSceneName>(SetContextSceneName, false);
 		}
 
 		private void OnLevelComplete(LevelComplete data)

@@ -26,7 +26,7 @@ namespace TorvaRio.DeadlyRage.Managers
 			_adsManager = context.Get<IAdsManager>();
 			_progress = context.Get<IProgressManager>();
 			IEventManager eventManager = context.Get<IEventManager>();
-			eventManager.AddListener<PlaySound>(PlaySound);
+			eventManager.AddListener<PlaySound>(PlaySound, false);
 		}
 
 		public void AudioMute(bool value)

@@ -1,10 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TorvaRio.Ads;
-using TorvaRio.DeadlyRage.Base;
-using TorvaRio.Iap;
-using TorvaRio.ManagerSystem;
-using TorvaRio.UI;
 using UnityEngine.Serialization;
 using TorvaRio.Utilities;
 using UnityEngine;

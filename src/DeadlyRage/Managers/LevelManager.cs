@@ -1,10 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TorvaRio.Ads;
-using TorvaRio.DeadlyRage.Base;
-using TorvaRio.ManagerSystem;
-using TorvaRio.UI;
 using UnityEngine.Serialization;
 using TorvaRio.Utilities;
 using Sirenix.OdinInspector;
@@ -205,7 +201,7 @@ namespace TorvaRio.DeadlyRage.Managers
 		{
 			// Survival levels never open through requirements; UpdateAvailableSurvival opens them.
 			if (levelData.type == LevelType.Survival) return false;
-			if (levelData.playerType == PlayerType.Random && _progress.GetHeroProgress(levelData.hero) == null) return false;
+			if (levelData.playerType == LevelPlayerType.OneHero && _progress.GetHeroProgress(levelData.hero) == null) return false;
 			foreach (LevelData requiredLevelData in levelData.requiredCompleteLevels)
 			{
 				Level requiredLevel = GetLevel(requiredLevelData);
@@ -230,7 +226,7 @@ namespace TorvaRio.DeadlyRage.Managers
 		{
 			LevelData levelData = level.Data;
 			if (level.Open) throw new ArgumentException($"Can't open level {level}. It is already open.");
-			if (levelData.playerType == PlayerType.Random && _progress.GetHeroProgress(levelData.hero) == null)
+			if (levelData.playerType == LevelPlayerType.OneHero && _progress.GetHeroProgress(levelData.hero) == null)
 				throw new ArgumentException($"Can't open level {levelData}. It is required to hero {levelData.hero} is opened.");
 			level.Open = true;
 			if (levelData.type == LevelType.Quest)

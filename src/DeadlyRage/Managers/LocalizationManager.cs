@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TorvaRio.DeadlyRage.Base;
-using TorvaRio.ManagerSystem;
 using I2.Loc;
 using UnityEngine.Serialization;
 using UnityEngine;

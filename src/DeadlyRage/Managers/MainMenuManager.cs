@@ -1,14 +1,8 @@
 using System;
-using TorvaRio.Ads;
-using TorvaRio.AudioSystem;
 using TorvaRio.BehaviourTree;
-using TorvaRio.DeadlyRage.Base;
-using TorvaRio.ManagerSystem;
 using TorvaRio.Utilities;
 using UnityEngine.Serialization;
 using UnityEngine;
-using TorvaRio.Iap;
-using TorvaRio.UI;
 
 namespace TorvaRio.DeadlyRage.Managers
 {

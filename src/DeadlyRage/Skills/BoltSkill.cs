@@ -1,6 +1,5 @@
 using UnityEngine;
 using TorvaRio.DeadlyRage.Combat;
-using TorvaRio.DeadlyRage.DevTools;
 using TorvaRio.DeadlyRage.Effects;
 using TorvaRio.Utilities;
 using UnityEngine.Serialization;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TorvaRio.DeadlyRage.Combat;
 using TorvaRio.DeadlyRage.Effects;
-using TorvaRio.DeadlyRage.Fractions;
 using TorvaRio.Utilities;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -1,4 +1,3 @@
-using TorvaRio.AudioSystems;
 using TorvaRio.DeadlyRage.Combat;
 using TorvaRio.Utilities;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using TorvaRio.DeadlyRage.Combat;
-using TorvaRio.DeadlyRage.DevTools;
 using TorvaRio.DeadlyRage.Effects;
 using TorvaRio.Utilities;
 using UnityEngine;

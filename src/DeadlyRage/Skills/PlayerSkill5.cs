@@ -184,6 +184,8 @@ namespace TorvaRio.DeadlyRage.Skills
 
         public void ChangeDebuffDuration(float value) => _debuffDuration += value;
 
+        public void ChangeImmortalEffectDuration(float value) => _immortalEffectDuration += value;
+
         public override bool IsCastConditionTrue()
         {
             return _source.Fury >= _costFury;

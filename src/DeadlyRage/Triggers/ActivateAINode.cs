@@ -6,15 +6,6 @@ using Sirenix.OdinInspector;
 namespace TorvaRio.DeadlyRage.Triggers
 {
     /// <summary>
-    /// Enum values are serialized as ints, so renumbering them changes saved trees.
-    /// </summary>
-    public enum ActivateAITarget
-    {
-        Person = 0,
-        Group = 1
-    }
-    
-    /// <summary>
     /// Turns computer control on or off for one person or for every member of a group.
     /// </summary>
     [NodeInfo(category = "Action/Triggers/", icon = "ActivateAINode")]

@@ -124,12 +124,12 @@ namespace TorvaRio.DeadlyRage.UI
 		public void UpdateGraphics()
 		{
 			// Removes the tint before scanning so the saved original colors are not tinted ones.
-			// The scan appends without clearing, so elements found before are added again.
 			if (Tint)
 			{
 				RemoveTint();
 			}
 			
+			_elements.Clear();
 			FindGraphic(gameObject);
 			
 			if (Tint)

@@ -206,6 +206,10 @@ namespace TorvaRio.DeadlyRage.UI
                     _potionImage.SetNativeSize();
                     _potionNumberText.text = potion.CanUseNumber.ToString();
                 }
+                else
+                {
+                    UIUtility.SetActive(_potionPanel, false);
+                }
             }
         }
 

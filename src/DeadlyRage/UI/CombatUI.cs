@@ -42,9 +42,12 @@ namespace TorvaRio.DeadlyRage.UI
 		private IEventManager _eventManager;
 		private WindowController _previousPanel;
 		private WindowController _currentPanel;
+		private ObservedList<WindowController> _windows;
 		
 		protected override void OnLoad(Context context)
 		{ 
+			// Registered before the windows below are activated, so each window's Awake joins it.
+			_windows = context.RegisterGameObjectType<WindowController>();
 			_combatManager = context.Get<ICombatManager>();
 			_combatCutsceneManager = context.Get<ICombatCutsceneManager>();
 			_eventManager = context.Get<IEventManager>();
@@ -80,6 +83,7 @@ namespace TorvaRio.DeadlyRage.UI
 			_optionsPanel.gameObject.SetActive(true);
             
 			_loseWindow.OnBackMenu += BackMenu;
+			_loseWindow.OnBuyHeart += () => ShowMarketPanel(MarketTapType.Boost);
 			_loseWindow.gameObject.SetActive(true);
 			
 			_storyWinWindow.OnBackMenu += BackMenu;
@@ -91,6 +95,7 @@ namespace TorvaRio.DeadlyRage.UI
 			
 			// Declining revival hands straight to the combat manager to end the reborn wait.
 			_rebornPanel.OnCancelReborn += _combatManager.EndRebornPlayer;
+			_rebornPanel.OnBuySoulStone += () => ShowMarketPanel(MarketTapType.Money);
 			_rebornPanel.OnClose += () => _topPanel.Close();
 			_rebornPanel.gameObject.SetActive(true);
 			
@@ -110,7 +115,25 @@ namespace TorvaRio.DeadlyRage.UI
         
 		protected override void OnInit(Context context)
 		{
+			foreach (WindowController window in _windows)
+			{
+				window.Init(context);
+			}
+
 			_mainPanel.InitPlayerBars(_combatManager.PlayerName);
+		}
+
+		protected override void Process()
+		{
+			for (int i = 0; i < _windows.Count; i++)
+			{
+				_windows[i].Process();
+			}
+		}
+
+		protected override void OnUnload(Context context)
+		{
+			context.UnregisterGameObjectType<WindowController>();
 		}
 		
 		/// <summary>

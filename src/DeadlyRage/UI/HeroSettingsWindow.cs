@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TorvaRio.DeadlyRage.Base;
 using TorvaRio.DeadlyRage.Items;
 using UnityEngine;
 using UnityEngine.Serialization;

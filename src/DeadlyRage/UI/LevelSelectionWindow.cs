@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TorvaRio.DeadlyRage.Base;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using TorvaRio.DeadlyRage.Base;
 using TorvaRio.DeadlyRage.Combat;
 
 namespace TorvaRio.DeadlyRage.UI

@@ -77,9 +77,12 @@ namespace TorvaRio.DeadlyRage.UI
         private IMainMenuManager _mainMenuManager;
         private ILevelManager _levelManager;
         private IEventManager _eventManager;
+        private ObservedList<WindowController> _windows;
 
         protected override void OnLoad(Context context)
         {
+            // Registered before the windows below are activated, so each window's Awake joins it.
+            _windows = context.RegisterGameObjectType<WindowController>();
             _mainMenuManager = context.Get<IMainMenuManager>();
             _eventManager = context.Get<IEventManager>();
 
@@ -143,6 +146,11 @@ namespace TorvaRio.DeadlyRage.UI
 
         protected override void OnInit(Context context)
         {
+            foreach (WindowController window in _windows)
+            {
+                window.Init(context);
+            }
+
             _levelManager = context.Get<ILevelManager>();
 
             MainMenuInitData data = _mainMenuManager.InitData;
@@ -162,6 +170,19 @@ namespace TorvaRio.DeadlyRage.UI
             {
                 ShowMainMenu();
             }
+        }
+
+        protected override void Process()
+        {
+            for (int i = 0; i < _windows.Count; i++)
+            {
+                _windows[i].Process();
+            }
+        }
+
+        protected override void OnUnload(Context context)
+        {
+            context.UnregisterGameObjectType<WindowController>();
         }
 
         private void ShowDialog(ShowDialogEventData data)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TorvaRio.DeadlyRage.Base;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;

@@ -69,7 +69,7 @@ namespace TorvaRio.DeadlyRage.UI
 					_killScoreText.text = _scoreManager.KillScore.ToString();
 					// The header term is expected to take a "value" parameter, which is filled
 					// with the current wave.
-					_header.SetParameterValue("value", _survivalManager.Wave);
+					_header.SetParameterValue("value", _survivalManager.Wave, true);
 					break;
 				}
 				default:

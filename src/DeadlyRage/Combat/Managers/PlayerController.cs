@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 
 using TorvaRio.DeadlyRage.Skills;
-using TorvaRio.DeadlyRage.Combat.Targets;
 
 using Input = UnityEngine.Input;
 

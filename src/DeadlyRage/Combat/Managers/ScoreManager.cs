@@ -2,11 +2,8 @@ using System;
 
 using UnityEngine;
 
-using TorvaRio.DeadlyRage.DB;
-
 using MathUtils = TorvaRio.Utilities.MathUtils;
 using IntWrapper = TorvaRio.Utilities.IntWrapper;
-using TorvaRio.DeadlyRage.Base;
 
 namespace TorvaRio.DeadlyRage.Combat.Managers
 {
@@ -60,7 +57,7 @@ namespace TorvaRio.DeadlyRage.Combat.Managers
         #region Properties
         public LevelData LevelData => _initData.Level;
 
-        public DeadlyRage.Base.HeroData Hero => _initData.Hero;
+        public HeroData Hero => _initData.Hero;
 
         /// <summary>
         /// Fractional seconds are cut off.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using TorvaRio.DeadlyRage.DB;
 using TorvaRio.BehaviourTree;
 
 namespace TorvaRio.DeadlyRage.Combat.Managers

@@ -1,0 +1,14 @@
+namespace TorvaRio.BehaviourTree
+{
+    /// <summary>
+    /// Non-generic handle of a named variable held in a VariablesStorage.
+    /// </summary>
+    public interface Variable
+    {
+        string Name { get; set; }
+
+        VariableState State { get; set; }
+
+        object GenericValue { get; set; }
+    }
+}

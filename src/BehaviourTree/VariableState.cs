@@ -1,0 +1,10 @@
+namespace TorvaRio.BehaviourTree
+{
+    public enum VariableState
+    {
+        None,
+        Constant,
+        Variable,
+        Function
+    }
+}

@@ -1,0 +1,9 @@
+namespace TorvaRio.DeadlyRage
+{
+	/// <summary>
+	/// Removes the cover put up by ShowBlackScreenEventData.
+	/// </summary>
+	public struct CloseBlackScreenEventData
+	{
+	}
+}

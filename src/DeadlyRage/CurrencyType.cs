@@ -1,0 +1,11 @@
+namespace TorvaRio.DeadlyRage
+{
+    public enum CurrencyType
+    {
+        Gold,
+        SoulStone,
+        Skull,
+        Medal,
+        Heart
+    }
+}

@@ -1,0 +1,9 @@
+namespace TorvaRio.DeadlyRage
+{
+    public enum LevelType
+    {
+        Story,
+        Quest,
+        Survival
+    }
+}

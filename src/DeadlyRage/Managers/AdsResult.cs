@@ -1,0 +1,9 @@
+namespace TorvaRio.DeadlyRage
+{
+	public enum AdsResult
+	{
+		Finished,
+		Skipped,
+		Failed
+	}
+}

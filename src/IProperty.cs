@@ -1,0 +1,11 @@
+using System;
+
+namespace TorvaRio
+{
+	public interface IProperty<T>
+	{
+		T Value { get; }
+
+		event Action<T> OnValueChange;
+	}
+}

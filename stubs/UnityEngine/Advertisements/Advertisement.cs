@@ -1,0 +1,32 @@
+// Stand-in for Unity Ads' (legacy) UnityEngine.Advertisements.Advertisement: no ad service; an ad "plays" at once and
+// reports the result it is told (NextResult, Finished unless a host or test sets another), printing what it is asked.
+namespace UnityEngine.Advertisements
+{
+    public static class Advertisement
+    {
+        // Unity Ads supports the game's platform (Android).
+        public static bool isSupported => true;
+        public static bool isInitialized { get; private set; }
+
+        // Stand-in setting: the result the next shown ads report.
+        public static ShowResult NextResult { get; set; } = ShowResult.Finished;
+
+        public static void Initialize(string gameId, bool testMode)
+        {
+            Debug.Log($"[Ads] Initialize game {gameId} (test mode {testMode})");
+            isInitialized = true;
+        }
+
+        public static bool IsReady(string placementId)
+        {
+            return isInitialized && !string.IsNullOrEmpty(placementId);
+        }
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            var result = IsReady(placementId) ? NextResult : ShowResult.Failed;
+            Debug.Log($"[Ads] Show {placementId}: {result}");
+            showOptions?.resultCallback?.Invoke(result);
+        }
+    }
+}

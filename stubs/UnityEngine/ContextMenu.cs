@@ -1,0 +1,16 @@
+// Stand-in for Unity's UnityEngine.ContextMenu: names a method for the editor's context menu.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public sealed class ContextMenu : Attribute
+    {
+        public readonly string menuItem;
+
+        public ContextMenu(string itemName)
+        {
+            menuItem = itemName;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for Unity's UnityEngine.EventSystems.EventSystem: the first enabled one is current; records the selected object. Routes no input.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : UIBehaviour
+    {
+        private static readonly List<EventSystem> _systems = new List<EventSystem>();
+
+        private GameObject _currentSelectedGameObject;
+
+        public static EventSystem current
+        {
+            get => _systems.Count > 0 ? _systems[0] : null;
+            set
+            {
+                _systems.Remove(value);
+                _systems.Insert(0, value);
+            }
+        }
+
+        public GameObject currentSelectedGameObject => _currentSelectedGameObject;
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            _currentSelectedGameObject = selected;
+        }
+
+        protected override void OnEnable()
+        {
+            _systems.Add(this);
+        }
+
+        protected override void OnDisable()
+        {
+            _systems.Remove(this);
+        }
+    }
+}

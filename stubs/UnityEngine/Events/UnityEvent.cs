@@ -1,0 +1,21 @@
+// Stand-in for Unity's UnityEngine.Events.UnityEvent: an event without arguments.
+using System;
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => Add(call);
+
+        public void RemoveListener(UnityAction call) => Remove(call);
+
+        public void Invoke()
+        {
+            foreach (Delegate listener in Listeners)
+            {
+                ((UnityAction)listener)();
+            }
+        }
+    }
+}

@@ -1,0 +1,80 @@
+// Stand-in for Unity's UnityEngine.PlayerPrefs: key/value settings kept in "playerprefs.json" under persistentDataPath.
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        private static Store s_store;
+
+        private sealed class Store
+        {
+            public Dictionary<string, int> Ints = new Dictionary<string, int>();
+            public Dictionary<string, float> Floats = new Dictionary<string, float>();
+            public Dictionary<string, string> Strings = new Dictionary<string, string>();
+        }
+
+        private static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
+
+        private static Store Data
+        {
+            get
+            {
+                if (s_store == null)
+                {
+                    s_store = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) : new Store();
+                }
+                return s_store;
+            }
+        }
+
+        public static int GetInt(string key, int defaultValue = 0) => Data.Ints.TryGetValue(key, out int v) ? v : defaultValue;
+
+        public static float GetFloat(string key, float defaultValue = 0f) => Data.Floats.TryGetValue(key, out float v) ? v : defaultValue;
+
+        public static string GetString(string key, string defaultValue = "") => Data.Strings.TryGetValue(key, out string v) ? v : defaultValue;
+
+        public static void SetInt(string key, int value)
+        {
+            DeleteKey(key);
+            Data.Ints[key] = value;
+            Save();
+        }
+
+        public static void SetFloat(string key, float value)
+        {
+            DeleteKey(key);
+            Data.Floats[key] = value;
+            Save();
+        }
+
+        public static void SetString(string key, string value)
+        {
+            DeleteKey(key);
+            Data.Strings[key] = value;
+            Save();
+        }
+
+        public static bool HasKey(string key) => Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
+
+        public static void DeleteKey(string key)
+        {
+            Data.Ints.Remove(key);
+            Data.Floats.Remove(key);
+            Data.Strings.Remove(key);
+        }
+
+        public static void DeleteAll()
+        {
+            s_store = new Store();
+            Save();
+        }
+
+        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Data, Formatting.Indented));
+
+        // Forgets the cache; the file is read again on next access.
+        internal static void Reset() => s_store = null;
+    }
+}

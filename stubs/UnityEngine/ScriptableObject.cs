@@ -1,0 +1,15 @@
+// Stand-in for Unity's UnityEngine.ScriptableObject: a data asset created in code.
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            return (ScriptableObject)Activator.CreateInstance(type, true);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for Unity's UnityEngine.Time: the frame clock, advanced by Engine.Step.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+
+        public static float deltaTime { get; internal set; }
+
+        public static float unscaledTime { get; internal set; }
+
+        public static float unscaledDeltaTime { get; internal set; }
+
+        public static float fixedTime { get; internal set; }
+
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        public static float timeScale { get; set; } = 1f;
+
+        public static float realtimeSinceStartup => unscaledTime;
+
+        public static int frameCount { get; internal set; }
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f;
+            fixedDeltaTime = 0.02f;
+            timeScale = 1f;
+            frameCount = 0;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for Unity's UnityEngine.UI.Button: a click on an active, interactable button invokes onClick.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        [SerializeField]
+        private ButtonClickedEvent _onClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get => _onClick;
+            set => _onClick = value;
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable())
+            {
+                _onClick.Invoke();
+            }
+        }
+    }
+}

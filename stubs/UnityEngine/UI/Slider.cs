@@ -1,0 +1,69 @@
+// Stand-in for Unity's UnityEngine.UI.Slider: keeps value clamped to minValue..maxValue and fires onValueChanged when it changes.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField]
+        private float _minValue;
+
+        [SerializeField]
+        private float _maxValue = 1f;
+
+        [SerializeField]
+        private float _value;
+
+        [SerializeField]
+        private SliderEvent _onValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged
+        {
+            get => _onValueChanged;
+            set => _onValueChanged = value;
+        }
+
+        public float minValue
+        {
+            get => _minValue;
+            set
+            {
+                _minValue = value;
+                Set(_value);
+            }
+        }
+
+        public float maxValue
+        {
+            get => _maxValue;
+            set
+            {
+                _maxValue = value;
+                Set(_value);
+            }
+        }
+
+        public virtual float value
+        {
+            get => _value;
+            set => Set(value);
+        }
+
+        private void Set(float input)
+        {
+            var clamped = Mathf.Clamp(input, _minValue, _maxValue);
+            if (clamped == _value)
+            {
+                return;
+            }
+            _value = clamped;
+            _onValueChanged.Invoke(_value);
+        }
+    }
+}
