@@ -1,18 +1,17 @@
-// Stand-in for TextMesh Pro's TMPro.TMP_LinkInfo: one <link="id">…</link> of a text, with the visible characters it covers.
+// Stand-in for TextMesh Pro's TMPro.TMP_LinkInfo: one <link="id">…</link> of a text.
 namespace TMPro
 {
     public struct TMP_LinkInfo
     {
-        private string _linkId;
+        private readonly string _linkId;
 
-        public int linkTextfirstCharacterIndex;
-        public int linkTextLength;
+        // The number of visible characters inside the link.
+        internal readonly int textLength;
 
-        public TMP_LinkInfo(string linkId, int firstCharacterIndex, int length)
+        internal TMP_LinkInfo(string linkId, int textLength)
         {
             _linkId = linkId;
-            linkTextfirstCharacterIndex = firstCharacterIndex;
-            linkTextLength = length;
+            this.textLength = textLength;
         }
 
         public string GetLinkID()

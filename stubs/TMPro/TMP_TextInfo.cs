@@ -10,14 +10,14 @@ namespace TMPro
 
         internal readonly string source;
 
-        public int characterCount;
-        public int linkCount;
+        private int _characterCount;
+
         public TMP_LinkInfo[] linkInfo;
 
         // The link that every visible non-blank character lies in, or -1 when there is none such.
-        internal int soleLink = -1;
+        internal readonly int soleLink = -1;
 
-        public TMP_TextInfo(string text)
+        internal TMP_TextInfo(string text)
         {
             source = text;
             var links = new List<TMP_LinkInfo>();
@@ -33,27 +33,26 @@ namespace TMPro
                 if (name == "sprite")
                 {
                     blankOutsideLinks &= openId != null;
-                    characterCount++;
+                    _characterCount++;
                 }
                 else if (name == "link" && tag.Groups[1].Value == "/" && openId != null)
                 {
-                    links.Add(new TMP_LinkInfo(openId, openStart, characterCount - openStart));
+                    links.Add(new TMP_LinkInfo(openId, _characterCount - openStart));
                     openId = null;
                 }
                 else if (name == "link" && tag.Groups[1].Value == "")
                 {
                     openId = tag.Groups[3].Value.Trim('"', '\'');
-                    openStart = characterCount;
+                    openStart = _characterCount;
                 }
             }
             blankOutsideLinks &= AddVisible(text.Substring(position), openId != null);
             if (openId != null)
             {
-                links.Add(new TMP_LinkInfo(openId, openStart, characterCount - openStart));
+                links.Add(new TMP_LinkInfo(openId, _characterCount - openStart));
             }
             linkInfo = links.ToArray();
-            linkCount = linkInfo.Length;
-            if (linkCount == 1 && blankOutsideLinks && linkInfo[0].linkTextLength > 0)
+            if (linkInfo.Length == 1 && blankOutsideLinks && linkInfo[0].textLength > 0)
             {
                 soleLink = 0;
             }
@@ -62,7 +61,7 @@ namespace TMPro
         // Counts the characters and tells whether the part shows nothing outside a link.
         private bool AddVisible(string part, bool inLink)
         {
-            characterCount += part.Length;
+            _characterCount += part.Length;
             return inLink || string.IsNullOrWhiteSpace(part);
         }
     }

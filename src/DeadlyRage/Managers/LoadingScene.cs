@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using TorvaRio.ManagerSystem;
 using Sirenix.OdinInspector;
 using UnityEngine.Serialization;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 using TorvaRio.DeadlyRage.UI;
 

@@ -34,7 +34,8 @@ namespace Sirenix.Serialization
             }
             var references = data.ReferencedUnityObjects ?? new List<UnityEngine.Object>();
             var reader = new JsonTextReader(new StringReader(data.SerializedJson));
-            CreateSerializer(unityObject, false, references).Deserialize(reader, typeof(Members));
+            // Whatever members were stored are read back.
+            CreateSerializer(unityObject, true, references).Deserialize(reader, typeof(Members));
         }
 
         private static JsonSerializer CreateSerializer(UnityEngine.Object target, bool serializeUnityFields, List<UnityEngine.Object> references)

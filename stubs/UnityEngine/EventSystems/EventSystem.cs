@@ -9,15 +9,8 @@ namespace UnityEngine.EventSystems
 
         private GameObject _currentSelectedGameObject;
 
-        public static EventSystem current
-        {
-            get => _systems.Count > 0 ? _systems[0] : null;
-            set
-            {
-                _systems.Remove(value);
-                _systems.Insert(0, value);
-            }
-        }
+        // Destroyed ones (equal to null) are passed over.
+        public static EventSystem current => _systems.Find(system => system != null);
 
         public GameObject currentSelectedGameObject => _currentSelectedGameObject;
 

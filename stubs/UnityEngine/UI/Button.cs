@@ -1,4 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.Button: a click on an active, interactable button invokes onClick.
+using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -6,6 +7,7 @@ namespace UnityEngine.UI
 {
     public class Button : Selectable, IPointerClickHandler
     {
+        [Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
@@ -13,11 +15,7 @@ namespace UnityEngine.UI
         [SerializeField]
         private ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick
-        {
-            get => _onClick;
-            set => _onClick = value;
-        }
+        public ButtonClickedEvent onClick => _onClick;
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {

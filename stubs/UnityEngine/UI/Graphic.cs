@@ -3,6 +3,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
+    [RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField]
@@ -14,16 +16,9 @@ namespace UnityEngine.UI
             set => _color = value;
         }
 
-        public RectTransform rectTransform => GetComponent<RectTransform>();
+        public RectTransform rectTransform => transform as RectTransform;
 
-        public CanvasRenderer canvasRenderer
-        {
-            get
-            {
-                var renderer = GetComponent<CanvasRenderer>();
-                return renderer != null ? renderer : gameObject.AddComponent<CanvasRenderer>();
-            }
-        }
+        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
 
         // No time passes in a view that draws nothing, so the fade ends at once.
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)

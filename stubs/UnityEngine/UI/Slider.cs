@@ -23,11 +23,7 @@ namespace UnityEngine.UI
         [SerializeField]
         private SliderEvent _onValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged
-        {
-            get => _onValueChanged;
-            set => _onValueChanged = value;
-        }
+        public SliderEvent onValueChanged => _onValueChanged;
 
         public float minValue
         {

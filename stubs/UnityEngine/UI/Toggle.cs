@@ -21,11 +21,7 @@ namespace UnityEngine.UI
         [SerializeField]
         private ToggleEvent _onValueChanged = new ToggleEvent();
 
-        public ToggleEvent onValueChanged
-        {
-            get => _onValueChanged;
-            set => _onValueChanged = value;
-        }
+        public ToggleEvent onValueChanged => _onValueChanged;
 
         public bool isOn
         {
