@@ -1,0 +1,89 @@
+using TorvaRio.DeadlyRage;
+using TorvaRio.DeadlyRage.Combat;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class LevelRulesTests
+    {
+        private static LevelData Data(LevelType type, int requiredQuests = 0)
+        {
+            var data = ScriptableObject.CreateInstance<LevelData>();
+            data.name = type.ToString();
+            data.type = type;
+            data.requiredCompleteQuests = requiredQuests;
+            data.firstReward = new LevelReward { gold = 100 };
+            data.secondReward = new LevelReward { gold = 10 };
+            return data;
+        }
+
+        [Fact]
+        public void DirectionTurnsAndMirrorsRanges()
+        {
+            Assert.Equal(-1, Direction.Left.GetInt());
+            Assert.Equal(1, Direction.Right.GetInt());
+            Assert.Equal(Direction.Right, Direction.Left.Reverse());
+            Assert.Equal(new Vector2(-5f, -1f), Direction.Left.ReflectRange(new Vector2(1f, 5f)));
+            Assert.Equal(new Vector2(1f, 5f), Direction.Right.ReflectRange(new Vector2(1f, 5f)));
+        }
+
+        [Fact]
+        public void CastNeedsEveryCondition()
+        {
+            var ok = new CanCastResult { available = true, personCanCast = true, castCondition = true };
+            Assert.True(ok.Result);
+            var noFury = ok;
+            noFury.noFury = true;
+            var busy = ok;
+            busy.personCanCast = false;
+            var missing = ok;
+            missing.noFound = true;
+            Assert.False(noFury.Result);
+            Assert.False(busy.Result);
+            Assert.False(missing.Result);
+        }
+
+        [Fact]
+        public void LevelTypesDecideWhatCanBePlayed()
+        {
+            var story = Level.CreateLevel(Data(LevelType.Story, requiredQuests: 2));
+            var quest = Level.CreateLevel(Data(LevelType.Quest));
+            var survival = Level.CreateLevel(Data(LevelType.Survival));
+
+            Assert.IsType<SurvivalLevel>(survival);
+            Assert.True(story.Available);
+            Assert.False(story.IsCanPlay());
+            story.CurrentCompleteQuests = 5;
+            Assert.Equal(2, story.CurrentCompleteQuests);
+            Assert.True(story.IsCanPlay());
+
+            Assert.False(quest.IsCanPlay());
+            quest.Available = true;
+            Assert.True(quest.IsCanPlay());
+
+            Assert.Equal(100, story.Reward.gold);
+            story.CompletedNumber = 1;
+            Assert.Equal(10, story.Reward.gold);
+        }
+
+        [Fact]
+        public void SavedLevelReopensAndSurvivalRestartsOnANewEvent()
+        {
+            var data = Data(LevelType.Survival);
+            var survival = (SurvivalLevel)Level.CreateLevel(data);
+            survival.Init(new SurvivalJson { name = data.name, id = 3, startTime = 1000 });
+            survival.CompletedNumber = 4;
+            var save = survival.Save();
+
+            var loaded = (SurvivalLevel)Level.CreateLevel(data);
+            loaded.Load(save);
+            Assert.True(loaded.Open);
+            loaded.Init(new SurvivalJson { name = data.name, id = 3, startTime = 1000 });
+            Assert.Equal(4, loaded.CompletedNumber);
+            loaded.Init(new SurvivalJson { name = data.name, id = 4, startTime = 2000 });
+            Assert.Equal(0, loaded.CompletedNumber);
+            Assert.Equal(2000, loaded.StartTime);
+        }
+    }
+}
