@@ -50,6 +50,33 @@ namespace UnityEngine
             PlayerPrefs.Reset();
         }
 
+        // The player leaving the game: OnApplicationPause(true) then OnApplicationQuit, as a phone's app does when closed.
+        public static void Quit()
+        {
+            for (int i = 0; i < s_behaviours.Count; i++)
+            {
+                MonoBehaviour mb = s_behaviours[i];
+                if (mb.OnEnableCalled && !mb._destroyed)
+                {
+                    SendPause(mb);
+                }
+            }
+            SendToRunning("OnApplicationQuit");
+        }
+
+        private static void SendPause(MonoBehaviour mb)
+        {
+            for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (m != null)
+                {
+                    m.Invoke(mb, new object[] { true });
+                    return;
+                }
+            }
+        }
+
         public static GameObject CreatePrefab(string name) => new GameObject(name, (SceneData)null, typeof(Transform));
 
         public static void Run(float seconds)
