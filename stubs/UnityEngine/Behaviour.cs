@@ -18,6 +18,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => _enabled && gameObject != null && gameObject.activeInHierarchy && gameObject.IsLive;
+        public bool isActiveAndEnabled => _enabled && gameObject != null && gameObject.activeInHierarchy && gameObject.IsLive
+            && (!(this is MonoBehaviour mb) || mb.OnEnableCalled);
     }
 }

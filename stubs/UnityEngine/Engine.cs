@@ -306,11 +306,19 @@ namespace UnityEngine
                         Disable(c);
                     }
                 }
+                // Every OnDestroy runs while the siblings are still alive, as in Unity.
                 foreach (GameObject g in all)
                 {
                     foreach (Component c in g.ComponentList.ToArray())
                     {
-                        Finish(c);
+                        Finish(c, false);
+                    }
+                }
+                foreach (GameObject g in all)
+                {
+                    foreach (Component c in g.ComponentList)
+                    {
+                        c._destroyed = true;
                     }
                     g._destroyed = true;
                 }
@@ -341,7 +349,7 @@ namespace UnityEngine
             }
         }
 
-        private static void Finish(Component c)
+        private static void Finish(Component c, bool mark = true)
         {
             if (c is MonoBehaviour mb)
             {
@@ -351,7 +359,7 @@ namespace UnityEngine
                     Send(mb, "OnDestroy");
                 }
             }
-            c._destroyed = true;
+            c._destroyed |= mark;
         }
     }
 }
