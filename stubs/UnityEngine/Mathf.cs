@@ -35,5 +35,10 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f);
 
         public static float Log10(float f) => (float)Math.Log10(f);
+
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
+        }
     }
 }

@@ -4,8 +4,8 @@ using UnityEngine.Serialization;
 namespace TorvaRio.DeadlyRage.Combat
 {
 	/// <summary>
-	/// Camera holding either a followed transform or a fixed target X; the movement toward it and
-	/// the speed use are handled elsewhere.
+	/// Camera holding either a followed transform or a fixed target X, moving toward it each frame
+	/// at no more than MaxSpeed (a negative speed is no limit).
 	/// </summary>
 	public class CombatCamera : MonoBehaviour
 	{
@@ -76,6 +76,12 @@ namespace TorvaRio.DeadlyRage.Combat
 				return;
 			}
 			context.Remove<CombatCamera>(this);
+		}
+
+		private void LateUpdate()
+		{
+			float step = _maxSpeed < 0 ? float.MaxValue : _maxSpeed * Time.deltaTime;
+			X = Mathf.MoveTowards(X, TargetPositionX, step);
 		}
 
 		public void Follow(Transform target)
