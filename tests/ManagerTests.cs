@@ -305,11 +305,10 @@ namespace Tests
         [Fact]
         public void ASurvivalIsOfferedWhileItsEventRunsAndTheTraderIsGoodEnough()
         {
-            // A returning signed-in player; online, a survival event started a minute ago.
-            FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync();
+            // Online, a survival event started a minute ago; the loading process signs in and reads it.
+            _game.Boot();
             DatabaseReference currentSurvival = FirebaseDatabase.DefaultInstance.RootReference.Child("currentSurvival");
             currentSurvival.SetRawJsonValueAsync(SurvivalEvent(1, DateTime.UtcNow.AddMinutes(-1)));
-            _game.Boot();
             _game.RunLoadProcess();
             var survival = (SurvivalLevel)_game.LevelManager.GetLevel(_game.Survival);
             Assert.False(survival.Available);

@@ -29,8 +29,12 @@ namespace UnityEngine
         {
         }
 
+        // Stand-in services keep their state per run of the player; a reset starts them afresh.
+        internal static event Action Resetting;
+
         public static void Reset()
         {
+            Resetting?.Invoke();
             s_pendingDestroy.Clear();
             SceneManager.Reset();
             foreach (GameObject go in s_objects)

@@ -138,7 +138,7 @@ namespace TorvaRio.DeadlyRage.Managers
 
 				SetUser(task.Result);
 				callback?.Invoke(true);
-			});
+			}, TaskContinuationOptions.ExecuteSynchronously);
 			// Assigned after ContinueWith is attached, so callers see the Firebase task rather
 			// than the placeholder.
 			_currentTask = new GameTask(signInTask);
@@ -162,7 +162,7 @@ namespace TorvaRio.DeadlyRage.Managers
 				}
 
 				SetUser(task.Result);
-			});
+			}, TaskContinuationOptions.ExecuteSynchronously);
 			_currentTask = new GameTask(signInTask);
 		}
 		private void SetUser(FirebaseUser user)

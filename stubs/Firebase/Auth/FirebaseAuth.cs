@@ -11,6 +11,11 @@ namespace Firebase.Auth
     {
         private static FirebaseAuth _defaultInstance;
 
+        static FirebaseAuth()
+        {
+            UnityEngine.Engine.Resetting += () => _defaultInstance = null;
+        }
+
         public static FirebaseAuth DefaultInstance => _defaultInstance ??= new FirebaseAuth();
 
         public FirebaseUser CurrentUser { get; private set; }

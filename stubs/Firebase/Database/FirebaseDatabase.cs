@@ -13,6 +13,11 @@ namespace Firebase.Database
     {
         private static FirebaseDatabase _defaultInstance;
 
+        static FirebaseDatabase()
+        {
+            UnityEngine.Engine.Resetting += () => _defaultInstance = null;
+        }
+
         private readonly Dictionary<string, EventHandler<ValueChangedEventArgs>> _handlers =
             new Dictionary<string, EventHandler<ValueChangedEventArgs>>();
 

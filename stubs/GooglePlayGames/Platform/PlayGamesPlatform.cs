@@ -13,6 +13,11 @@ namespace GooglePlayGames
     {
         private static PlayGamesPlatform _instance;
 
+        static PlayGamesPlatform()
+        {
+            UnityEngine.Engine.Resetting += () => _instance = null;
+        }
+
         private readonly Dictionary<string, long> _bestScores = new Dictionary<string, long>();
         private readonly string _playerId;
         private bool _authenticated;

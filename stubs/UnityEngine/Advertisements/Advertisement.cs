@@ -8,6 +8,11 @@ namespace UnityEngine.Advertisements
         public static bool isSupported => true;
         public static bool isInitialized { get; private set; }
 
+        static Advertisement()
+        {
+            Engine.Resetting += () => isInitialized = false;
+        }
+
         // Stand-in setting: the result the next shown ads report.
         public static ShowResult NextResult { get; set; } = ShowResult.Finished;
 
