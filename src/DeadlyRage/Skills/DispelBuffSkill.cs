@@ -42,7 +42,7 @@ namespace TorvaRio.DeadlyRage.Skills {
                     }
                     else {
                         // If the caster has no such effect, nothing happens and the skill ends.
-                        var effect = _source.GetEffect(_buff.name);
+                        var effect = _source.GetEffect(_buff.Name);
                         if (effect != null) {
                             effect.Dispel();
                         }
@@ -51,7 +51,7 @@ namespace TorvaRio.DeadlyRage.Skills {
                     break;
                 case 2:
                     if (_totalTime >= _actTime) {
-                        var effect = _source.GetEffect(_buff.name);
+                        var effect = _source.GetEffect(_buff.Name);
                         if (effect != null) {
                             effect.Dispel();
                         }

@@ -107,7 +107,7 @@ namespace TorvaRio.DeadlyRage.UI
             _closeMsg = data.closeMsg;
             // The listener is added only for a non-empty close message, and Close removes it under
             // the same test, so adds and removes stay paired.
-            if (_closeMsg != string.Empty)
+            if (!string.IsNullOrEmpty(_closeMsg))
             {
                 _eventManager.AddListener<TriggerEvent>(OnCloseMsg);
             }
@@ -177,14 +177,14 @@ namespace TorvaRio.DeadlyRage.UI
                 _rightTopTail.enabled = false;
             }
 
-            if (_closeMsg != string.Empty)
+            if (!string.IsNullOrEmpty(_closeMsg))
             {
                 _eventManager.RemoveListener<TriggerEvent>(OnCloseMsg);
             }
 
             // The message is sent after the hint has closed, so listeners see it closed when they
             // react.
-            if (_msg != string.Empty)
+            if (!string.IsNullOrEmpty(_msg))
             {
                 _eventManager.TriggerEvent(new TriggerEvent
                 {
