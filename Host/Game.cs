@@ -46,7 +46,7 @@ namespace Host
         public bool RealTime { get; set; } = true;
 
         // Frames run after each command so the game reacts.
-        public int ReactFrames { get; set; } = 5;
+        private const int ReactFrames = 5;
 
         public static string TermsPath => Path.Combine(AppContext.BaseDirectory, "Content", "terms.json");
 

@@ -4,8 +4,6 @@ namespace TorvaRio
 {
 	public interface IProperty<T>
 	{
-		T Value { get; }
-
 		event Action<T> OnValueChange;
 	}
 }

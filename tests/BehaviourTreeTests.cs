@@ -1,7 +1,7 @@
-using System.Collections.Generic;
 using Sirenix.Serialization;
 using TorvaRio;
 using TorvaRio.BehaviourTree;
+using TorvaRio.DeadlyRage.Combat;
 using UnityEngine;
 using Xunit;
 
@@ -9,36 +9,38 @@ namespace Tests
 {
     public class BehaviourTreeTests
     {
-        private readonly StorageOwner _owner;
+        private readonly Trigger _trigger;
         private readonly VariablesStorage _storage;
         private readonly BehaviourTreeData _tree;
 
+        // The game's Trigger owns the tree: its copy of the tree, filled once it has woken.
         public BehaviourTreeTests()
         {
-            var context = TestUtil.NewContext();
+            TestUtil.NewContext();
             var go = new GameObject("Owner");
+            go.SetActive(false);
             _storage = go.AddComponent<VariablesStorage>();
-            _owner = go.AddComponent<StorageOwner>();
-            _tree = ScriptableObject.CreateInstance<BehaviourTreeData>();
-            _owner.tree = _tree;
+            _trigger = go.AddComponent<Trigger>().Set("treeData", ScriptableObject.CreateInstance<BehaviourTreeData>());
+            go.SetActive(true);
+            _tree = _trigger.TreeData;
         }
 
         private void Run(int ticks = 1)
         {
-            _tree.Init(_owner, Context.Instance);
+            _trigger.Init(Context.Instance);
             for (int i = 0; i < ticks; i++)
-                _tree.FixedUpdate();
+                _trigger.Process();
         }
 
         private Comment Leaf(StatusType status, BranchNode parent)
         {
-            return _tree.Node<Comment>(parent).Set("returnedStatus", status);
+            return (parent?.Tree ?? _tree).Node<Comment>(parent).Set("returnedStatus", status);
         }
 
         /// <summary> count += 1 on every tick, through a variable named "count". </summary>
         private NumberVariableOperation Counter(BranchNode parent, string variable = "count")
         {
-            var node = _tree.Node<NumberVariableOperation>(parent);
+            var node = parent.Tree.Node<NumberVariableOperation>(parent);
             node.Set("firstVariable", FloatVar.CreateVariable(variable));
             node.Set("operationType", VariableOperationType.Add);
             node.Set("secondVariable", FloatVar.CreateConstant(1f));
@@ -63,11 +65,10 @@ namespace Tests
 
             var selectorTree = ScriptableObject.CreateInstance<BehaviourTreeData>();
             var selector = selectorTree.Node<Selector>();
-            selectorTree.Node<Comment>(selector).Set("returnedStatus", StatusType.Failure);
-            var counter = selectorTree.Node<NumberVariableOperation>(selector);
-            counter.Set("firstVariable", FloatVar.CreateVariable("count")).Set("operationType", VariableOperationType.Add).Set("secondVariable", FloatVar.CreateConstant(1f));
-            selectorTree.Node<NumberVariableOperation>(selector).Set("firstVariable", FloatVar.CreateVariable("count")).Set("operationType", VariableOperationType.Add).Set("secondVariable", FloatVar.CreateConstant(5f));
-            selectorTree.Init(_owner, Context.Instance);
+            Leaf(StatusType.Failure, selector);
+            Counter(selector);
+            Counter(selector);
+            selectorTree.Init(_trigger, Context.Instance);
             selectorTree.FixedUpdate();
 
             Assert.Equal(StatusType.Success, selector.Status.type);
@@ -134,9 +135,9 @@ namespace Tests
 
             var selectorTree = ScriptableObject.CreateInstance<BehaviourTreeData>();
             var any = selectorTree.Node<ParallelSelector>();
-            selectorTree.Node<Comment>(any).Set("returnedStatus", StatusType.Failure);
-            selectorTree.Node<Comment>(any).Set("returnedStatus", StatusType.Success);
-            selectorTree.Init(_owner, Context.Instance);
+            Leaf(StatusType.Failure, any);
+            Leaf(StatusType.Success, any);
+            selectorTree.Init(_trigger, Context.Instance);
             selectorTree.FixedUpdate();
             Assert.Equal(StatusType.Success, any.Status.type);
         }

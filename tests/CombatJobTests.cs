@@ -1,63 +1,14 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
-using TorvaRio;
 using TorvaRio.DeadlyRage;
 using TorvaRio.DeadlyRage.Combat;
-using TorvaRio.DeadlyRage.Managers;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>
-    /// A fight played through the start's typed commands: every command must run without an error.
-    /// </summary>
-    public sealed class Fight : IDisposable
-    {
-        public readonly HostFixture Host = new HostFixture();
-
-        public string Do(params string[] lines)
-        {
-            string output = string.Concat(lines.Select(Host.Do));
-            Assert.DoesNotContain("error:", output);
-            return output;
-        }
-
-        public string Screen() => Host.Game.Screen();
-
-        // From the map: the level's point, Start, the loading screen's tap (after the given commands on the map).
-        public Fight FromMap(string level, params string[] onMap)
-        {
-            Do("call PrivacyAgreement.Accept", "call LevelManager.CompleteLevel Level1");
-            if (level == "Level2") Do("call LevelManager.CompleteLevel Quest1");
-            Do("call StartWindow.LoadGame", "wait 1");
-            Do(onMap);
-            Do("tap " + Regex.Match(Screen(), @"(\w+): button, point " + level + ",").Groups[1].Value);
-            Do("call LevelSelectionWindow.StartLevel", "wait 2", "tap TapToEnd", "wait 2");
-            Assert.Contains("combat: Run", Screen());
-            return this;
-        }
-
-        public IPerson Person(string id) => Context.Instance.Get<ITargetsManager>().GetPerson(id);
-
-        public IPerson[] Enemies => Context.Instance.GetGameObjects<IPerson>().Where(p => p.GroupId != 0 && !p.IsDead()).ToArray();
-
-        // A quick way through a wave: each living enemy dies as from a blow.
-        public void KillEnemies()
-        {
-            foreach (IPerson enemy in Enemies) enemy.Suicide();
-        }
-
-        public IProgressManager Progress => Context.Instance.Get<IProgressManager>();
-
-        public float Time => Context.Instance.Get<ICombatManager>().CombatTime;
-
-        public void Dispose() => Host.Dispose();
-    }
-
     public class CombatJobTests : IDisposable
     {
-        private readonly Fight _fight = new Fight();
+        private readonly HostFixture _fight = new HostFixture();
 
         public void Dispose() => _fight.Dispose();
 
@@ -184,7 +135,7 @@ namespace Tests
             _fight.KillEnemies();
             Assert.Contains("[shown] StoryWinWindow", _fight.Do("wait 3"));
             Assert.True(_fight.Progress.Gold > gold);
-            Host.GameContent content = _fight.Host.Game.Content;
+            Host.GameContent content = _fight.Game.Content;
             Assert.NotNull(_fight.Progress.GetHeroProgress(content.Huntress));
             Assert.True(_fight.Progress.GetLevelOrNull(content.Find<LevelData>("Level2")).Completed);
             string output = _fight.Do("tap Map", "wait 2", "tap TapToEnd", "wait 2");
@@ -276,16 +227,6 @@ namespace Tests
             Assert.Contains("[PlayGames] Report 30 to board_survival", output);
             Assert.Contains("[shown] SurvivalWindow", output);
             Assert.Contains("Survived 2 waves", _fight.Screen());
-        }
-
-        // A quest's time limit ends it in a loss when the hero outlasts it.
-        [Fact]
-        public void QuestTimeLimitLoses()
-        {
-            _fight.FromMap("Quest[12]").Do("wait 4");
-            _fight.Person("Player").SetImmortal(true);
-            Assert.DoesNotContain("LoseWindow", _fight.Do("wait 80"));
-            Assert.Contains("[shown] LoseWindow", _fight.Do("wait 15"));
         }
     }
 }

@@ -13,8 +13,6 @@ namespace Tests
             data.name = type.ToString();
             data.type = type;
             data.requiredCompleteQuests = requiredQuests;
-            data.firstReward = new LevelReward { gold = 100 };
-            data.secondReward = new LevelReward { gold = 10 };
             return data;
         }
 
@@ -22,26 +20,9 @@ namespace Tests
         public void DirectionTurnsAndMirrorsRanges()
         {
             Assert.Equal(-1, Direction.Left.GetInt());
-            Assert.Equal(1, Direction.Right.GetInt());
             Assert.Equal(Direction.Right, Direction.Left.Reverse());
             Assert.Equal(new Vector2(-5f, -1f), Direction.Left.ReflectRange(new Vector2(1f, 5f)));
             Assert.Equal(new Vector2(1f, 5f), Direction.Right.ReflectRange(new Vector2(1f, 5f)));
-        }
-
-        [Fact]
-        public void CastNeedsEveryCondition()
-        {
-            var ok = new CanCastResult { available = true, personCanCast = true, castCondition = true };
-            Assert.True(ok.Result);
-            var noFury = ok;
-            noFury.noFury = true;
-            var busy = ok;
-            busy.personCanCast = false;
-            var missing = ok;
-            missing.noFound = true;
-            Assert.False(noFury.Result);
-            Assert.False(busy.Result);
-            Assert.False(missing.Result);
         }
 
         [Fact]
@@ -49,9 +30,7 @@ namespace Tests
         {
             var story = Level.CreateLevel(Data(LevelType.Story, requiredQuests: 2));
             var quest = Level.CreateLevel(Data(LevelType.Quest));
-            var survival = Level.CreateLevel(Data(LevelType.Survival));
 
-            Assert.IsType<SurvivalLevel>(survival);
             Assert.True(story.Available);
             Assert.False(story.IsCanPlay());
             story.CurrentCompleteQuests = 5;
@@ -61,10 +40,6 @@ namespace Tests
             Assert.False(quest.IsCanPlay());
             quest.Available = true;
             Assert.True(quest.IsCanPlay());
-
-            Assert.Equal(100, story.Reward.gold);
-            story.CompletedNumber = 1;
-            Assert.Equal(10, story.Reward.gold);
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using Firebase.Auth;
 using Firebase.Database;
+using TorvaRio;
 using TorvaRio.DeadlyRage;
 using TorvaRio.DeadlyRage.Items;
 using UnityEngine;
@@ -10,334 +10,323 @@ using Xunit;
 
 namespace Tests
 {
-    public class ProgressManagerTests : IDisposable
+    /// <summary>
+    /// The managers' rules on the host's game and content, booted as a new player, called as the windows call them.
+    /// </summary>
+    public abstract class ManagerRules : IDisposable
     {
-        private readonly ManagerSetup _game = new ManagerSetup(nameof(ProgressManagerTests));
+        protected readonly HostFixture _host = new HostFixture();
 
-        public void Dispose() => _game.Dispose();
+        protected Host.GameContent C => _host.Game.Content;
+        protected static IProgressManager P => Context.Instance.Get<IProgressManager>();
+        protected static IMarketManager Shop => Context.Instance.Get<IMarketManager>();
+        protected static ILevelManager Levels => Context.Instance.Get<ILevelManager>();
 
+        protected ItemData Item(string name) => C.Find<ItemData>(name);
+        protected LevelData Level(string name) => C.Find<LevelData>(name);
+
+        public void Dispose() => _host.Dispose();
+    }
+
+    public class ProgressManagerTests : ManagerRules
+    {
         [Fact]
         public void ANewPlayerStartsFromACopyOfTheStartValues()
         {
-            _game.Boot();
-            IProgressManager progress = _game.Progress;
-            Hero startKnight = _game.UserData.startHeroesProgress[0];
-            Hero knight = progress.GetHeroProgress(_game.Knight);
+            Hero startKnight = C.User.startHeroesProgress[0];
+            Hero knight = P.GetHeroProgress(C.Knight);
 
-            Assert.Equal((100, 5, 60f, 50f, "English"), (progress.Gold, progress.Heart, progress.SoundVolume, progress.MusicVolume, progress.Language));
-            Assert.Equal(_game.Knight, progress.LastSelectPerson);
+            Assert.Equal((300, 2, 75f, 75f, "English"), (P.Gold, P.Heart, P.SoundVolume, P.MusicVolume, P.Language));
+            Assert.Equal(C.Knight, P.LastSelectPerson);
             Assert.NotSame(startKnight, knight);
-            Assert.Same(progress.GetItem(_game.Sword), knight.Items.Single());
-            progress.Skull = 10;
-            _game.Shop.UpgradeItem(_game.Sword);
-            Assert.Equal(1, knight.Items[0].UpgradeLevel);
-            Assert.Equal(0, startKnight.Items[0].UpgradeLevel);
+            Assert.Same(P.GetItem(Item("Sword")), knight.GetItem(ItemType.Weapon));
+            Shop.UpgradeItem(Item("Sword"));
+            Assert.Equal(1, knight.GetItem(ItemType.Weapon).UpgradeLevel);
+            Assert.Equal(0, startKnight.GetItem(ItemType.Weapon).UpgradeLevel);
         }
 
+        // Volumes, language, hearts, the trader, privacy and the tutorial's progress coming back are the menu's jobs.
         [Fact]
         public void TheProfileComesBackAfterTheGameIsClosed()
         {
-            _game.Boot();
-            IProgressManager progress = _game.Progress;
-            (progress.Gold, progress.Skull, progress.SoulStone, progress.Medal) = (500, 30, 7, 2);
-            _game.Shop.BuyItem(_game.Potion);
-            _game.Shop.BuyItem(_game.Potion);
-            _game.Shop.UpgradeItem(_game.Sword);
-            _game.LevelManager.CompleteLevel(_game.L1);
-            _game.Shop.OpenHero(_game.Archer);
-            progress.GetHeroProgress(_game.Archer).UseItem(progress.GetItem(_game.Potion));
-            (progress.SoundVolume, progress.MusicVolume, progress.Vibration, progress.Language) = (0f, 20f, false, "Deutsch");
-            (progress.HelpProgress, progress.IsAcceptPrivacy, progress.LastSelectPerson) = (3, true, _game.Archer);
+            (P.Gold, P.Skull, P.SoulStone, P.Medal) = (500, 30, 7, 2);
+            Shop.BuyItem(Item("HealthPotion"));
+            Shop.BuyItem(Item("HealthPotion"));
+            Shop.UpgradeItem(Item("Sword"));
+            Levels.CompleteLevel(Level("Level1"));
+            Shop.OpenHero(C.Huntress);
+            P.GetHeroProgress(C.Huntress).UseItem(P.GetItem(Item("HealthPotion")));
+            P.LastSelectPerson = C.Huntress;
             string[] offered = Offered();
 
-            Engine.Quit();
-            _game.Boot();
-            progress = _game.Progress;
+            _host.Restart();
 
-            Assert.Equal((480, 20, 7, 2), (progress.Gold, progress.Skull, progress.SoulStone, progress.Medal));
-            Item potion = progress.GetItem(_game.Potion);
-            Item sword = progress.GetItem(_game.Sword);
-            Assert.Equal((2, 1), (potion.Number, sword.UpgradeLevel));
-            Assert.Same(sword, progress.GetHeroProgress(_game.Knight).Items.Single());
-            Assert.Same(potion, progress.GetHeroProgress(_game.Archer).Items.Single());
-            Assert.Equal((0f, 20f, false, "Deutsch"), (progress.SoundVolume, progress.MusicVolume, progress.Vibration, progress.Language));
-            Assert.Equal((3, true, _game.Archer), (progress.HelpProgress, progress.IsAcceptPrivacy, progress.LastSelectPerson));
-            Assert.True(_game.LevelManager.GetLevel(_game.L1).Completed);
-            Assert.True(_game.LevelManager.GetLevel(_game.L2).Open);
-            Assert.False(_game.LevelManager.GetLevel(_game.Survival).Open);
+            Assert.Equal((460, 25, 7, 2), (P.Gold, P.Skull, P.SoulStone, P.Medal));
+            Item potion = P.GetItem(Item("HealthPotion"));
+            Item sword = P.GetItem(Item("Sword"));
+            Assert.Equal((4, 1), (potion.Number, sword.UpgradeLevel));
+            Assert.Same(sword, P.GetHeroProgress(C.Knight).GetItem(ItemType.Weapon));
+            Assert.Same(potion, P.GetHeroProgress(C.Huntress).Items.Single());
+            Assert.Equal(C.Huntress, P.LastSelectPerson);
+            Assert.True(Levels.GetLevel(Level("Level1")).Completed);
+            Assert.True(Levels.GetLevel(Level("Level2")).Open);
+            Assert.False(Levels.GetLevel(Level("Level3")).Open);
             Assert.Equal(offered, Offered());
         }
 
         [Fact]
         public void HeartsComeBackOnePerRecoveryTimeAlsoWhileTheGameIsClosed()
         {
-            _game.Boot();
-            _game.Progress.Heart -= 3;
-            Assert.InRange(_game.Progress.HeartRecoveryCoolDown, TimeSpan.FromMinutes(59), TimeSpan.FromMinutes(60));
-            // Saved within a second of the change; then two and a half hours pass with the game closed.
-            Engine.Run(1.1f);
-            var save = JsonUtility.FromJson<UserSave>(PlayerPrefs.GetString("UserSave"));
-            save.heartRecoveryTime -= TimeSpan.FromHours(2.5).Ticks;
-            PlayerPrefs.SetString("UserSave", JsonUtility.ToJson(save));
+            P.Heart = 5;
+            P.Heart = 2;
+            Assert.InRange(P.HeartRecoveryCoolDown, TimeSpan.FromSeconds(19), TimeSpan.FromSeconds(20));
 
-            _game.Boot();
+            // Two and a half recovery times pass with the game closed.
+            _host.Restart(() =>
+            {
+                var save = JsonUtility.FromJson<UserSave>(PlayerPrefs.GetString("UserSave"));
+                save.heartRecoveryTime -= TimeSpan.FromSeconds(50).Ticks;
+                PlayerPrefs.SetString("UserSave", JsonUtility.ToJson(save));
+            });
 
-            Assert.Equal(4, _game.Progress.Heart);
-            Assert.InRange(_game.Progress.HeartRecoveryCoolDown, TimeSpan.FromMinutes(29), TimeSpan.FromMinutes(30));
+            Assert.Equal(4, P.Heart);
+            Assert.InRange(P.HeartRecoveryCoolDown, TimeSpan.FromSeconds(9), TimeSpan.FromSeconds(10));
         }
 
-        private string[] Offered()
+        private static string[] Offered()
         {
-            return _game.Progress.Levels.Where(level => level.Data.type == LevelType.Quest && level.Available).Select(level => level.Data.name).ToArray();
+            return P.Levels.Where(level => level.Data.type == LevelType.Quest && level.Available).Select(level => level.Data.name).ToArray();
         }
     }
 
-    public class MarketManagerTests : IDisposable
+    public class MarketManagerTests : ManagerRules
     {
-        private readonly ManagerSetup _game = new ManagerSetup(nameof(MarketManagerTests));
-        private readonly IProgressManager _progress;
-        private readonly IMarketManager _shop;
-
-        public MarketManagerTests()
-        {
-            _game.Boot();
-            _progress = _game.Progress;
-            _shop = _game.Shop;
-        }
-
-        public void Dispose() => _game.Dispose();
-
         [Fact]
         public void AnItemIsBoughtForGoldWhileNotOwnedOrBelowItsMaximumNumber()
         {
-            _progress.Gold = 50;
-            _shop.BuyItem(_game.Mail);
-            Assert.Null(_progress.GetItem(_game.Mail));
+            P.Gold = 100;
+            Shop.BuyItem(Item("Amulet"));
+            Assert.Null(P.GetItem(Item("Amulet")));
 
-            _progress.Gold = 130;
-            _shop.BuyItem(_game.Mail);
-            _shop.BuyItem(_game.Mail);
-            _shop.BuyItem(_game.Potion);
-            _shop.BuyItem(_game.Potion);
-            _shop.BuyItem(_game.Potion);
+            P.Gold = 240;
+            Shop.BuyItem(Item("Amulet"));
+            Shop.BuyItem(Item("Amulet"));
+            for (int i = 0; i < 4; i++) Shop.BuyItem(Item("HealthPotion"));
 
-            Assert.NotNull(_progress.GetItem(_game.Mail));
-            Assert.Equal(2, _progress.GetItem(_game.Potion).Number);
-            Assert.Equal(10, _progress.Gold);
+            Assert.NotNull(P.GetItem(Item("Amulet")));
+            Assert.Equal(5, P.GetItem(Item("HealthPotion")).Number);
+            Assert.Equal(30, P.Gold);
         }
 
         [Fact]
         public void AnItemIsUpgradedForSkullsUpToItsMaximumAndSoldBackWithThem()
         {
-            _progress.Skull = 25;
-            _shop.UpgradeItem(_game.Sword);
-            _shop.UpgradeItem(_game.Sword);
-            Assert.Equal((1, 15), (_progress.GetItem(_game.Sword).UpgradeLevel, _progress.Skull));
+            ItemData sword = Item("Sword");
+            P.Skull = 10;
+            Shop.UpgradeItem(sword);
+            Shop.UpgradeItem(sword);
+            Assert.Equal((1, 5), (P.GetItem(sword).UpgradeLevel, P.Skull));
 
-            _progress.Skull = 100;
-            _shop.UpgradeItem(_game.Sword);
-            _shop.UpgradeItem(_game.Sword);
-            _shop.UpgradeItem(_game.Mail);
-            Assert.Equal((2, 80), (_progress.GetItem(_game.Sword).UpgradeLevel, _progress.Skull));
+            P.Skull = 100;
+            Shop.UpgradeItem(sword);
+            Shop.UpgradeItem(sword);
+            Shop.UpgradeItem(sword);
+            Shop.UpgradeItem(Item("Bow"));
+            Assert.Equal((3, 75), (P.GetItem(sword).UpgradeLevel, P.Skull));
 
-            _shop.SellItem(_game.Sword);
-            _shop.SellItem(_game.Sword);
-            Assert.Equal((155, 110), (_progress.Gold, _progress.Skull));
-            Assert.Null(_progress.GetItem(_game.Sword));
-            Assert.Empty(_progress.GetHeroProgress(_game.Knight).Items);
+            Shop.SellItem(sword);
+            Shop.SellItem(sword);
+            Assert.Equal((355, 105), (P.Gold, P.Skull));
+            Assert.Null(P.GetItem(sword));
+            Assert.Null(P.GetHeroProgress(C.Knight).GetItem(ItemType.Weapon));
         }
 
+        // The Knight's trader slot can offer only the GreatSword at the first trader level.
         [Fact]
         public void TheTraderStockIsRolledAgainAfterItsCoolDownOrForSoulStones()
         {
-            Assert.Equal(_game.Axe, _progress.TraderSlots.Single().item);
-            _shop.BuyItem(_game.Axe);
-            Assert.NotNull(_progress.GetItem(_game.Axe));
+            Assert.Equal(Item("GreatSword"), P.TraderSlots[0].item);
+            Shop.BuyItem(Item("GreatSword"));
+            Assert.NotNull(P.GetItem(Item("GreatSword")));
 
-            _shop.RefreshTraderItems();
-            Assert.Null(_progress.TraderSlots.Single().item);
-            Assert.InRange(_shop.RefreshCoolDown, TimeSpan.FromMinutes(59), TimeSpan.FromMinutes(60));
-            DateTime refreshTime = _progress.TraderRefreshTime;
-            _shop.RefreshTraderItems();
-            _progress.SoulStone = 2;
-            _shop.ResetTraderRefreshCoolDown();
-            Assert.Equal(refreshTime, _progress.TraderRefreshTime);
+            Shop.RefreshTraderItems();
+            Assert.Null(P.TraderSlots[0].item);
+            Assert.InRange(Shop.RefreshCoolDown, TimeSpan.FromSeconds(29), TimeSpan.FromSeconds(30));
+            DateTime refreshTime = P.TraderRefreshTime;
+            Shop.RefreshTraderItems();
+            P.SoulStone = 1;
+            Shop.ResetTraderRefreshCoolDown();
+            Assert.Equal(refreshTime, P.TraderRefreshTime);
 
-            _progress.SoulStone = 5;
-            _shop.ResetTraderRefreshCoolDown();
-            Assert.Equal((2, TimeSpan.Zero), (_progress.SoulStone, _shop.RefreshCoolDown));
+            P.SoulStone = 5;
+            Shop.ResetTraderRefreshCoolDown();
+            Assert.Equal((3, TimeSpan.Zero), (P.SoulStone, Shop.RefreshCoolDown));
         }
 
         [Fact]
         public void TheTraderIsUpgradedForMedalsUpToItsLastLevel()
         {
-            _progress.Medal = 9;
-            _shop.UpgradeTrader();
-            Assert.Equal(0, _shop.TraderLevel);
-            Assert.Equal(new ItemData[] { _game.Potion }, _shop.GetAvailablePositions());
+            P.Medal = 1;
+            Shop.UpgradeTrader();
+            Assert.Equal(0, Shop.TraderLevel);
+            Assert.Equal(new[] { Item("HealthPotion") }, Shop.GetAvailablePositions());
 
-            _progress.Medal = 15;
-            _shop.UpgradeTrader();
-            _shop.UpgradeTrader();
-            Assert.Equal((1, 5), (_shop.TraderLevel, _progress.Medal));
-            Assert.Equal(new ItemData[] { _game.Potion, _game.BigPotion }, _shop.GetAvailablePositions());
+            P.Medal = 10;
+            Shop.UpgradeTrader();
+            Shop.UpgradeTrader();
+            Shop.UpgradeTrader();
+            Assert.Equal((2, 3), (Shop.TraderLevel, P.Medal));
+            Assert.Equal(new[] { Item("HealthPotion"), Item("FuryPotion") }, Shop.GetAvailablePositions());
         }
 
         [Fact]
         public void AHeartCostsASoulStoneBelowTheMaximum()
         {
-            _progress.SoulStone = 1;
-            _shop.BuyHeart();
-            Assert.Equal((5, 1), (_progress.Heart, _progress.SoulStone));
+            (P.SoulStone, P.Heart) = (1, 5);
+            Shop.BuyHeart();
+            Assert.Equal((5, 1), (P.Heart, P.SoulStone));
 
-            _progress.Heart = 3;
-            _shop.BuyHeart();
-            _shop.BuyHeart();
-            Assert.Equal((4, 0), (_progress.Heart, _progress.SoulStone));
+            P.Heart = 3;
+            Shop.BuyHeart();
+            Shop.BuyHeart();
+            Assert.Equal((4, 0), (P.Heart, P.SoulStone));
         }
 
+        // The store's unpaid answer is the market's job.
         [Fact]
         public void AProductIsPaidInGameCurrencyOrByTheStore()
         {
-            _progress.SoulStone = 5;
-            _shop.BuyProduct(_game.Chest);
-            Assert.Equal((600, 0), (_progress.Gold, _progress.SoulStone));
-
-            _shop.BuyProduct(_game.Gems);
-            Assert.Equal(0, _progress.SoulStone);
+            P.SoulStone = 2;
+            Shop.BuyProduct(C.Find<GameProduct>("GoldPack"));
+            Assert.Equal((600, 0), (P.Gold, P.SoulStone));
 
             Store.TestApprove = true;
             try
             {
-                _shop.BuyProduct(_game.Gems);
+                Shop.BuyProduct(C.Find<GameProduct>("SoulStones10"));
             }
             finally
             {
                 Store.TestApprove = false;
             }
-            Assert.Equal(100, _progress.SoulStone);
+            Assert.Equal(10, P.SoulStone);
         }
     }
 
-    public class MainMenuManagerTests : IDisposable
+    public class MainMenuManagerTests : ManagerRules
     {
-        private readonly ManagerSetup _game = new ManagerSetup(nameof(MainMenuManagerTests));
+        private static IMainMenuManager Menu => Context.Instance.Get<IMainMenuManager>();
 
+        // The second trader level adds 10% gold and a skull to rewards with skulls.
         public MainMenuManagerTests()
         {
-            _game.Boot();
-            _game.OpenMainMenu();
+            P.TraderUpgradeLevel = 1;
         }
-
-        public void Dispose() => _game.Dispose();
 
         [Fact]
         public void TheDailyRewardComesOncePerCoolDownWithTheTraderBonus()
         {
-            IMainMenuManager menu = _game.MainMenu;
-            Assert.False(menu.TryShowDailyReward(out _, out _));
+            Assert.False(Menu.TryShowDailyReward(out _, out _));
 
-            _game.Progress.DailyRewardLastTime = DateTime.Now.AddDays(-1).AddMinutes(-1);
-            Assert.True(menu.TryShowDailyReward(out IGameProduct reward, out _));
-            Assert.Equal(125, reward.Currency.gold);
-            Assert.False(menu.TryShowDailyReward(out _, out _));
+            P.DailyRewardLastTime = DateTime.Now.AddSeconds(-P.DailyRewardRecoveryTime);
+            Assert.True(Menu.TryShowDailyReward(out IGameProduct reward, out _));
+            CurrencyData bonus = reward.Currency;
+            Assert.Contains((bonus.gold, bonus.skull), new[] { (110, 0), (0, 11) });
+            Assert.False(Menu.TryShowDailyReward(out _, out _));
 
-            menu.GetDailyReward();
-            Assert.Equal(225, _game.Progress.Gold);
+            Menu.GetDailyReward();
+            Assert.Equal((300 + bonus.gold, 20 + bonus.skull), (P.Gold, P.Skull));
         }
 
         [Fact]
         public void ALevelRewardGetsTheTraderBonus()
         {
-            LevelReward first = _game.MainMenu.GetLevelReward(_game.L1);
-            Assert.Equal((250, 6), (first.gold, first.skull));
+            LevelReward first = Menu.GetLevelReward(Level("Level1"));
+            Assert.Equal((110, 6), (first.gold, first.skull));
 
-            _game.LevelManager.CompleteLevel(_game.L1);
-            LevelReward second = _game.MainMenu.GetLevelReward(_game.L1);
-            Assert.Equal((50, 0), (second.gold, second.skull));
+            Levels.CompleteLevel(Level("Level1"));
+            LevelReward second = Menu.GetLevelReward(Level("Level1"));
+            Assert.Equal((44, 0), (second.gold, second.skull));
         }
     }
 
-    public class LevelManagerTests : IDisposable
+    public class LevelManagerTests : ManagerRules
     {
-        private readonly ManagerSetup _game = new ManagerSetup(nameof(LevelManagerTests));
-
-        public void Dispose() => _game.Dispose();
-
         [Fact]
         public void LevelsOpenOnceTheirRequirementsAreMet()
         {
-            _game.Boot();
-            Assert.Equal(new[] { true, false, false, false }, Open(_game.L1, _game.L2, _game.L3, _game.Survival));
+            Assert.Equal(new[] { true, false, false }, Open("Level1", "Level2", "Level3"));
 
-            _game.LevelManager.CompleteLevel(_game.L1);
-            Assert.Equal(new[] { true, true, false, false }, Open(_game.L1, _game.L2, _game.L3, _game.Survival));
+            Levels.CompleteLevel(Level("Level1"));
+            Assert.Equal(new[] { true, true, false }, Open("Level1", "Level2", "Level3"));
 
-            _game.Shop.OpenHero(_game.Archer);
-            _game.LevelManager.CompleteLevel(_game.L1);
-            Assert.Equal(new[] { true, true, true, false }, Open(_game.L1, _game.L2, _game.L3, _game.Survival));
+            Levels.CompleteLevel(Level("Level2"));
+            Assert.Equal(new[] { true, true, false }, Open("Level1", "Level2", "Level3"));
+
+            Shop.OpenHero(C.Huntress);
+            Levels.CompleteLevel(Level("Level2"));
+            Assert.Equal(new[] { true, true, true }, Open("Level1", "Level2", "Level3"));
         }
 
+        // With the quests' own priority at 0, a completed quest (its priority reset) is not drawn again.
         [Fact]
         public void QuestsRotateAfterACompletedOrFailedQuest()
         {
-            _game.Boot();
-            ILevelManager levels = _game.LevelManager;
-            levels.CompleteLevel(_game.L1);
-            LevelData[] quests = { _game.Q1, _game.Q2, _game.Q3 };
-            LevelData done = Offered(quests)[0];
-            Assert.Equal(2, Offered(quests).Length);
+            LevelData[] quests = { Level("Quest1"), Level("Quest2") };
+            foreach (LevelData quest in quests) quest.priority = 0;
+            Levels.CompleteLevel(Level("Level1"));
+            LevelData done = Assert.Single(Offered(quests));
 
-            levels.CompleteLevel(done);
-            Assert.Equal(0f, levels.GetLevel(done).CurrentPriority);
+            Levels.CompleteLevel(done);
+            Assert.Equal(0f, Levels.GetLevel(done).CurrentPriority);
             Assert.Equal(quests.Where(quest => quest != done), Offered(quests));
-            Assert.True(levels.GetLevel(_game.L2).IsCanPlay());
+            Assert.True(Levels.GetLevel(Level("Level2")).IsCanPlay());
 
             LevelData failed = Offered(quests)[0];
-            levels.FailLevel(failed);
-            Assert.True(levels.GetLevel(failed).Available);
-            Assert.Equal(2, Offered(quests).Length);
+            Levels.FailLevel(failed);
+            Assert.True(Levels.GetLevel(failed).Available);
+            Assert.Single(Offered(quests));
 
-            levels.FailLevel(_game.L2);
-            Assert.False(levels.GetLevel(_game.L2).IsCanPlay());
+            Levels.FailLevel(Level("Level2"));
+            Assert.False(Levels.GetLevel(Level("Level2")).IsCanPlay());
         }
 
+        // The survival asks for the second trader level here; the events come as the service's operator puts them.
         [Fact]
         public void ASurvivalIsOfferedWhileItsEventRunsAndTheTraderIsGoodEnough()
         {
-            // Online, a survival event started a minute ago; the loading process signs in and reads it.
-            _game.Boot();
+            C.Levels.Set("survivalTraderLevel", 1);
             DatabaseReference currentSurvival = FirebaseDatabase.DefaultInstance.RootReference.Child("currentSurvival");
-            currentSurvival.SetRawJsonValueAsync(SurvivalEvent(1, DateTime.UtcNow.AddMinutes(-1)));
-            _game.RunLoadProcess();
-            var survival = (SurvivalLevel)_game.LevelManager.GetLevel(_game.Survival);
+            currentSurvival.SetRawJsonValueAsync(SurvivalEvent(2, DateTime.UtcNow.AddMinutes(-1)));
+            Engine.Step();
+            var survival = (SurvivalLevel)Levels.GetLevel(Level(Host.GameContent.SurvivalLevel));
             Assert.False(survival.Available);
 
-            _game.Progress.Medal = 10;
-            _game.Shop.UpgradeTrader();
-            _game.LevelManager.CompleteLevel(_game.L1);
+            P.Medal = 10;
+            Shop.UpgradeTrader();
+            Levels.CompleteLevel(Level("Level1"));
             Engine.Step();
             Assert.True(survival.Open && survival.Available);
-            Assert.Equal(TimeSpan.FromMinutes(59), survival.TimeLeft.Value);
+            Assert.Equal(TimeSpan.FromDays(3) - TimeSpan.FromMinutes(1), survival.TimeLeft.Value);
 
-            currentSurvival.SetRawJsonValueAsync(SurvivalEvent(2, DateTime.UtcNow.AddHours(-2)));
+            currentSurvival.SetRawJsonValueAsync(SurvivalEvent(3, DateTime.UtcNow.AddDays(-4)));
             Engine.Step();
             Assert.False(survival.Available);
         }
 
-        private bool[] Open(params LevelData[] levels)
+        private bool[] Open(params string[] levels)
         {
-            return Array.ConvertAll(levels, data => _game.LevelManager.GetLevel(data).Open);
+            return Array.ConvertAll(levels, name => Levels.GetLevel(Level(name)).Open);
         }
 
-        private LevelData[] Offered(LevelData[] quests)
+        private static LevelData[] Offered(LevelData[] quests)
         {
-            return quests.Where(quest => _game.LevelManager.GetLevel(quest).Available).ToArray();
+            return quests.Where(quest => Levels.GetLevel(quest).Available).ToArray();
         }
 
         private static string SurvivalEvent(int id, DateTime start)
         {
-            return JsonUtility.ToJson(new SurvivalJson { name = "Survival", id = id, startTime = new DateTimeOffset(start).ToUnixTimeMilliseconds() });
+            return JsonUtility.ToJson(new SurvivalJson { name = Host.GameContent.SurvivalLevel, id = id, startTime = new DateTimeOffset(start).ToUnixTimeMilliseconds() });
         }
     }
 }

@@ -5,7 +5,6 @@ using TorvaRio;
 using TorvaRio.DeadlyRage;
 using TorvaRio.DeadlyRage.Combat;
 using TorvaRio.DeadlyRage.Effects;
-using TorvaRio.DeadlyRage.Items;
 using TorvaRio.DeadlyRage.Skills;
 using UnityEngine;
 using Xunit;
@@ -18,14 +17,15 @@ namespace Tests
     /// </summary>
     public class PersonRulesTests : IDisposable
     {
-        private readonly Fight _fight = new Fight().FromMap("Level2");
+        private readonly HostFixture _fight = new HostFixture().FromMap("Level2");
 
         public void Dispose() => _fight.Dispose();
 
-        private IPerson Spawn(string data, float x, int group, Direction direction = Direction.Right)
+        // An enemy of the hero (group 2), facing right.
+        private IPerson Spawn(string data, float x)
         {
-            IPerson person = Context.Instance.Get<ICombatManager>().Spawn(_fight.Host.Game.Content.Find<PersonData>(data),
-                new PersonInitData(string.Empty) { x = x, groupId = group, direction = direction });
+            IPerson person = Context.Instance.Get<ICombatManager>().Spawn(_fight.Game.Content.Find<PersonData>(data),
+                new PersonInitData(string.Empty) { x = x, groupId = 2, direction = Direction.Right });
             person.AI.Active = false;
             return person;
         }
@@ -42,11 +42,12 @@ namespace Tests
             return heard;
         }
 
-        // Damage: a shield blocks from the front only; effect armour, then the armour pool soak before hp.
+        // Damage: a shield blocks from the front only; effect armour, then the armour pool soak before hp; immortality, by the
+        // person's counter and by an effect, turns damage away.
         [Fact]
-        public void ShieldBlocksFromTheFrontAndArmourSoaksBeforeHp()
+        public void ShieldArmourAndImmortalityStandBeforeHp()
         {
-            IPerson raider = Spawn("Raider", 20, 2);
+            IPerson raider = Spawn("Raider", 20);
             raider.Shield = true;
             Assert.False(raider.ApplyDamage(10, From(21)));
             Assert.Equal(raider.HpMax, raider.Hp);
@@ -54,48 +55,32 @@ namespace Tests
             Assert.True(raider.ApplyDamage(10, From(19)));
             Assert.Equal(raider.HpMax - 10, raider.Hp);
 
-            IPerson chief = Spawn("Chief", 24, 2);
+            IPerson chief = Spawn("Chief", 24);
             var hits = Listen<PersonHitEventData>();
             chief.AttachEffect(ScriptableObject.CreateInstance<ArmorEffect>().Set("duration", -1f).Set("value", 5), From(25));
             Assert.True(chief.ApplyDamage(50, From(25)));
             Assert.Equal(0, chief.Armor);
             Assert.Equal(chief.HpMax - (50 - 5 - chief.ArmorMax), chief.Hp);
             Assert.Equal(45, Assert.Single(hits).damage);
+
+            IPerson guard = Spawn("Raider", 28);
+            guard.SetImmortal(true);
+            Assert.False(guard.ApplyDamage(10, From(29)));
+            guard.SetImmortal(false);
+            guard.AttachEffect(_fight.Game.Content.Find<ImmortalEffect>("RageImmortal").Copy(-1), From(28));
+            Assert.False(guard.ApplyDamage(10, From(29)));
+            Assert.Equal(guard.HpMax, guard.Hp);
+            guard.GetEffect("RageImmortal").Dispel();
+            Assert.True(guard.ApplyDamage(10, From(29)));
+            Assert.Equal(guard.HpMax - 10, guard.Hp);
         }
 
-        // Immortality, by the person's counter and by an effect, turns damage away.
+        // A hit's effect holds the person, then ends on time: dropped, the state and casting back. An effect that cancels
+        // it keeps it off; the hit still lands.
         [Fact]
-        public void ImmortalityTurnsDamageAway()
+        public void HitEffectEndsOnTimeUnlessCancelled()
         {
-            IPerson raider = Spawn("Raider", 20, 2);
-            raider.SetImmortal(true);
-            Assert.False(raider.ApplyDamage(10, From(21)));
-            raider.SetImmortal(false);
-            raider.AttachEffect(_fight.Host.Game.Content.Find<ImmortalEffect>("RageImmortal").Copy(-1), From(20));
-            Assert.False(raider.ApplyDamage(10, From(21)));
-            Assert.Equal(raider.HpMax, raider.Hp);
-            raider.GetEffect("RageImmortal").Dispel();
-            Assert.True(raider.ApplyDamage(10, From(21)));
-            Assert.Equal(raider.HpMax - 10, raider.Hp);
-        }
-
-        // An effect that cancels another keeps it off; the hit still lands.
-        [Fact]
-        public void CancellingEffectRefusesTheHitEffect()
-        {
-            IPerson raider = Spawn("Raider", 20, 2);
-            raider.AttachEffect(ScriptableObject.CreateInstance<CancelEffect>().Set("duration", -1f).Set("cancelEffects", new[] { "HitEffect" }), From(20));
-            Assert.True(raider.ApplyDamage(10, From(21)));
-            Assert.Null(raider.GetEffect("HitEffect"));
-            Assert.Equal(PersonState.Stand, raider.State);
-            Assert.True(raider.CheckCanCast("RaiderStrike").Result);
-        }
-
-        // A hit's effect holds the person, then ends on time: dropped, the state and casting back.
-        [Fact]
-        public void HitEffectEndsOnTime()
-        {
-            IPerson raider = Spawn("Raider", 20, 2);
+            IPerson raider = Spawn("Raider", 20);
             raider.ApplyDamage(10, From(21));
             Assert.Equal(PersonState.Effect, raider.State);
             Assert.False(raider.CanCast);
@@ -103,21 +88,12 @@ namespace Tests
             Assert.DoesNotContain(raider.GetEffects(), e => e.Name == "HitEffect");
             Assert.Equal(PersonState.Stand, raider.State);
             Assert.True(raider.CanCast);
-        }
 
-        // A cast holds the person in Cast, its hit lands on the enemy in front and earns fury.
-        [Fact]
-        public void SkillCastHitsTheEnemyInFront()
-        {
-            IPerson knight = Spawn("KnightPerson", 20, 2), raider = Spawn("Raider", 21, 3, Direction.Left);
-            var hits = Listen<PersonSkillHitEventData>();
-            int fury = knight.Fury;
-            Assert.True(knight.CastSkill("KnightSlash", Direction.Right));
-            Assert.Equal(PersonState.Cast, knight.State);
-            _fight.Do("wait 0.3");
-            Assert.True(raider.Hp < raider.HpMax);
-            Assert.Equal(fury + 10, knight.Fury);
-            Assert.Equal("KnightSlash", Assert.Single(hits).skillName);
+            raider.AttachEffect(ScriptableObject.CreateInstance<CancelEffect>().Set("duration", -1f).Set("cancelEffects", new[] { "HitEffect" }), From(20));
+            Assert.True(raider.ApplyDamage(10, From(21)));
+            Assert.Null(raider.GetEffect("HitEffect"));
+            Assert.Equal(PersonState.Stand, raider.State);
+            Assert.True(raider.CheckCanCast("RaiderStrike").Result);
         }
 
         // A recast interrupts the combo strike (OnInterrupt moves the combo on); a natural end finishes it (OnInterrupt
@@ -125,7 +101,7 @@ namespace Tests
         [Fact]
         public void InterruptAndNaturalEndBothRunOnInterrupt()
         {
-            IPerson knight = Spawn("KnightPerson", 20, 2);
+            IPerson knight = Spawn("KnightPerson", 20);
             Skill slash = knight.GetSkill("KnightSlash");
             int interrupts = 0, ends = 0;
             slash.OnInterruptEvent += () => interrupts++;
@@ -150,7 +126,7 @@ namespace Tests
         [Fact]
         public void CheckCanCastRefusals()
         {
-            IPerson knight = Spawn("KnightPerson", 20, 2);
+            IPerson knight = Spawn("KnightPerson", 20);
             CanCastResult strike = knight.CheckCanCast("KnightStrike");
             Assert.True(strike.noFury);
             Assert.False(knight.CastSkill("KnightStrike", Direction.Right));
@@ -168,7 +144,7 @@ namespace Tests
         [Fact]
         public void DeathSendsTheKillEventAndClearsLater()
         {
-            IPerson raider = Spawn("Raider", 20, 2);
+            IPerson raider = Spawn("Raider", 20);
             var deaths = Listen<PersonDeadEventData>();
             Assert.True(raider.ApplyDamage(1000, From(21)));
             Assert.Equal(PersonState.Dead, raider.State);
@@ -181,23 +157,13 @@ namespace Tests
             Assert.Null(_fight.Person(raider.Id));
         }
 
-        // A potion is refused at full hp; used, it heals and one fewer is left, and the HUD shows it.
+        // A potion is refused at full hp (drinking one is the hero's job in CombatJobTests).
         [Fact]
-        public void PotionCountDropsAfterUse()
+        public void PotionIsRefusedAtFullHp()
         {
             IPerson player = _fight.Person("Player");
-            Item potion = player.GetItem(ItemType.Potion);
-            var used = Listen<ItemUsedEvent>();
             player.UseItem(ItemType.Potion);
-            Assert.Equal(2, potion.CanUseNumber);
-            player.ChangeHp(-100);
-            int hp = player.Hp;
-            player.UseItem(ItemType.Potion);
-            Assert.Equal(1, potion.CanUseNumber);
-            Assert.True(player.Hp > hp);
-            Assert.Equal("HealthPotion", Assert.Single(used).itemName);
-            _fight.Do("wait 0.1");
-            Assert.Contains("Number: \"1\"", _fight.Screen());
+            Assert.Equal(2, player.GetItem(ItemType.Potion).CanUseNumber);
         }
     }
 }

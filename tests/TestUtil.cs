@@ -51,21 +51,4 @@ namespace Tests
             return new GameObject("Context").AddComponent<Context>();
         }
     }
-
-    /// <summary>
-    /// A tree host as the game's Trigger is: local variables first, then the global storage.
-    /// </summary>
-    public class StorageOwner : MonoBehaviour, ITreeOwner
-    {
-        public BehaviourTreeData tree;
-
-        public BehaviourTreeData TreeData => tree;
-
-        public UnityEngine.Object UnityObject => this;
-
-        public T GetVariable<T>(string name) where T : class, Variable
-        {
-            return GetComponent<VariablesStorage>().Get<T>(name) ?? Context.Instance.GetOrNull<VariablesStorage>()?.Get<T>(name);
-        }
-    }
 }

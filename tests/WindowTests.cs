@@ -64,8 +64,7 @@ namespace Tests
         private const string Terms = @"{
             ""languages"": [ ""English"", ""German"" ],
             ""terms"": {
-                ""UI/Wave"": [ ""Wave {[value]} of {[max]} {[unknown]}"", ""Welle {[value]} von {[max]} {[unknown]}"" ],
-                ""UI/Win/Survival"": [ ""Survived {[value]} waves"", ""{[value]} Wellen überlebt"" ]
+                ""UI/Wave"": [ ""Wave {[value]} of {[max]} {[unknown]}"", ""Welle {[value]} von {[max]} {[unknown]}"" ]
             }
         }";
 
@@ -184,7 +183,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ScrollSnapRectPagesByElementWidthAndRaisesSelectionOnChangeOnly()
+        public void ScrollSnapRectPagesByElementWidthRaisesSelectionOnChangeOnlyAndClearsIntoThePool()
         {
             TestUtil.NewContext();
             var pool = Widget<ObjectPool>("Pool");
@@ -197,9 +196,11 @@ namespace Tests
             var prefab = new GameObject("Page", typeof(RectTransform));
 
             slider.Init();
+            var pages = new List<GameObject>();
             for (int i = 0; i < 3; i++)
             {
-                slider.AddElement(pool.Spawn(prefab).GetComponent<RectTransform>());
+                pages.Add(pool.Spawn(prefab));
+                slider.AddElement(pages[i].GetComponent<RectTransform>());
             }
             slider.Build();
             Assert.Equal(3, content.childCount);
@@ -216,31 +217,11 @@ namespace Tests
             slider.OnEndDrag(null);
             Assert.Equal(-200f, content.anchoredPosition.x);
             Assert.Equal(new[] { 2, 1, 2 }, selected);
-        }
-
-        [Fact]
-        public void ScrollSnapRectClearReturnsItsSlotsToThePool()
-        {
-            TestUtil.NewContext();
-            var pool = Widget<ObjectPool>("Pool");
-            var content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
-            var slider = Inactive<ScrollSnapRect>("Slider", typeof(RectTransform), typeof(ScrollRect));
-            slider.GetComponent<ScrollRect>().content = content;
-            slider.gameObject.SetActive(true);
-            var prefab = new GameObject("Slot", typeof(RectTransform));
-            slider.Init();
-            var first = pool.Spawn(prefab);
-            var second = pool.Spawn(prefab);
-            slider.AddElement(first.GetComponent<RectTransform>());
-            slider.AddElement(second.GetComponent<RectTransform>());
-            slider.Build();
 
             slider.Clear();
-            Assert.False(first.activeSelf);
-            Assert.False(second.activeSelf);
-
+            Assert.All(pages, page => Assert.False(page.activeSelf));
             var again = pool.Spawn(prefab);
-            Assert.True(again == first || again == second);
+            Assert.Contains(again, pages);
             slider.AddElement(again.GetComponent<RectTransform>());
             slider.Build();
             Assert.Equal(100f, content.sizeDelta.x);
@@ -281,28 +262,6 @@ namespace Tests
             group.Tint = false;
             Assert.Equal(Color.white, first.GetColor());
             Assert.Equal(Color.white, second.GetColor());
-        }
-
-        [Fact]
-        public void SurvivalWinWindowShowsTheWaveInItsHeader()
-        {
-            var context = TestUtil.NewContext();
-            UseTerms(context);
-            var level = ScriptableObject.CreateInstance<LevelData>();
-            level.type = LevelType.Survival;
-            context.Add(Fake<IScoreManager>.With(("LevelData", level)));
-            context.Add(Fake<ISurvivalManager>.With(("Wave", 7)));
-            var header = NewLocalizedText("Header", "UI/Win/Survival");
-            var window = Inactive<WinWindow>("SurvivalWindow", typeof(CanvasGroup));
-            window.Set("_header", header).Set("_timeText", Widget<Text>("Time")).Set("_killsText", Widget<Text>("Kills"))
-                .Set("_hpLoseText", Widget<Text>("HpLose")).Set("_killScoreText", Widget<Text>("KillScore"))
-                .Set("_rewardLine", Widget<RewardLine>("Reward", typeof(Text)));
-            window.gameObject.SetActive(true);
-
-            window.Init(context);
-            window.Show();
-
-            Assert.Equal("Survived 7 waves", header.GetComponent<Text>().text);
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 // What the fights need beyond the menu's content, made in code as the project's assets would be: the person prefabs
 // (root: Person, PersonAI, VariablesStorage; child: SkeletonAnimation and PersonView) with their skeletons' animations,
-// the heroes' full skill sets bound to the controls, the enemies with their AI trees, the common AI states, and an item
-// effect that lets the hero be revived. It completes the assets of GameContent in place.
+// the heroes' skills bound to the controls, the enemies with their AI trees and the common AI states. It completes the
+// heroes' persons and the common states of GameContent in place.
 using System.Collections.Generic;
 using System.Linq;
 using Spine.Unity;
@@ -11,7 +11,6 @@ using TorvaRio.DeadlyRage;
 using TorvaRio.DeadlyRage.AI;
 using TorvaRio.DeadlyRage.Combat;
 using TorvaRio.DeadlyRage.Effects;
-using TorvaRio.DeadlyRage.Items;
 using TorvaRio.DeadlyRage.Skills;
 using UnityEngine;
 using static Host.Kit;
@@ -40,12 +39,10 @@ namespace Host
             _content = content;
             _enemySkeleton = WithAnimations(Asset<SkeletonDataAsset>("EnemySkeleton"));
 
-            HeroData knight = content.Knight, huntress = content.Huntress;
-            Skill slash = Set(content.Find<Skill>("KnightSlash"), Combo(1.8f, 10));
-            Set(content.Find<Skill>("KnightBash"), ("_interruptTime", 0.5f), ("_canTurnTime", new Vector2(0, 0.1f)), ("_damageTime", 0.35f),
-                ("_range", 2f), ("_pushDistance", new Vector2(2, 3)), ("_pushDuration", 0.4f), ("_critChancePct", 20f), ("_critDamagePctMultiplier", 2f),
-                ("_additionalAnimation", "crit"), ("_animationName", "bash"));
-            Hero(knight, slash,
+            Hero(content.Knight, Set(Asset<PlayerSkill1>("KnightSlash", ("_duration", 0.6f), ("_damagePct", 100f)), Combo(1.8f, 10)),
+                Asset<PlayerSkill2>("KnightBash", ("_duration", 0.8f), ("_damagePct", 150f), ("_costFury", 25), ("_interruptTime", 0.5f),
+                    ("_canTurnTime", new Vector2(0, 0.1f)), ("_damageTime", 0.35f), ("_range", 2f), ("_pushDistance", new Vector2(2, 3)), ("_pushDuration", 0.4f),
+                    ("_critChancePct", 20f), ("_critDamagePctMultiplier", 2f), ("_additionalAnimation", "crit"), ("_animationName", "bash")),
                 Asset<PlayerSkill3>("KnightDash", ("_duration", 0.6f), ("_moveRange", 4f), ("_range", 1.5f), ("_damagePct", 80f), ("_vampirismHpPct", 2f),
                     ("_animationName", "dash"), ("_costFury", 20), ("_interruptTime", 0.4f), ("_moveTime", 0.3f)),
                 Asset<PlayerSkill4>("KnightStrike", ("_costFury", 40), ("_duration", 1f), ("_interruptTime", 0.6f), ("_timeScale", 0.5f),
@@ -55,18 +52,16 @@ namespace Host
                     ("_timeScale", 0.5f), ("_immortalEffect", Asset<ImmortalEffect>("RageImmortal")), ("_damageTime", 0.5f), ("_range", 6f),
                     ("_damagePct", 300f), ("_pushDistance", new Vector2(3, 4)), ("_pushDuration", 0.5f), ("_healHpPct", 10f)));
 
-            Skill shot = Set(content.Find<Skill>("HuntressShot"), Combo(6f, 8));
-            Set(content.Find<Skill>("HuntressDrain"), ("_interruptTime", 0.5f), ("_canTurnTime", new Vector2(0, 0.1f)), ("_animationName", "drain"),
-                ("_damageTime", 0.3f), ("_range", 5f), ("_vampirismPct", 30f), ("_dragStartTime", 0.4f), ("_dragToDistance", new Vector2(1, 1.5f)),
-                ("_dragDuration", 0.3f));
-            Hero(huntress, shot,
+            Hero(content.Huntress, Set(Asset<Player2Skill1>("HuntressShot", ("_duration", 0.5f), ("_damagePct", 90f)), Combo(6f, 8)),
+                Asset<Player2Skill2>("HuntressDrain", ("_duration", 0.9f), ("_damagePct", 120f), ("_costFury", 30), ("_interruptTime", 0.5f),
+                    ("_canTurnTime", new Vector2(0, 0.1f)), ("_animationName", "drain"), ("_damageTime", 0.3f), ("_range", 5f), ("_vampirismPct", 30f),
+                    ("_dragStartTime", 0.4f), ("_dragToDistance", new Vector2(1, 1.5f)), ("_dragDuration", 0.3f)),
                 Asset<Player2Skill5>("HuntressBloodlust", ("_duration", 0.8f), ("_vampirismStartTime", 0.3f), ("_vampirismTime", 5f),
                     ("_healPerDamage", 0.2f), ("_animationName", "buff"), ("_costFury", 20), ("_interruptTime", 0.5f), ("_vampirismAnimationName", "vampirism")),
                 Asset<Player2Skill6>("HuntressStorm", ("_costFury", 100), ("_buffDuration", 6f), ("_healHpPct", 20f), ("_impactRange", 6f), ("_damagePct", 200f),
                     ("_buff", Asset<RegenerationEffect>("StormRegeneration", ("hpPeriod", 1f), ("hpValue", 3)))));
 
-            Skill strike = Asset<PlayerSkill1>("RaiderStrike", ("_duration", 0.8f), ("_damagePct", 100f));
-            Set(strike, Combo(1.6f, 0));
+            Skill strike = Set(Asset<PlayerSkill1>("RaiderStrike", ("_duration", 0.8f), ("_damagePct", 100f)), Combo(1.6f, 0));
             Raider = Enemy("Raider", 40, 6, 2.5f, 10, strike);
             Skill smash = Asset<PlayerSkill2>("ChiefSmash", ("_duration", 1.2f), ("_interruptTime", 0.9f), ("_damageTime", 0.6f), ("_range", 2.2f),
                 ("_damagePct", 180f), ("_pushDistance", new Vector2(2, 3)), ("_pushDuration", 0.4f), ("_animationName", "bash"));
@@ -77,36 +72,11 @@ namespace Host
 
             // The states every person's AI gets besides its own (PersonAI adds them; it needs at least one).
             BehaviourTreeData common = content.Data.CommonStates;
-            if (common.RootNodes.Count == 0)
-            {
-                var idle = Node<TreeState>(common, null, ("_name", "Idle"), ("_normal", true));
-                Node<WaitAI>(common, idle, ("_time", 1f));
-            }
-
-            // The start armour carries a revival (CanRebornEffect), so the reborn offer comes up from the first fight on.
-            var reborn = Asset<CanRebornEffect>("SoulWard", ("rebornDuration", 1f), ("rebornHpPct", 50f), ("animationNames", new[] { "reborn_dead", "reborn" }));
-            List<Effect> armourEffects = content.Find<ItemData>("LeatherArmor").Effects;
-            if (!armourEffects.OfType<CanRebornEffect>().Any())
-            {
-                armourEffects.Add(reborn);
-            }
+            var idle = Node<TreeState>(common, null, ("_name", "Idle"), ("_normal", true));
+            Node<WaitAI>(common, idle, ("_time", 1f));
         }
 
-        // A tree's node with its serialized fields, under parent (a root when null).
-        public static T Node<T>(BehaviourTreeData tree, BranchNode parent, params (string, object)[] fields) where T : ActionNode
-        {
-            var node = (T)Set(tree.CreateNode(typeof(T)), fields);
-            tree.AddElement(node, parent);
-            return node;
-        }
-
-        private T Asset<T>(string name, params (string, object)[] fields) where T : ScriptableObject
-        {
-            var asset = ScriptableObject.CreateInstance<T>();
-            asset.name = name;
-            _content.Assets.Add(asset);
-            return Set(asset, fields);
-        }
+        private T Asset<T>(string name, params (string, object)[] fields) where T : ScriptableObject => _content.Asset<T>(name, fields);
 
         // A three-hit combo (PlayerSkill1 and Player2Skill1 share these fields).
         private static (string, object)[] Combo(float range, int addFury)
@@ -124,29 +94,26 @@ namespace Host
         private static SkeletonDataAsset WithAnimations(SkeletonDataAsset asset)
         {
             List<Animation> animations = asset.GetSkeletonData(false).Animations;
-            foreach (var (name, duration) in Animations.Where(a => !animations.Exists(b => b.Name == a.Name)))
+            foreach (var (name, duration) in Animations)
             {
                 animations.Add(new Animation(name, duration));
             }
             return asset;
         }
 
-        // Completes a hero's person: the skills after the first two go to side (A/D), down (S) and, the last, ult (R).
-        private void Hero(HeroData hero, Skill attack, params Skill[] more)
+        // Completes a hero's person with its skills: the first (the attack) and second on their controls, those after go to
+        // side (A/D), down (S) and, the last, ult (R).
+        private void Hero(HeroData hero, params Skill[] skills)
         {
             PersonData data = hero.Person;
-            foreach (Skill skill in more.Where(s => !data.skills.Contains(s)))
-            {
-                data.skills.Add(skill);
-            }
-            int[] controls = { 0, 1, 2, 3, 5 };
-            data.skillControls = data.skills.Select((s, i) => s == data.skills.Last() && i > 1 ? 5 : controls[i]).ToList();
+            data.skills = skills.ToList();
+            data.skillControls = skills.Select((s, i) => i > 1 && i == skills.Length - 1 ? 5 : i).ToList();
             // The HUD marks the fury skills on the fury bar, the ult on its own panel.
-            foreach (Skill skill in data.skills.Where(s => s.GetCostFury() > 0))
+            foreach (Skill skill in skills.Where(s => s.GetCostFury() > 0))
             {
-                Set(skill, ("_skillUI", new SkillUI { icon = BlankSprite, ultIcon = skill == data.skills.Last() ? BlankSprite : null }));
+                Set(skill, ("_skillUI", new SkillUI { icon = BlankSprite, ultIcon = skill == skills.Last() ? BlankSprite : null }));
             }
-            Complete(data, hero.Skeleton, attack, 1.2f);
+            Complete(data, WithAnimations(hero.Skeleton), skills[0], 1.2f);
             data.fury = 20;
         }
 
@@ -179,7 +146,7 @@ namespace Host
             data.spawnTime = 1f;
             data.frontDeathAnimations = data.backDeathAnimations = new[] { "death" };
             data.ai = FighterAI(data.name + "AI", attack, reach);
-            data.prefab = PersonPrefab(data, WithAnimations(skeleton));
+            data.prefab = PersonPrefab(data, skeleton);
             return data;
         }
 
@@ -187,8 +154,7 @@ namespace Host
         // back to the state before.
         private static BehaviourTreeData FighterAI(string name, Skill attack, float reach)
         {
-            var tree = ScriptableObject.CreateInstance<BehaviourTreeData>();
-            tree.name = name;
+            BehaviourTreeData tree = Tree(name);
             var fight = Node<TreeState>(tree, null, ("_name", "Default"), ("_normal", true));
             Node<SelectTarget>(tree, fight, ("_targetType", SelectTargetType.Enemy));
             Node<MoveTo>(tree, fight, ("_targetType", BehaviorAITargetType.Target), ("_moveType", MoveToType.AllowLess), ("_distance", FloatVar.CreateConstant(reach)));

@@ -1,18 +1,15 @@
 // The fight's scenes, built in code: "Combat" (the combat managers in their Awake order, the camera, the pool, gestures,
 // fader, and CombatUI with the HUD and every window it names) and, per level, its logic scene (points, blocks, camera
 // borders, the trigger trees, a global VariablesStorage) and graphics scene (background music, parallax layers).
-using System.Collections.Generic;
 using TorvaRio.BehaviourTree;
 using TorvaRio.DeadlyRage;
 using TorvaRio.DeadlyRage.Combat;
 using TorvaRio.DeadlyRage.Combat.Managers;
-using TorvaRio.DeadlyRage.Managers;
 using TorvaRio.DeadlyRage.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Host.Kit;
-using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -68,13 +65,6 @@ namespace Host
             OnToggle(options, "_vibration", options.OnVibrationChange);
             OnToggle(options, "_googlePlayButton", options.OnGooglePlayChange);
             Click(hint.gameObject, hint.OnBackgroundClick);
-
-            // Script execution order: the combat manager readies the targets that the controller and the HUD look up in Init.
-            var orders = (List<ScriptOrder>)Get(Object.FindObjectOfType<GameManager>(), "_scriptOrders");
-            if (!orders.Exists(o => o.scriptType == nameof(CombatManager)))
-            {
-                orders.Add(new ScriptOrder { scriptType = nameof(CombatManager), order = -50 });
-            }
         }
 
         // The HUD: hero bars, potion, ult, pause and skip buttons, dialog panel, timer, counters, pet and boss bars.

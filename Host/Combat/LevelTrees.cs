@@ -8,7 +8,7 @@ using TorvaRio.DeadlyRage;
 using TorvaRio.DeadlyRage.Combat;
 using TorvaRio.DeadlyRage.Triggers;
 using UnityEngine;
-using static Host.CombatContent;
+using static Host.Kit;
 
 namespace Host
 {
@@ -38,13 +38,6 @@ namespace Host
                 Node<Lose>(time, null);
                 yield return ("TimeLimit", time);
             }
-        }
-
-        private static BehaviourTreeData Tree(string name)
-        {
-            var tree = ScriptableObject.CreateInstance<BehaviourTreeData>();
-            tree.name = name;
-            return tree;
         }
 
         private static void Script(BehaviourTreeData tree, LevelData level, CombatContent content, GameObject hintAnchor)

@@ -8,7 +8,6 @@ using TorvaRio.BehaviourTree;
 using TorvaRio.DeadlyRage;
 using TorvaRio.DeadlyRage.Effects;
 using TorvaRio.DeadlyRage.Items;
-using TorvaRio.DeadlyRage.Skills;
 using TorvaRio.DeadlyRage.UI;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -26,7 +25,6 @@ namespace Host
         public readonly List<Object> Assets = new List<Object>();
 
         public readonly HeroData Knight, Huntress;
-        public readonly ItemData[] Items;
         public readonly LevelDataStorage Levels;
         public readonly MarketDataStorage Market;
         public readonly DataStorage Data;
@@ -37,20 +35,21 @@ namespace Host
 
         public GameContent()
         {
-            Knight = Hero("Knight", Person("KnightPerson", 120, 40, Asset<PlayerSkill1>("KnightSlash", ("_duration", 0.6f), ("_damagePct", 100f)),
-                Asset<PlayerSkill2>("KnightBash", ("_duration", 0.8f), ("_damagePct", 150f), ("_costFury", 25))), "Sword", "Plate");
-            Huntress = Hero("Huntress", Person("HuntressPerson", 90, 20, Asset<Player2Skill1>("HuntressShot", ("_duration", 0.5f), ("_damagePct", 90f)),
-                Asset<Player2Skill2>("HuntressDrain", ("_duration", 0.9f), ("_damagePct", 120f), ("_costFury", 30))), "Bow");
+            Knight = Hero("Knight", Person("KnightPerson", 120, 40), "Sword", "Plate");
+            Huntress = Hero("Huntress", Person("HuntressPerson", 90, 20), "Bow");
 
             Effect regeneration = Asset<RegenerationEffect>("AmuletRegeneration", ("hpPeriod", 2f), ("hpValue", 2));
             Effect vampirism = Asset<VampirismEffect>("RingVampirism");
-            Items = new ItemData[]
+            // The start armour carries a revival (CanRebornEffect), so the reborn offer comes up from the first fight on.
+            Effect reborn = Asset<CanRebornEffect>("SoulWard", ("rebornDuration", 1f), ("rebornHpPct", 50f), ("animationNames", new[] { "reborn_dead", "reborn" }));
+            var items = new ItemData[]
             {
                 Item<Weapon>("Sword", ItemQualityType.A, Knight, 100, 3, "Sword", ("_damage", 10), ("_upgradeDamageStep", 2)),
                 Item<Weapon>("GreatSword", ItemQualityType.B, Knight, 300, 3, null, ("_damage", 18), ("_upgradeDamageStep", 3), ("_availableInStore", false)),
                 Item<Weapon>("Bow", ItemQualityType.A, Huntress, 120, 3, "Bow", ("_damage", 8), ("_upgradeDamageStep", 2)),
                 Item<Weapon>("LongBow", ItemQualityType.B, Huntress, 320, 3, null, ("_damage", 15), ("_upgradeDamageStep", 3), ("_availableInStore", false)),
-                Item<Armor>("LeatherArmor", ItemQualityType.A, null, 80, 2, null, ("_hp", 20), ("_upgradeHpStep", 5), ("_armor", 5), ("_upgradeArmorStep", 2)),
+                Item<Armor>("LeatherArmor", ItemQualityType.A, null, 80, 2, null, ("_hp", 20), ("_upgradeHpStep", 5), ("_armor", 5), ("_upgradeArmorStep", 2),
+                    ("_effects", new List<Effect> { reborn })),
                 Item<Armor>("PlateArmor", ItemQualityType.C, Knight, 500, 2, "Plate", ("_hp", 50), ("_upgradeHpStep", 10), ("_armor", 20), ("_upgradeArmorStep", 5), ("_availableInStore", false)),
                 Item<Accessories>("Amulet", ItemQualityType.A, null, 150, 0, null, ("_effects", new List<Effect> { regeneration })),
                 Item<Accessories>("Ring", ItemQualityType.B, null, 250, 0, null, ("_effects", new List<Effect> { vampirism }), ("_availableInStore", false)),
@@ -62,7 +61,7 @@ namespace Host
             Market = MarketContent();
 
             GameProduct[] daily = { Product("DailyGold", new CurrencyData { gold = 100 }), Product("DailySkulls", new CurrencyData { skull = 10 }) };
-            Data = Asset<DataStorage>("DataStorage", ("_heroes", new[] { Knight, Huntress }), ("_items", Items), ("_dailyRewards", daily),
+            Data = Asset<DataStorage>("DataStorage", ("_heroes", new[] { Knight, Huntress }), ("_items", items), ("_dailyRewards", daily),
                 ("_helpTexts", new[] { "Help/Tip1", "Help/Tip2" }), ("_rebornCost", 1), ("_commonStates", Asset<BehaviourTreeData>("CommonStates")),
                 ("_notHeroPlayerSkeleton", Asset<SkeletonDataAsset>("NpcSkeleton")), ("_qualityIcons", Sprites("Quality", 3)), ("_emptySlotIcons", Sprites("EmptySlot", 4)));
 
@@ -94,7 +93,7 @@ namespace Host
 
         public T Find<T>(string name) where T : Object => (T)Assets.FirstOrDefault(a => a is T && a.name == name);
 
-        private T Asset<T>(string name, params (string, object)[] fields) where T : ScriptableObject
+        internal T Asset<T>(string name, params (string, object)[] fields) where T : ScriptableObject
         {
             var asset = ScriptableObject.CreateInstance<T>();
             asset.name = name;
@@ -104,7 +103,7 @@ namespace Host
 
         private static Sprite[] Sprites(string name, int count) => Enumerable.Range(0, count).Select(i => Sprite.Create(name + i, new Rect(0, 0, 64, 64))).ToArray();
 
-        private PersonData Person(string name, int hp, int armor, params Skill[] skills)
+        private PersonData Person(string name, int hp, int armor)
         {
             var person = Asset<PersonData>(name);
             person.hp = person.hpMax = hp;
@@ -115,8 +114,6 @@ namespace Host
             person.moveSpeed = 5;
             person.width = 1;
             person.height = 2;
-            person.skills = skills.ToList();
-            person.skillControls = Enumerable.Range(0, skills.Length).ToList();
             person.effects = new List<Effect>();
             person.spawnSpeed = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
             person.animationNames = new StringStringEntry[0];

@@ -75,10 +75,8 @@ namespace Host
         // Shows a hint at "Load game" until it is pressed, once: HelpProgress goes from 0 to 1.
         private static BehaviourTreeData Tutorial()
         {
-            var tree = ScriptableObject.CreateInstance<BehaviourTreeData>();
-            tree.name = "MenuTutorial";
-            var root = (Sequence)tree.CreateNode(typeof(Sequence));
-            tree.AddElement(root, null);
+            BehaviourTreeData tree = Tree("MenuTutorial");
+            var root = Node<Sequence>(tree, null);
             Node<IsIntegerVariableCompare>(tree, root, ("first", IntegerVar.CreateVariable("HelpProgress")), ("compareType", CompareType.Less),
                 ("second", IntegerVar.CreateConstant(1)));
             Node<SetMsgButtonPress>(tree, root, ("_target", GameObjectVar.CreateVariable("LoadGameButton")), ("_targetType", SetMsgPressTargetType.Button),
@@ -87,11 +85,6 @@ namespace Host
                 ("_direction", HintDirection.LeftBottom), ("_closeMsg", "HelpLoadGame"));
             Node<SetIntegerVariable>(tree, root, ("variable", IntegerVar.CreateVariable("HelpProgress")), ("value", IntegerVar.CreateConstant(1)));
             return tree;
-        }
-
-        private static void Node<T>(BehaviourTreeData tree, BranchNode parent, params (string, object)[] fields) where T : ActionNode
-        {
-            tree.AddElement(Set(tree.CreateNode(typeof(T)), fields), parent);
         }
 
         private static MapWindow Map(Transform root)

@@ -1,10 +1,11 @@
 // The scenes a Unity project would hold, built in code: the persistent first scene with the managers, the loading scene,
-// the location and cut-scene backgrounds the levels name, the main menu (MainMenuScene.cs) and, for now, empty combat scenes.
+// the location and cut-scene backgrounds the levels name and the main menu (MainMenuScene.cs); the fight's scenes are in Combat/.
 using System.Collections.Generic;
 using System.Linq;
 using TorvaRio;
 using TorvaRio.BehaviourTree;
 using TorvaRio.DeadlyRage;
+using TorvaRio.DeadlyRage.Combat.Managers;
 using TorvaRio.DeadlyRage.Managers;
 using TorvaRio.DeadlyRage.UI;
 using UnityEngine;
@@ -38,7 +39,8 @@ namespace Host
         }
 
         // Awake order as the code needs it: the context, the game manager (it registers the manager list), the platform
-        // (StartUpManager) and the progress before the managers that fetch them in Awake.
+        // (StartUpManager) and the progress before the managers that fetch them in Awake. Init order: the combat manager
+        // readies the targets that the controller and the HUD look up in Init.
         private static void Persistent()
         {
             Go("Context").AddComponent<Context>();
@@ -48,6 +50,7 @@ namespace Host
                 new ScriptOrder { scriptType = nameof(StartUpManager), order = 100 },
                 new ScriptOrder { scriptType = nameof(MainMenuManager), order = 1 },
                 new ScriptOrder { scriptType = nameof(MainMenuUI), order = 2 },
+                new ScriptOrder { scriptType = nameof(CombatManager), order = -50 },
             };
             Set(Go("GameManager").AddComponent<GameManager>(), ("_dataStorage", C.Data), ("_scriptOrders", orders));
             Go("EventManager").AddComponent<EventManager>();

@@ -5,10 +5,6 @@ namespace TorvaRio.BehaviourTree
     /// </summary>
     public interface Variable
     {
-        string Name { get; set; }
-
-        VariableState State { get; set; }
-
-        object GenericValue { get; set; }
+        string Name { get; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using TorvaRio.BehaviourTree;
 using TorvaRio.DeadlyRage.Items;
 using Spine.Unity;
@@ -44,14 +45,7 @@ namespace TorvaRio.DeadlyRage
         /// </summary>
         public ItemData GetItemData(string name)
         {
-            foreach (ItemData item in _items)
-            {
-                if (item.name == name)
-                {
-                    return item;
-                }
-            }
-            return null;
+            return Array.Find(_items, item => item.name == name);
         }
 
         public Sprite GetQualityIcon(ItemQualityType type)

@@ -26,26 +26,12 @@ namespace TorvaRio.DeadlyRage
 
         public Item GetItem(ItemType type)
         {
-            foreach (Item item in _items)
-            {
-                if (item.Data.Type == type)
-                {
-                    return item;
-                }
-            }
-            return null;
+            return _items.Find(item => item.Data.Type == type);
         }
 
         public bool IsItemUsed(ItemData data)
         {
-            foreach (Item item in _items)
-            {
-                if (item.Data == data)
-                {
-                    return true;
-                }
-            }
-            return false;
+            return _items.Exists(item => item.Data == data);
         }
 
         /// <summary>
@@ -92,15 +78,7 @@ namespace TorvaRio.DeadlyRage
         /// </summary>
         public static Hero Load(HeroProgressSave save, DataStorage dataStorage, Func<ItemData, Item> getOwnedItem)
         {
-            HeroData heroData = null;
-            foreach (HeroData data in dataStorage.Heroes)
-            {
-                if (data.name == save.name)
-                {
-                    heroData = data;
-                    break;
-                }
-            }
+            HeroData heroData = Array.Find(dataStorage.Heroes, data => data.name == save.name);
             if (heroData == null) throw new ArgumentException("Not loaded.");
 
             var hero = new Hero(heroData);

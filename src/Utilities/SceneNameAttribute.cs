@@ -10,9 +10,6 @@ namespace TorvaRio.Utilities
     {
         public SceneNameAttribute(bool allowEmpty)
         {
-            AllowEmpty = allowEmpty;
         }
-
-        public bool AllowEmpty { get; }
     }
 }

@@ -7,9 +7,6 @@ namespace I2.Loc
     {
         public TermsPopupAttribute(string filter = null)
         {
-            Filter = filter;
         }
-
-        public string Filter { get; }
     }
 }

@@ -1,13 +1,11 @@
 // Stand-in for Spine's Spine.AnimationState: plays and queues animations per track by time alone (no mixing, no pose);
-// an entry completes after its animation's Duration and then the next queued entry starts.
+// a queued entry starts once the entry before it has played for its Delay.
 using System;
 
 namespace Spine
 {
     public class AnimationState
     {
-        public delegate void TrackEntryDelegate(TrackEntry trackEntry);
-
         private static readonly Animation EmptyAnimation = new Animation("<empty>", 0f);
 
         private readonly SkeletonData _data;
@@ -16,8 +14,6 @@ namespace Spine
         {
             _data = data;
         }
-
-        public event TrackEntryDelegate Complete;
 
         public ExposedList<TrackEntry> Tracks { get; } = new ExposedList<TrackEntry>();
 
@@ -56,14 +52,14 @@ namespace Spine
                 {
                     continue;
                 }
-                Advance(entry, delta * entry.TimeScale);
+                entry.TrackTime += delta;
                 while (entry.Next != null && entry.TrackTime >= entry.Next.Delay)
                 {
                     var next = entry.Next;
                     var rest = entry.TrackTime - next.Delay;
                     Tracks.Items[i] = next;
                     entry = next;
-                    Advance(entry, rest);
+                    entry.TrackTime += rest;
                 }
                 if (entry.Next == null && entry.TrackTime >= entry.TrackEnd)
                 {
@@ -113,22 +109,6 @@ namespace Spine
             entry.Delay = Math.Max(0f, delay);
             last.Next = entry;
             return entry;
-        }
-
-        private void Advance(TrackEntry entry, float delta)
-        {
-            var before = entry.TrackTime;
-            entry.TrackTime += delta;
-            var duration = entry.Animation.Duration;
-            var completed = entry.Loop && duration > 0f
-                ? (int)(entry.TrackTime / duration) > (int)(before / duration)
-                : !entry._completed && entry.TrackTime >= duration;
-            if (completed)
-            {
-                entry._completed = true;
-                entry.OnComplete();
-                Complete?.Invoke(entry);
-            }
         }
     }
 }

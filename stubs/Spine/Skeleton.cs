@@ -1,5 +1,4 @@
 // Stand-in for Spine's Spine.Skeleton: bones, slots and the current skin of one skeleton instance; it poses and draws nothing.
-using System;
 using System.Collections.Generic;
 
 namespace Spine
@@ -35,11 +34,6 @@ namespace Spine
         public Slot FindSlot(string slotName)
         {
             return Slots.Find(s => s.Name == slotName);
-        }
-
-        public void SetSkin(string skinName)
-        {
-            SetSkin(Data.FindSkin(skinName) ?? throw new ArgumentException("Skin not found: " + skinName, nameof(skinName)));
         }
 
         // The new skin's attachments replace those of the slots it covers.

@@ -3,8 +3,6 @@ namespace Spine
 {
     public class TrackEntry
     {
-        internal bool _completed;
-
         internal TrackEntry(int trackIndex, Animation animation, bool loop)
         {
             TrackIndex = trackIndex;
@@ -12,22 +10,14 @@ namespace Spine
             Loop = loop;
         }
 
-        public event AnimationState.TrackEntryDelegate Complete;
-
         public int TrackIndex { get; }
         public Animation Animation { get; }
         public bool Loop { get; set; }
-        public float TimeScale { get; set; } = 1f;
         public float TrackTime { get; set; }
         // The track is cleared once TrackTime reaches TrackEnd and nothing is queued after it.
         public float TrackEnd { get; set; } = float.MaxValue;
         // A queued entry starts once the entry before it has played this long.
         public float Delay { get; set; }
         public TrackEntry Next { get; internal set; }
-
-        internal void OnComplete()
-        {
-            Complete?.Invoke(this);
-        }
     }
 }

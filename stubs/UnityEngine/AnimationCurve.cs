@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.AnimationCurve: keys joined by cubic Hermite segments; held flat outside the keys.
+// Stand-in for Unity's UnityEngine.AnimationCurve: keys joined by cubic Hermite segments with flat tangents; held flat outside the keys.
 using System;
 
 namespace UnityEngine
@@ -23,19 +23,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => _keys.Length;
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
         public float Evaluate(float time)
         {
             if (_keys.Length == 0)
@@ -58,16 +45,8 @@ namespace UnityEngine
             }
             Keyframe a = _keys[i - 1];
             Keyframe b = _keys[i];
-            float dt = b.time - a.time;
-            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent))
-            {
-                return a.value;
-            }
-            float s = (time - a.time) / dt;
-            float s2 = s * s;
-            float s3 = s2 * s;
-            return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent
-                + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * dt * b.inTangent;
+            float s = (time - a.time) / (b.time - a.time);
+            return a.value + (b.value - a.value) * s * s * (3f - 2f * s);
         }
     }
 }

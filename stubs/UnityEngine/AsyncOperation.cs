@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.AsyncOperation: a scene load/unload finished by a later frame.
-using System;
-
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
@@ -11,13 +9,10 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        public event Action<AsyncOperation> completed;
-
         internal void Finish()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component: a part of a GameObject, forwarding lookups to it.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -10,12 +8,6 @@ namespace UnityEngine
         public GameObject gameObject => _gameObject;
 
         public Transform transform => _gameObject?.transform;
-
-        public string tag
-        {
-            get => _gameObject.tag;
-            set => _gameObject.tag = value;
-        }
 
         internal override string NameCore
         {
@@ -35,11 +27,7 @@ namespace UnityEngine
 
         internal void AttachTo(GameObject owner) => _gameObject = owner;
 
-        public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
-
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
 
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 

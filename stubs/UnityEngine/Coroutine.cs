@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Routine;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal object Waiting;
         internal float ResumeAt;
@@ -17,7 +16,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Routine = routine;
             Stack.Push(routine);
         }
     }

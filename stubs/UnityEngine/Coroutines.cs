@@ -18,12 +18,12 @@ namespace UnityEngine
             return coroutine;
         }
 
-        // Stops one coroutine, the one running the routine, or (both null) all of the owner's.
-        internal static void Stop(MonoBehaviour owner, Coroutine coroutine, IEnumerator routine)
+        // Stops all of the owner's coroutines.
+        internal static void Stop(MonoBehaviour owner)
         {
             foreach (Coroutine c in s_running)
             {
-                if (ReferenceEquals(c.Owner, owner) && (coroutine == null && routine == null || c == coroutine || ReferenceEquals(c.Routine, routine)))
+                if (ReferenceEquals(c.Owner, owner))
                 {
                     c.Done = true;
                 }
@@ -74,8 +74,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.time >= c.ResumeAt - Epsilon;
-                case WaitForSecondsRealtime _:
-                    return Time.unscaledTime >= c.ResumeAt - Epsilon;
                 case AsyncOperation operation:
                     return operation.isDone;
                 case Coroutine other:
@@ -119,10 +117,6 @@ namespace UnityEngine
                 if (yielded is WaitForSeconds seconds)
                 {
                     c.ResumeAt = Time.time + seconds.Seconds;
-                }
-                else if (yielded is WaitForSecondsRealtime realtime)
-                {
-                    c.ResumeAt = Time.unscaledTime + realtime.waitTime;
                 }
                 return;
             }

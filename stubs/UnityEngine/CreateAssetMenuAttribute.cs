@@ -9,7 +9,5 @@ namespace UnityEngine
         public string menuName { get; set; }
 
         public string fileName { get; set; }
-
-        public int order { get; set; }
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
         public static void Reset()
         {
             Resetting?.Invoke();
-            s_pendingDestroy.Clear();
             SceneManager.Reset();
             foreach (GameObject go in s_objects)
             {
@@ -62,35 +61,13 @@ namespace UnityEngine
                 MonoBehaviour mb = s_behaviours[i];
                 if (mb.OnEnableCalled && !mb._destroyed)
                 {
-                    SendPause(mb);
+                    Send(mb, "OnApplicationPause", true);
                 }
             }
             SendToRunning("OnApplicationQuit");
         }
 
-        private static void SendPause(MonoBehaviour mb)
-        {
-            for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (m != null)
-                {
-                    m.Invoke(mb, new object[] { true });
-                    return;
-                }
-            }
-        }
-
         public static GameObject CreatePrefab(string name) => new GameObject(name, (SceneData)null, typeof(Transform));
-
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Ceiling(seconds / FrameSeconds - 1e-4);
-            for (int i = 0; i < frames; i++)
-            {
-                Step();
-            }
-        }
 
         public static void Step()
         {
@@ -167,14 +144,15 @@ namespace UnityEngine
         }
 
         // Calls a message method (any access level, most derived first); exceptions are logged as Unity does.
-        internal static object Send(Object target, string message)
+        internal static object Send(Object target, string message, params object[] args)
         {
             Type type = target.GetType();
             if (!s_methods.TryGetValue((type, message), out MethodInfo method))
             {
+                Type[] parameters = Array.ConvertAll(args, arg => arg.GetType());
                 for (Type t = type; method == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
-                    method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                    method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
                 }
                 s_methods[(type, message)] = method;
             }
@@ -184,7 +162,7 @@ namespace UnityEngine
             }
             try
             {
-                return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
+                return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
             catch (Exception e)
             {
@@ -275,7 +253,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in s_objects.ToArray())
             {
-                if (scene != null && go.OwnScene == scene && go.transform.parent == null)
+                if (go.OwnScene == scene && go.transform.parent == null)
                 {
                     DestroyNow(go);
                 }
@@ -357,7 +335,7 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb)
             {
-                mb.StopAllCoroutines();
+                Coroutines.Stop(mb);
                 if (mb.Awoken && !mb._destroyed)
                 {
                     Send(mb, "OnDestroy");

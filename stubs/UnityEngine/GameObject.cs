@@ -12,10 +12,6 @@ namespace UnityEngine
         private Transform _transform;
         private bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, SceneManager.SceneForNewObjects, typeof(Transform))
         {
         }
@@ -51,10 +47,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public int layer { get; set; }
-
-        public Scene scene => new Scene(Root.OwnScene);
-
         internal GameObject Root => _transform.root.gameObject;
 
         // Messages run only for objects of a loaded, fully built scene (not for prefabs).
@@ -75,15 +67,13 @@ namespace UnityEngine
                     {
                         if (c is MonoBehaviour mb)
                         {
-                            mb.StopAllCoroutines();
+                            Coroutines.Stop(mb);
                         }
                     }
                 }
             }
             Engine.RefreshTree(this);
         }
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -210,21 +200,14 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag)
         {
-            GameObject[] found = FindGameObjectsWithTag(tag);
-            return found.Length > 0 ? found[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var found = new List<GameObject>();
             foreach (GameObject go in Engine.LiveObjects())
             {
                 if (go.tag == tag && go.activeInHierarchy)
                 {
-                    found.Add(go);
+                    return go;
                 }
             }
-            return found.ToArray();
+            return null;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input: keys, mouse and touches fed by the host/tests; Down/Up hold for the frame of the change.
+// Stand-in for Unity's UnityEngine.Input: keys, mouse and touches fed by the host/tests; Down holds for the frame of the change.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -47,19 +47,13 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => s_keysThisFrame.Contains(key) && !s_keysLastFrame.Contains(key);
 
-        public static bool GetKeyUp(KeyCode key) => !s_keysThisFrame.Contains(key) && s_keysLastFrame.Contains(key);
-
         public static bool GetMouseButton(int button) => s_buttonsThisFrame.Contains(button);
 
         public static bool GetMouseButtonDown(int button) => s_buttonsThisFrame.Contains(button) && !s_buttonsLastFrame.Contains(button);
 
-        public static bool GetMouseButtonUp(int button) => !s_buttonsThisFrame.Contains(button) && s_buttonsLastFrame.Contains(button);
-
         public static int touchCount => s_touches.Length;
 
         public static Touch GetTouch(int index) => s_touches[index];
-
-        public static Touch[] touches => (Touch[])s_touches.Clone();
 
         // Called by Engine.Step before the frame's scripts run: takes this frame's snapshot.
         internal static void BeginFrame()

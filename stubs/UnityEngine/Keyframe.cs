@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Keyframe: one key of an AnimationCurve (time, value, tangents).
+// Stand-in for Unity's UnityEngine.Keyframe: one key of an AnimationCurve (time, value; flat tangents).
 using System;
 
 namespace UnityEngine
@@ -6,24 +6,14 @@ namespace UnityEngine
     [Serializable]
     public struct Keyframe
     {
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
+        public Keyframe(float time, float value)
         {
             this.time = time;
             this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
         }
 
         public float time { get; set; }
 
         public float value { get; set; }
-
-        public float inTangent { get; set; }
-
-        public float outTangent { get; set; }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         public static float Abs(float f) => Math.Abs(f);
 
-        public static int Abs(int value) => Math.Abs(value);
-
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
         public static float Max(float a, float b) => a > b ? a : b;

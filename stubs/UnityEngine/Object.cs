@@ -47,44 +47,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Engine.DestroyLater(obj);
 
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-
-        public static void DontDestroyOnLoad(Object target) => SceneManagement.SceneManager.MoveToDontDestroyOnLoad(target);
-
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-
-        public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Clone(original, parent, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
 
         public static T FindObjectOfType<T>() where T : Object
         {

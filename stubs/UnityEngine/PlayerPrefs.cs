@@ -11,8 +11,6 @@ namespace UnityEngine
 
         private sealed class Store
         {
-            public Dictionary<string, int> Ints = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats = new Dictionary<string, float>();
             public Dictionary<string, string> Strings = new Dictionary<string, string>();
         }
 
@@ -30,45 +28,11 @@ namespace UnityEngine
             }
         }
 
-        public static int GetInt(string key, int defaultValue = 0) => Data.Ints.TryGetValue(key, out int v) ? v : defaultValue;
-
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.Floats.TryGetValue(key, out float v) ? v : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") => Data.Strings.TryGetValue(key, out string v) ? v : defaultValue;
-
-        public static void SetInt(string key, int value)
-        {
-            DeleteKey(key);
-            Data.Ints[key] = value;
-            Save();
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            Data.Floats[key] = value;
-            Save();
-        }
 
         public static void SetString(string key, string value)
         {
-            DeleteKey(key);
             Data.Strings[key] = value;
-            Save();
-        }
-
-        public static bool HasKey(string key) => Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            Data.Ints.Remove(key);
-            Data.Floats.Remove(key);
-            Data.Strings.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            s_store = new Store();
             Save();
         }
 

@@ -1,11 +1,9 @@
-// Stand-in for Unity's UnityEngine.Random: a seedable generator.
+// Stand-in for Unity's UnityEngine.Random: numbers from a System.Random.
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random s_random = new System.Random();
-
-        public static void InitState(int seed) => s_random = new System.Random(seed);
+        private static readonly System.Random s_random = new System.Random();
 
         // In [0, 1], both ends included.
         public static float value => (float)(s_random.Next(0, 16777217) / 16777216.0);

@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public float height { get; set; }
 
-        public Vector2 size => new Vector2(width, height);
-
         public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
     }
 }

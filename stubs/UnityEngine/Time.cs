@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
 
-        public static float realtimeSinceStartup => unscaledTime;
-
         public static int frameCount { get; internal set; }
 
         internal static void Reset()

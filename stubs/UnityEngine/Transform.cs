@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Transform: hierarchy (parent, ordered children) and local/world position, rotation, scale.
+// Stand-in for Unity's UnityEngine.Transform: hierarchy (parent, ordered children) and local/world position and scale; nothing rotates.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -9,19 +9,12 @@ namespace UnityEngine
         private Transform _parent;
         private readonly List<Transform> _children = new List<Transform>();
         private Vector3 _localPosition;
-        private Quaternion _localRotation = Quaternion.identity;
         private Vector3 _localScale = Vector3.one;
 
         public Vector3 localPosition
         {
             get => _localPosition;
             set => _localPosition = value;
-        }
-
-        public Quaternion localRotation
-        {
-            get => _localRotation;
-            set => _localRotation = value;
         }
 
         public Vector3 localScale
@@ -34,12 +27,6 @@ namespace UnityEngine
         {
             get => _parent == null ? _localPosition : _parent.TransformPoint(_localPosition);
             set => _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
-        }
-
-        public Quaternion rotation
-        {
-            get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
-            set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
 
         internal Vector3 LossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.LossyScale, _localScale);
@@ -56,14 +43,14 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 point)
         {
-            Vector3 inParent = _localPosition + _localRotation * Vector3.Scale(_localScale, point);
+            Vector3 inParent = _localPosition + Vector3.Scale(_localScale, point);
             return _parent == null ? inParent : _parent.TransformPoint(inParent);
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 inParent = _parent == null ? point : _parent.InverseTransformPoint(point);
-            Vector3 p = Quaternion.Inverse(_localRotation) * (inParent - _localPosition);
+            Vector3 p = inParent - _localPosition;
             return new Vector3(Divide(p.x, _localScale.x), Divide(p.y, _localScale.y), Divide(p.z, _localScale.z));
         }
 
@@ -78,7 +65,6 @@ namespace UnityEngine
                 return;
             }
             Vector3 worldPosition = position;
-            Quaternion worldRotation = rotation;
             Vector3 worldScale = LossyScale;
             SceneManagement.SceneData sceneBefore = gameObject.Root.OwnScene;
             _parent?._children.Remove(this);
@@ -91,7 +77,6 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = worldPosition;
-                rotation = worldRotation;
                 Vector3 parentScale = _parent == null ? Vector3.one : _parent.LossyScale;
                 _localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
             }
@@ -135,10 +120,6 @@ namespace UnityEngine
             _parent._children.Insert(System.Math.Clamp(index, 0, _parent._children.Count), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
         internal IEnumerable<Transform> SelfAndDescendants()
@@ -156,7 +137,6 @@ namespace UnityEngine
         internal void CopyFrom(Transform other)
         {
             _localPosition = other._localPosition;
-            _localRotation = other._localRotation;
             _localScale = other._localScale;
         }
 

@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public static Vector2 zero => new Vector2(0f, 0f);
 
-        public static Vector2 one => new Vector2(1f, 1f);
-
         public static Vector2 right => new Vector2(1f, 0f);
 
         public static Vector2 left => new Vector2(-1f, 0f);
@@ -33,11 +31,7 @@ namespace UnityEngine
 
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
 
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 

@@ -265,23 +265,16 @@ namespace TorvaRio.DeadlyRage.Managers
 				}
 			}
 			QualityTypeFloatPair[] weights = CurrentTraderLevel.qualityTypeWeights;
-			float total = 0f;
-			foreach (QualityTypeFloatPair pair in weights)
+			float[] chances = new float[weights.Length];
+			for (int i = 0; i < weights.Length; i++)
 			{
-				if (pair.value > 0f && _candidates.Exists(item => item.QualityType == pair.key)) total += pair.value;
+				ItemQualityType quality = weights[i].key;
+				if (_candidates.Exists(item => item.QualityType == quality)) chances[i] = weights[i].value;
 			}
-			float roll = UnityEngine.Random.value * total;
-			foreach (QualityTypeFloatPair pair in weights)
-			{
-				if (pair.value <= 0f || !_candidates.Exists(item => item.QualityType == pair.key)) continue;
-				roll -= pair.value;
-				if (roll <= 0f)
-				{
-					List<ItemData> ofQuality = _candidates.FindAll(item => item.QualityType == pair.key);
-					return ofQuality[UnityEngine.Random.Range(0, ofQuality.Count)];
-				}
-			}
-			return null;
+			int index = RandomUtils.GetRandomIndexFor(chances);
+			if (index == -1) return null;
+			List<ItemData> ofQuality = _candidates.FindAll(item => item.QualityType == weights[index].key);
+			return ofQuality[UnityEngine.Random.Range(0, ofQuality.Count)];
 		}
 
 		private bool IsInTraderSlots(ItemData itemData)

@@ -168,20 +168,12 @@ namespace TorvaRio.DeadlyRage.Managers
 
 		public Level GetLevelOrNull(LevelData levelData)
 		{
-			foreach (Level level in _levels)
-			{
-				if (level.Data == levelData) return level;
-			}
-			return null;
+			return _levels.Find(level => level.Data == levelData);
 		}
 
 		public Hero GetHeroProgress(HeroData heroData)
 		{
-			foreach (Hero hero in _heroes)
-			{
-				if (hero.HeroData == heroData) return hero;
-			}
-			return null;
+			return _heroes.Find(hero => hero.HeroData == heroData);
 		}
 
 		public void AddHero(Hero hero)
@@ -191,11 +183,7 @@ namespace TorvaRio.DeadlyRage.Managers
 
 		public Item GetItem(ItemData itemData)
 		{
-			foreach (Item item in _items)
-			{
-				if (item.Data == itemData) return item;
-			}
-			return null;
+			return _items.Find(item => item.Data == itemData);
 		}
 
 		public void AddItem(Item item)

@@ -1,4 +1,5 @@
 using TorvaRio.DeadlyRage.Combat;
+using TorvaRio.DeadlyRage.Combat.Managers;
 using TorvaRio.DeadlyRage.Effects;
 using UnityEngine;
 
@@ -82,12 +83,9 @@ namespace TorvaRio.DeadlyRage.Skills
             return targetsManager.GetEnemyInDirection(person.Position.x, person.Direction, 0, person.GroupId);
         }
 
-        /// <summary>
-        /// Measured as the targets manager measures its range, along the person's facing.
-        /// </summary>
         private static float GetDistance(IPerson person, IPerson enemy)
         {
-            return enemy.GetDistance(person.Position.x, true, true) * person.Direction.GetInt();
+            return TargetsManager.GetDistance(person.Position.x, person.Direction, enemy, true);
         }
     }
 }

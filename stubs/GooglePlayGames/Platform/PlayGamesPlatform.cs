@@ -1,5 +1,5 @@
 // Stand-in for Google Play Games' GooglePlayGames.PlayGamesPlatform: no Play Games service; the local player (named after
-// the machine's user) signs in unless Online is false, and leaderboards keep each board's best reported score in memory.
+// the machine's user) always signs in, and leaderboards keep each board's best reported score in memory.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -30,9 +30,6 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance => _instance ??= new PlayGamesPlatform();
 
-        // Stand-in setting: false makes sign-in fail as when there is no connection.
-        public static bool Online { get; set; } = true;
-
         // The configuration asks for nothing the stand-in does differently.
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
@@ -46,9 +43,9 @@ namespace GooglePlayGames
 
         public void Authenticate(Action<bool, string> callback)
         {
-            _authenticated = Online;
-            Debug.Log(_authenticated ? "[PlayGames] Signed in " + _playerId : "[PlayGames] Sign-in failed: offline");
-            callback?.Invoke(_authenticated, _authenticated ? null : "offline");
+            _authenticated = true;
+            Debug.Log("[PlayGames] Signed in " + _playerId);
+            callback?.Invoke(true, null);
         }
 
         // A code only the signed-in player gets; the same player always gets the same one.

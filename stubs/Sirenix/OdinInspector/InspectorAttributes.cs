@@ -1,4 +1,4 @@
-// Stand-in for Odin Inspector's Sirenix.OdinInspector attributes: plain markers that only the inspector reads; they keep their arguments.
+// Stand-in for Odin Inspector's Sirenix.OdinInspector attributes: plain markers that only the inspector reads; nothing here reads their arguments.
 using System;
 
 namespace Sirenix.OdinInspector
@@ -76,33 +76,24 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All)]
     public class TitleAttribute : Attribute
     {
-        public readonly string Title;
-
         public TitleAttribute(string title)
         {
-            Title = title;
         }
     }
 
     [AttributeUsage(AttributeTargets.All)]
     public class TabGroupAttribute : Attribute
     {
-        public readonly string TabName;
-
         public TabGroupAttribute(string tab)
         {
-            TabName = tab;
         }
     }
 
     [AttributeUsage(AttributeTargets.All)]
     public class MinValueAttribute : Attribute
     {
-        public readonly double MinValue;
-
         public MinValueAttribute(double minValue)
         {
-            MinValue = minValue;
         }
     }
 
@@ -121,57 +112,34 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All)]
     public class InlineEditorAttribute : Attribute
     {
-        public readonly InlineEditorObjectFieldModes ObjectFieldMode;
-
         public InlineEditorAttribute(InlineEditorObjectFieldModes objectFieldMode = InlineEditorObjectFieldModes.Boxed)
         {
-            ObjectFieldMode = objectFieldMode;
         }
 
         public bool Expanded { get; set; }
     }
 
-    // Shows the member when the named member is true, or equals Value when one is given.
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class ShowIfAttribute : Attribute
     {
-        public readonly string Condition;
-        public readonly object Value;
-        public readonly bool Animate;
-
         public ShowIfAttribute(string condition, bool animate = true)
         {
-            Condition = condition;
-            Animate = animate;
         }
 
         public ShowIfAttribute(string condition, object optionalValue, bool animate = true)
         {
-            Condition = condition;
-            Value = optionalValue;
-            Animate = animate;
         }
     }
 
-    // Hides the member when the named member is true, or equals Value when one is given.
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class HideIfAttribute : Attribute
     {
-        public readonly string Condition;
-        public readonly object Value;
-        public readonly bool Animate;
-
         public HideIfAttribute(string condition, bool animate = true)
         {
-            Condition = condition;
-            Animate = animate;
         }
 
         public HideIfAttribute(string condition, object optionalValue, bool animate = true)
         {
-            Condition = condition;
-            Value = optionalValue;
-            Animate = animate;
         }
     }
 }

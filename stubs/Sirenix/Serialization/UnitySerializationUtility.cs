@@ -14,7 +14,7 @@ namespace Sirenix.Serialization
     {
         private const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        private static readonly UnityFieldsContractResolver Resolver = new UnityFieldsContractResolver();
+        private static readonly UnityEngine.UnityFieldsContractResolver Resolver = new UnityEngine.UnityFieldsContractResolver(true);
 
         public static void SerializeUnityObject(UnityEngine.Object unityObject, ref SerializationData data, bool serializeUnityFields = false)
         {
@@ -69,7 +69,7 @@ namespace Sirenix.Serialization
                     foreach (var member in type.GetMembers(Declared))
                     {
                         var odin = member.IsDefined(typeof(OdinSerializeAttribute), true);
-                        if (member is FieldInfo field && (odin || serializeUnityFields && UnityFieldsContractResolver.IsUnityField(field))
+                        if (member is FieldInfo field && (odin || serializeUnityFields && UnityEngine.UnityFieldsContractResolver.IsSerialized(field, false))
                             || member is PropertyInfo property && odin && property.CanRead && property.CanWrite)
                         {
                             _members.Add(member);

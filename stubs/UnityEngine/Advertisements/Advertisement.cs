@@ -1,5 +1,5 @@
-// Stand-in for Unity Ads' (legacy) UnityEngine.Advertisements.Advertisement: no ad service; an ad "plays" at once and
-// reports the result it is told (NextResult, Finished unless a host or test sets another), printing what it is asked.
+// Stand-in for Unity Ads' (legacy) UnityEngine.Advertisements.Advertisement: no ad service; once initialized, an ad "plays"
+// to its end at once (else it fails), printing what it is asked.
 namespace UnityEngine.Advertisements
 {
     public static class Advertisement
@@ -12,9 +12,6 @@ namespace UnityEngine.Advertisements
         {
             Engine.Resetting += () => isInitialized = false;
         }
-
-        // Stand-in setting: the result the next shown ads report.
-        public static ShowResult NextResult { get; set; } = ShowResult.Finished;
 
         public static void Initialize(string gameId, bool testMode)
         {
@@ -29,7 +26,7 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            var result = IsReady(placementId) ? NextResult : ShowResult.Failed;
+            var result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
             Debug.Log($"[Ads] Show {placementId}: {result}");
             showOptions?.resultCallback?.Invoke(result);
         }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems.EventSystem: the first enabled one is current; records the selected object. Routes no input.
+// Stand-in for Unity's UnityEngine.EventSystems.EventSystem: the first enabled one is current. Routes no input and keeps no selection.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -7,16 +7,11 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> _systems = new List<EventSystem>();
 
-        private GameObject _currentSelectedGameObject;
-
         // Destroyed ones (equal to null) are passed over.
         public static EventSystem current => _systems.Find(system => system != null);
 
-        public GameObject currentSelectedGameObject => _currentSelectedGameObject;
-
         public void SetSelectedGameObject(GameObject selected)
         {
-            _currentSelectedGameObject = selected;
         }
 
         protected override void OnEnable()

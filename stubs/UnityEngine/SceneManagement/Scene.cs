@@ -19,11 +19,7 @@ namespace UnityEngine.SceneManagement
 
         public string name => _data?.Name;
 
-        public int buildIndex => _data?.BuildIndex ?? -1;
-
         public bool isLoaded => _data != null && _data.IsLoaded;
-
-        public bool IsValid() => _data != null;
 
         public GameObject[] GetRootGameObjects()
         {

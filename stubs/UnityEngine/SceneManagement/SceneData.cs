@@ -5,7 +5,6 @@ namespace UnityEngine.SceneManagement
     {
         internal int Handle;
         internal string Name;
-        internal int BuildIndex;
         internal bool IsLoaded;
 
         // False while the scene's builder runs: its objects get Awake/OnEnable once it is done.

@@ -7,15 +7,12 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         private static readonly Dictionary<string, Action> s_builders = new Dictionary<string, Action>();
-        private static readonly List<string> s_buildOrder = new List<string>();
         private static readonly List<SceneData> s_loaded = new List<SceneData>();
         private static readonly List<(AsyncOperation Operation, string Name, LoadSceneMode Mode)> s_loading = new List<(AsyncOperation, string, LoadSceneMode)>();
         private static readonly List<(AsyncOperation Operation, SceneData Scene)> s_unloading = new List<(AsyncOperation, SceneData)>();
         private static readonly List<(string Name, LoadSceneMode Mode)> s_deferred = new List<(string, LoadSceneMode)>();
         private static SceneData s_active;
         private static SceneData s_building;
-        private static SceneData s_dontDestroyOnLoad;
-        private static readonly List<GameObject> s_pendingDontDestroy = new List<GameObject>();
         private static int s_nextHandle;
 
         static SceneManager()
@@ -30,16 +27,7 @@ namespace UnityEngine.SceneManagement
         // Scene that `new GameObject` joins: the one being built, else the active one.
         internal static SceneData SceneForNewObjects => s_building ?? s_active;
 
-        public static void RegisterBuilder(string sceneName, Action builder)
-        {
-            if (!s_builders.ContainsKey(sceneName))
-            {
-                s_buildOrder.Add(sceneName);
-            }
-            s_builders[sceneName] = builder;
-        }
-
-        public static Scene GetActiveScene() => new Scene(s_active);
+        public static void RegisterBuilder(string sceneName, Action builder) => s_builders[sceneName] = builder;
 
         public static bool SetActiveScene(Scene scene)
         {
@@ -65,8 +53,6 @@ namespace UnityEngine.SceneManagement
             return default;
         }
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-
         // Immediate when called from outside a frame (host, tests); from inside a frame it happens at the start of the next one, as in Unity.
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
@@ -81,8 +67,6 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             CheckBuilder(sceneName);
@@ -90,8 +74,6 @@ namespace UnityEngine.SceneManagement
             s_loading.Add((operation, sceneName, mode));
             return operation;
         }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
@@ -121,7 +103,7 @@ namespace UnityEngine.SceneManagement
                     Unload(old);
                 }
             }
-            SceneData data = NewScene(sceneName, s_buildOrder.IndexOf(sceneName));
+            SceneData data = NewScene(sceneName);
             SceneData outer = s_building;
             s_building = data;
             try
@@ -138,17 +120,12 @@ namespace UnityEngine.SceneManagement
             }
             data.Ready = true;
             Engine.WakeScene(data);
-            foreach (GameObject go in s_pendingDontDestroy.ToArray())
-            {
-                MoveToDontDestroyOnLoad(go);
-            }
-            s_pendingDontDestroy.Clear();
             sceneLoaded?.Invoke(new Scene(data), mode);
         }
 
-        private static SceneData NewScene(string name, int buildIndex)
+        private static SceneData NewScene(string name)
         {
-            var data = new SceneData { Handle = ++s_nextHandle, Name = name, BuildIndex = buildIndex, IsLoaded = true };
+            var data = new SceneData { Handle = ++s_nextHandle, Name = name, IsLoaded = true };
             s_loaded.Add(data);
             return data;
         }
@@ -162,26 +139,6 @@ namespace UnityEngine.SceneManagement
             {
                 s_active = s_loaded.Count > 0 ? s_loaded[0] : null;
             }
-        }
-
-        internal static void MoveToDontDestroyOnLoad(Object target)
-        {
-            GameObject go = target is Component c ? c.gameObject : target as GameObject;
-            if (go == null || go.Root.OwnScene == null)
-            {
-                return;
-            }
-            if (!go.Root.OwnScene.Ready)
-            {
-                // Called by a scene builder: the object first wakes with its scene.
-                s_pendingDontDestroy.Add(go);
-                return;
-            }
-            if (s_dontDestroyOnLoad == null)
-            {
-                s_dontDestroyOnLoad = new SceneData { Handle = ++s_nextHandle, Name = "DontDestroyOnLoad", BuildIndex = -1, IsLoaded = true, Ready = true };
-            }
-            go.Root.OwnScene = s_dontDestroyOnLoad;
         }
 
         // Start of a frame: LoadScene calls made during the last frame, then the async loads and unloads that are due.
@@ -225,8 +182,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
-            Engine.DestroySceneObjects(s_dontDestroyOnLoad);
-            s_dontDestroyOnLoad = null;
             foreach (SceneData old in s_loaded.ToArray())
             {
                 Unload(old);
@@ -234,9 +189,8 @@ namespace UnityEngine.SceneManagement
             s_loading.Clear();
             s_unloading.Clear();
             s_deferred.Clear();
-            s_pendingDontDestroy.Clear();
             s_building = null;
-            s_active = NewScene("Untitled", -1);
+            s_active = NewScene("Untitled");
             s_active.Ready = true;
         }
     }

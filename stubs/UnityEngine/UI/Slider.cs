@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Slider: keeps value clamped to minValue..maxValue and fires onValueChanged when it changes.
+// Stand-in for Unity's UnityEngine.UI.Slider: keeps value clamped to 0..maxValue and fires onValueChanged when it changes.
 using System;
 using UnityEngine.Events;
 
@@ -12,9 +12,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField]
-        private float _minValue;
-
-        [SerializeField]
         private float _maxValue = 1f;
 
         [SerializeField]
@@ -24,16 +21,6 @@ namespace UnityEngine.UI
         private SliderEvent _onValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged => _onValueChanged;
-
-        public float minValue
-        {
-            get => _minValue;
-            set
-            {
-                _minValue = value;
-                Set(_value);
-            }
-        }
 
         public float maxValue
         {
@@ -53,7 +40,7 @@ namespace UnityEngine.UI
 
         private void Set(float input)
         {
-            var clamped = Mathf.Clamp(input, _minValue, _maxValue);
+            var clamped = Mathf.Clamp(input, 0f, _maxValue);
             if (clamped == _value)
             {
                 return;

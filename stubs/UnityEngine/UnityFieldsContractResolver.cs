@@ -1,21 +1,30 @@
-// Stand-in part of Odin Serializer (Sirenix.Serialization): tells Newtonsoft.Json to store an object as Unity and Odin would:
-// its public, [SerializeField] and [OdinSerialize] instance fields, those of its base classes included; no properties.
+// Stand-in engine internals (no Unity counterpart): the fields Unity stores (public and [SerializeField] instance fields; for Odin
+// also [OdinSerialize] ones), and a Newtonsoft.Json resolver that stores an object as those fields, those of its base classes
+// included, no properties. Used by Instantiate, JsonUtility and the Odin serializer stand-in.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
+using Sirenix.Serialization;
 
-namespace Sirenix.Serialization
+namespace UnityEngine
 {
     internal sealed class UnityFieldsContractResolver : DefaultContractResolver
     {
         private const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        public static bool IsUnityField(FieldInfo field)
+        private readonly bool _odinFields;
+
+        public UnityFieldsContractResolver(bool odinFields)
         {
-            return (field.IsPublic || field.IsDefined(typeof(UnityEngine.SerializeField), true) || field.IsDefined(typeof(OdinSerializeAttribute), true))
+            _odinFields = odinFields;
+        }
+
+        public static bool IsSerialized(FieldInfo field, bool odinFields)
+        {
+            return (field.IsPublic || field.IsDefined(typeof(SerializeField), true) || odinFields && field.IsDefined(typeof(OdinSerializeAttribute), true))
                 && !field.IsNotSerialized && !field.IsInitOnly && !typeof(Delegate).IsAssignableFrom(field.FieldType);
         }
 
@@ -48,7 +57,7 @@ namespace Sirenix.Serialization
             {
                 foreach (var field in declaring.GetFields(Declared))
                 {
-                    if (!IsUnityField(field))
+                    if (!IsSerialized(field, _odinFields))
                     {
                         continue;
                     }
