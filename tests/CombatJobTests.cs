@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using TorvaRio;
 using TorvaRio.DeadlyRage;
 using TorvaRio.DeadlyRage.Combat;
 using Xunit;
@@ -112,9 +113,31 @@ namespace Tests
             Assert.Equal(3, _fight.Enemies.Length);
             _fight.KillEnemies();
             Assert.Contains("[shown] StoryWinWindow", _fight.Do("wait 3"));
+            output = _fight.Do("tap Map", "wait 2");
+            Assert.Contains("[scene] CutScene1End loaded", output);
+            Assert.Contains("The raiders flee into the forest.", _fight.Screen());
+            Assert.Contains("[shown] MapWindow", _fight.Do("tap TapToEnd", "wait 2"));
         }
 
-        // Job 5: the boss level: gate and camera to the arena, the boss, the win: gold, the level completed, the
+        // Job 4: the camera follows the hero and stops at an active border; switched off, the border lets it pass.
+        [Fact]
+        public void TheCameraFollowsTheHeroUpToAnActiveBorder()
+        {
+            _fight.FromMap("Level2").Do("wait 4");
+            CombatCamera camera = Context.Instance.Get<ICombatManager>().CombatCamera;
+            IPerson player = _fight.Person("Player");
+            _fight.KillEnemies();
+            _fight.Do("key LeftArrow 0.5");
+            Assert.Equal(player.Position.x, camera.X);
+            _fight.Do("key LeftArrow 2");
+            Assert.True(player.Position.x < -7);
+            Assert.Equal(-6, camera.X);
+            Context.Instance.Get<ITargetsManager>().GetCameraBorder("CameraLeft").SetActive(false);
+            _fight.Do("wait 0.1");
+            Assert.Equal(player.Position.x, camera.X);
+        }
+
+        // Job 5: the boss level: gate and camera to the arena, the boss, the camera back on the hero, the win: gold, the level completed, the
         // Huntress unlocked, the next level open, back to the map.
         [Fact]
         public void WinningTheBossLevelRewardsAndUnlocksTheHuntress()
@@ -124,14 +147,15 @@ namespace Tests
             _fight.KillEnemies();
             _fight.Do("wait 1");
             _fight.KillEnemies();
-            _fight.Do("wait 3");
+            _fight.Do("wait 1");
             string screen = _fight.Screen();
             Assert.Contains("camera x 20", screen);
             Assert.Contains("hud: BossPanel.Action", screen);
             Assert.Contains("BossHp: slider 200/200", screen);
             Assert.False(_fight.Person("Chief").IsDead());
-            _fight.Do("key RightArrow 3");
+            _fight.Do("key RightArrow 3", "wait 1");
             Assert.True(_fight.Person("Player").Position.x > 12);
+            Assert.Contains(FormattableString.Invariant($"camera x {_fight.Person("Player").Position.x:0.##}"), _fight.Screen());
             _fight.KillEnemies();
             Assert.Contains("[shown] StoryWinWindow", _fight.Do("wait 3"));
             Assert.True(_fight.Progress.Gold > gold);
@@ -227,6 +251,19 @@ namespace Tests
             Assert.Contains("[PlayGames] Report 30 to board_survival", output);
             Assert.Contains("[shown] SurvivalWindow", output);
             Assert.Contains("Survived 2 waves", _fight.Screen());
+        }
+
+        // Job 9: each wave's line shows its number (the survival's dialog keys) while it is spoken, outside a cut scene.
+        [Fact]
+        public void SurvivalWaveLineShowsItsWaveNumberWhileSpoken()
+        {
+            _fight.FromMap("Survival1", "tap HeartCounter", "tap BuyHeart", "tap Close");
+            Assert.Contains("Text: \"Wave 1! Here they come!\"", _fight.Screen());
+            _fight.Do("wait 2");
+            Assert.DoesNotContain("Here they come!", _fight.Screen());
+            _fight.KillEnemies();
+            _fight.Do("wait 1.5");
+            Assert.Contains("Text: \"Wave 2! Here they come!\"", _fight.Screen());
         }
     }
 }

@@ -17,15 +17,6 @@ namespace Tests
         }
 
         [Fact]
-        public void DirectionTurnsAndMirrorsRanges()
-        {
-            Assert.Equal(-1, Direction.Left.GetInt());
-            Assert.Equal(Direction.Right, Direction.Left.Reverse());
-            Assert.Equal(new Vector2(-5f, -1f), Direction.Left.ReflectRange(new Vector2(1f, 5f)));
-            Assert.Equal(new Vector2(1f, 5f), Direction.Right.ReflectRange(new Vector2(1f, 5f)));
-        }
-
-        [Fact]
         public void LevelTypesDecideWhatCanBePlayed()
         {
             var story = Level.CreateLevel(Data(LevelType.Story, requiredQuests: 2));

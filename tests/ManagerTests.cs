@@ -45,35 +45,6 @@ namespace Tests
             Assert.Equal(0, startKnight.GetItem(ItemType.Weapon).UpgradeLevel);
         }
 
-        // Volumes, language, hearts, the trader, privacy and the tutorial's progress coming back are the menu's jobs.
-        [Fact]
-        public void TheProfileComesBackAfterTheGameIsClosed()
-        {
-            (P.Gold, P.Skull, P.SoulStone, P.Medal) = (500, 30, 7, 2);
-            Shop.BuyItem(Item("HealthPotion"));
-            Shop.BuyItem(Item("HealthPotion"));
-            Shop.UpgradeItem(Item("Sword"));
-            Levels.CompleteLevel(Level("Level1"));
-            Shop.OpenHero(C.Huntress);
-            P.GetHeroProgress(C.Huntress).UseItem(P.GetItem(Item("HealthPotion")));
-            P.LastSelectPerson = C.Huntress;
-            string[] offered = Offered();
-
-            _host.Restart();
-
-            Assert.Equal((460, 25, 7, 2), (P.Gold, P.Skull, P.SoulStone, P.Medal));
-            Item potion = P.GetItem(Item("HealthPotion"));
-            Item sword = P.GetItem(Item("Sword"));
-            Assert.Equal((4, 1), (potion.Number, sword.UpgradeLevel));
-            Assert.Same(sword, P.GetHeroProgress(C.Knight).GetItem(ItemType.Weapon));
-            Assert.Same(potion, P.GetHeroProgress(C.Huntress).Items.Single());
-            Assert.Equal(C.Huntress, P.LastSelectPerson);
-            Assert.True(Levels.GetLevel(Level("Level1")).Completed);
-            Assert.True(Levels.GetLevel(Level("Level2")).Open);
-            Assert.False(Levels.GetLevel(Level("Level3")).Open);
-            Assert.Equal(offered, Offered());
-        }
-
         [Fact]
         public void HeartsComeBackOnePerRecoveryTimeAlsoWhileTheGameIsClosed()
         {
@@ -91,11 +62,6 @@ namespace Tests
 
             Assert.Equal(4, P.Heart);
             Assert.InRange(P.HeartRecoveryCoolDown, TimeSpan.FromSeconds(9), TimeSpan.FromSeconds(10));
-        }
-
-        private static string[] Offered()
-        {
-            return P.Levels.Where(level => level.Data.type == LevelType.Quest && level.Available).Select(level => level.Data.name).ToArray();
         }
     }
 

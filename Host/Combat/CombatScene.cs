@@ -152,8 +152,9 @@ namespace Host
                 Set(Go(name, blocks).AddComponent<Block>(), ("_groupId", -1)).transform.position = new Vector3(x, 1, 0);
             }
             Transform borders = Go("CameraBorders").transform;
-            Go("CameraLeft", borders).AddComponent<CameraBorder>().transform.position = new Vector3(-12, 0, 0);
-            Go("CameraRight", borders).AddComponent<CameraBorder>().transform.position = new Vector3(end, 0, 0);
+            // The camera stops short of the walls, so that the view stays inside them.
+            Go("CameraLeft", borders).AddComponent<CameraBorder>().transform.position = new Vector3(-6, 0, 0);
+            Go("CameraRight", borders).AddComponent<CameraBorder>().transform.position = new Vector3(end - 6, 0, 0);
             Set(Go("GlobalVariables").AddComponent<VariablesStorage>(), ("global", true));
             Transform triggers = Go("Triggers").transform;
             foreach (var (name, tree) in LevelTrees.For(level, content, points.Find("Start").gameObject))

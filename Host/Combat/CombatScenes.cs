@@ -39,7 +39,9 @@ namespace Host
             var hud = Object.FindObjectOfType<CombatMainPanelController>();
             string marks = hud == null ? "" : string.Join(", ", hud.GetComponentsInChildren<Animator>(true)
                 .SelectMany(a => a.Bools.Where(b => b.Value).Select(b => (a.gameObject == hud.gameObject ? "" : a.name + ".") + b.Key)));
-            text.AppendLine(Invariant($"combat: {combat.State}, time {combat.CombatTime:0.0} s, camera x {combat.CombatCamera.X:0.##}, player {combat.PlayerName}{(marks == "" ? "" : ", hud: " + marks)}"));
+            // Before the fight's start (OnInit) there is no camera yet.
+            string camera = combat.CombatCamera == null ? "" : Invariant($", camera x {combat.CombatCamera.X:0.##}");
+            text.AppendLine(Invariant($"combat: {combat.State}, time {combat.CombatTime:0.0} s{camera}, player {combat.PlayerName}{(marks == "" ? "" : ", hud: " + marks)}"));
             foreach (IPerson person in Context.Instance.GetGameObjectsOrNull<IPerson>() ?? Enumerable.Empty<IPerson>())
             {
                 string animation = person.View.GetComponent<SkeletonAnimation>().AnimationState.GetCurrent(0)?.Animation.Name ?? "none";

@@ -1,5 +1,5 @@
 // The levels' trigger trees, made with the game's trigger nodes: each level has a "Main" script (cut scene and dialog,
-// camera, waves, counter, hint, timer, and the end in a win) and a "Defeat" trigger that loses when the hero dies; the
+// the camera on the hero, waves, counter, hint, timer, and the end in a win) and a "Defeat" trigger that loses when the hero dies; the
 // first level teaches the attack (TutorialWaitSkill), the boss level opens a gate to its boss, quests run against a
 // timer, and the survival level sends waves until the hero falls (NextWave after each).
 using System.Collections.Generic;
@@ -48,6 +48,7 @@ namespace Host
             Say(tree, lines + "/Hero", false);
             Say(tree, lines + "/Enemy", true);
             Node<ActivateCutScene>(tree, null, ("_active", false));
+            FollowHero(tree, true);
             Node<ShowCounter>(tree, null, ("_value", IntegerVar.CreateVariable("Wave")));
             Wave(tree, content.Raider, 1, "SpawnRight", "SpawnLeft");
             if (level.name == "Level1")
@@ -72,6 +73,8 @@ namespace Host
                 Node<Spawn>(tree, null, ("_person", content.Chief), ("_pointId", "Boss"), ("_groupId", 1), ("_personId", "Chief"),
                     ("_personDirection", Direction.Left), ("_spawnAnimation", true));
                 Node<ShowPersonHp>(tree, null, ("_personId", "Chief"));
+                Node<Wait>(tree, null, ("_time", FloatVar.CreateConstant(2)));
+                FollowHero(tree, false);
                 Node<OnPersonDead>(tree, null, ("_personId", "Chief"));
             }
             Node<Win>(tree, null);
@@ -80,6 +83,7 @@ namespace Host
         // Waves of raiders without end, each stronger (the survival manager scales them) until the hero falls.
         private static void Survival(BehaviourTreeData tree, CombatContent content)
         {
+            FollowHero(tree, true);
             Node<ShowCounter>(tree, null, ("_value", IntegerVar.CreateVariable("WaveNumber")));
             var waves = Node<Repeat>(tree, null, ("times", IntegerVar.CreateConstant(1000)));
             Node<Dialog>(tree, waves, ("_text", "Dialog/Survival/Wave"), ("_time", 1.5f));
@@ -91,6 +95,13 @@ namespace Host
             Node<OnPersonCount>(tree, waves, ("_groupId", 1), ("_alive", true));
             Node<NextWave>(tree, waves);
             Node<Wait>(tree, waves, ("_time", FloatVar.CreateConstant(1)));
+        }
+
+        // The camera follows the hero: at once, or panning there (from the boss's arena).
+        private static void FollowHero(BehaviourTreeData tree, bool immediately)
+        {
+            Node<SetPositionCamera>(tree, null, ("_targetType", CameraTargetType.Person), ("_targetId", "Player"), ("_attach", true),
+                ("_immediately", immediately), ("_maxSpeed", immediately ? -1f : 10f));
         }
 
         private static void Say(BehaviourTreeData tree, string text, bool enemy)

@@ -38,10 +38,12 @@ namespace Host
             Knight = Hero("Knight", Person("KnightPerson", 120, 40), "Sword", "Plate");
             Huntress = Hero("Huntress", Person("HuntressPerson", 90, 20), "Bow");
 
-            Effect regeneration = Asset<RegenerationEffect>("AmuletRegeneration", ("hpPeriod", 2f), ("hpValue", 2));
-            Effect vampirism = Asset<VampirismEffect>("RingVampirism");
+            // Items' effects are passive: they last the whole fight and a revival keeps them.
+            Effect regeneration = Asset<RegenerationEffect>("AmuletRegeneration", ("hpPeriod", 2f), ("hpValue", 2), ("passive", true));
+            Effect vampirism = Asset<VampirismEffect>("RingVampirism", ("passive", true));
             // The start armour carries a revival (CanRebornEffect), so the reborn offer comes up from the first fight on.
-            Effect reborn = Asset<CanRebornEffect>("SoulWard", ("rebornDuration", 1f), ("rebornHpPct", 50f), ("animationNames", new[] { "reborn_dead", "reborn" }));
+            Effect reborn = Asset<CanRebornEffect>("SoulWard", ("rebornDuration", 1f), ("rebornHpPct", 50f), ("animationNames", new[] { "reborn_dead", "reborn" }),
+                ("passive", true));
             var items = new ItemData[]
             {
                 Item<Weapon>("Sword", ItemQualityType.A, Knight, 100, 3, "Sword", ("_damage", 10), ("_upgradeDamageStep", 2)),
@@ -161,13 +163,14 @@ namespace Host
             return level;
         }
 
-        // Story levels 1-3 (1 and 3 start a location with their cut scene), two quests opened by level 1 and the survival.
+        // Story levels 1-3 (1 and 3 start a location with their cut scene, 1 ends with one), two quests opened by level 1 and the survival.
         private LevelDataStorage LevelContent()
         {
             LevelData level1 = Level("Level1", LevelType.Story, "Village", 1, new LevelReward { gold = 100, skull = 5 }, new LevelReward { gold = 40 });
             level1.playerType = LevelPlayerType.OneHero;
             level1.hero = Knight;
             level1.cutsceneName = "CutScene1";
+            level1.endCutsceneName = "CutScene1End";
             LevelData level2 = Level("Level2", LevelType.Story, "Forest", 1, new LevelReward { gold = 200, soulStone = 2, medal = 1 }, new LevelReward { gold = 60 }, level1);
             level2.requiredCompleteQuests = 1;
             level2.boss = true;

@@ -6,10 +6,9 @@ using UnityEngine.Events;
 namespace TorvaRio.DeadlyRage
 {
     /// <summary>
-    /// Reads the touches each frame, or the left mouse button as finger 0 while nothing touches the
-    /// screen, and raises OnGesture: a short, nearly still touch is a Tap; a stroke longer than the
-    /// swipe distance is a swipe along its main axis when the finger lifts; two or more fingers
-    /// moving down together give one MultiSwipeDown. Distances are fractions of the screen height.
+    /// Reads the touches each frame and raises OnGesture: a short, nearly still touch is a Tap; a
+    /// stroke longer than the swipe distance is a swipe along its main axis when the finger lifts;
+    /// two or more fingers moving down together give one MultiSwipeDown. Distances are fractions of the screen height.
     /// Lives in a scene and registers itself with the context while it exists.
     /// </summary>
     public class GestureDetector : MonoBehaviour
@@ -30,8 +29,6 @@ namespace TorvaRio.DeadlyRage
             public bool seen;
             public bool used;
         }
-
-        private const int MouseFingerId = 0;
 
         [SerializeField] private float _swipeDistance = 0.08f;
         [SerializeField] private float _tapDistance = 0.03f;
@@ -67,22 +64,12 @@ namespace TorvaRio.DeadlyRage
                 finger.seen = false;
             }
 
-            if (Input.touchCount > 0)
+            for (int i = 0; i < Input.touchCount; i++)
             {
-                for (int i = 0; i < Input.touchCount; i++)
-                {
-                    Touch touch = Input.GetTouch(i);
-                    Finger finger = Track(touch.fingerId, touch.position);
-                    finger.up = touch.phase == TouchPhase.Ended;
-                    finger.seen = touch.phase != TouchPhase.Canceled;
-                }
-            }
-            else if (Input.GetMouseButtonDown(0) || FindFinger(MouseFingerId) != null)
-            {
-                Vector3 mouse = Input.mousePosition;
-                Finger finger = Track(MouseFingerId, new Vector2(mouse.x, mouse.y));
-                finger.up = !Input.GetMouseButton(0);
-                finger.seen = true;
+                Touch touch = Input.GetTouch(i);
+                Finger finger = Track(touch.fingerId, touch.position);
+                finger.up = touch.phase == TouchPhase.Ended;
+                finger.seen = touch.phase != TouchPhase.Canceled;
             }
 
             DetectMultiSwipeDown();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input: keys, mouse and touches fed by the host/tests; Down holds for the frame of the change.
+// Stand-in for Unity's UnityEngine.Input: keys and touches fed by the host/tests; Down holds for the frame of the change.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,12 +8,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>();
         private static HashSet<KeyCode> s_keysLastFrame = new HashSet<KeyCode>();
         private static HashSet<KeyCode> s_keysThisFrame = new HashSet<KeyCode>();
-        private static readonly HashSet<int> s_buttons = new HashSet<int>();
-        private static HashSet<int> s_buttonsLastFrame = new HashSet<int>();
-        private static HashSet<int> s_buttonsThisFrame = new HashSet<int>();
         private static Touch[] s_touches = new Touch[0];
-
-        public static Vector3 mousePosition { get; private set; }
 
         public static void SetKey(KeyCode key, bool down)
         {
@@ -27,29 +22,11 @@ namespace UnityEngine
             }
         }
 
-        public static void SetMouseButton(int button, bool down)
-        {
-            if (down)
-            {
-                s_buttons.Add(button);
-            }
-            else
-            {
-                s_buttons.Remove(button);
-            }
-        }
-
-        public static void SetMousePosition(Vector3 position) => mousePosition = position;
-
         public static void SetTouches(params Touch[] touches) => s_touches = (Touch[])touches.Clone();
 
         public static bool GetKey(KeyCode key) => s_keysThisFrame.Contains(key);
 
         public static bool GetKeyDown(KeyCode key) => s_keysThisFrame.Contains(key) && !s_keysLastFrame.Contains(key);
-
-        public static bool GetMouseButton(int button) => s_buttonsThisFrame.Contains(button);
-
-        public static bool GetMouseButtonDown(int button) => s_buttonsThisFrame.Contains(button) && !s_buttonsLastFrame.Contains(button);
 
         public static int touchCount => s_touches.Length;
 
@@ -60,8 +37,6 @@ namespace UnityEngine
         {
             s_keysLastFrame = s_keysThisFrame;
             s_keysThisFrame = new HashSet<KeyCode>(s_keys);
-            s_buttonsLastFrame = s_buttonsThisFrame;
-            s_buttonsThisFrame = new HashSet<int>(s_buttons);
         }
 
         internal static void Reset()
@@ -69,11 +44,7 @@ namespace UnityEngine
             s_keys.Clear();
             s_keysLastFrame = new HashSet<KeyCode>();
             s_keysThisFrame = new HashSet<KeyCode>();
-            s_buttons.Clear();
-            s_buttonsLastFrame = new HashSet<int>();
-            s_buttonsThisFrame = new HashSet<int>();
             s_touches = new Touch[0];
-            mousePosition = Vector3.zero;
         }
     }
 }

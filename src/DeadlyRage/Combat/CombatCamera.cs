@@ -5,7 +5,8 @@ namespace TorvaRio.DeadlyRage.Combat
 {
 	/// <summary>
 	/// Camera holding either a followed transform or a fixed target X, moving toward it each frame
-	/// at no more than MaxSpeed (a negative speed is no limit).
+	/// at no more than MaxSpeed (a negative speed is no limit), kept between the nearest active
+	/// camera borders on its left and right.
 	/// </summary>
 	public class CombatCamera : MonoBehaviour
 	{
@@ -21,6 +22,7 @@ namespace TorvaRio.DeadlyRage.Combat
 		private Transform _target;
 
 		private float _maxSpeed = 20;
+		private float _lastMove;
 
 		public float X
 		{
@@ -81,7 +83,41 @@ namespace TorvaRio.DeadlyRage.Combat
 		private void LateUpdate()
 		{
 			float step = _maxSpeed < 0 ? float.MaxValue : _maxSpeed * Time.deltaTime;
-			X = Mathf.MoveTowards(X, TargetPositionX, step);
+			float x = X;
+			X = Mathf.MoveTowards(x, BorderedX(TargetPositionX), step);
+			if(X != x)
+			{
+				_lastMove = X - x;
+			}
+		}
+
+		private float BorderedX(float targetX)
+		{
+			var borders = Context.Instance.GetGameObjectsOrNull<CameraBorder>();
+			if(borders == null)
+			{
+				return targetX;
+			}
+			float left = float.MinValue;
+			float right = float.MaxValue;
+			foreach(CameraBorder border in borders)
+			{
+				if(!border.IsActive())
+				{
+					continue;
+				}
+				// A border the camera stopped at lies on the side it came from.
+				float borderX = border.Position.x;
+				if(borderX < X || borderX == X && _lastMove < 0)
+				{
+					left = Mathf.Max(left, borderX);
+				}
+				else
+				{
+					right = Mathf.Min(right, borderX);
+				}
+			}
+			return Mathf.Clamp(targetX, left, right);
 		}
 
 		public void Follow(Transform target)

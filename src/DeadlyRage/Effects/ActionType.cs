@@ -1,13 +1,11 @@
 namespace TorvaRio.DeadlyRage
 {
     /// <summary>
-    /// The kind of action a person receives; None until the person sets it.
+    /// The kind of action a person receives, set by the person as it takes the action.
     /// </summary>
     public enum ActionType
     {
-        None,
         ApplyDamage,
-        ApplyHeal,
         AttachEffect
     }
 }

@@ -4,7 +4,6 @@ using TorvaRio.BehaviourTree;
 using TorvaRio.DeadlyRage.Combat;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Logger = TorvaRio.BehaviourTree.Logger;
 
 namespace TorvaRio.DeadlyRage.Triggers
 {

@@ -6,9 +6,10 @@ using UnityEngine.UI;
 namespace TorvaRio.DeadlyRage.UI
 {
 	/// <summary>
-	/// Cut-scene speech panel. A line shows its portrait on the chosen side and its term, and ends
-	/// after its time, or at once on EndDialog; a time of zero or less waits for EndDialog. Each
-	/// ended line raises OnEnd once.
+	/// Speech panel, shown through a cut scene and, outside one, while a line is spoken. A line
+	/// shows its portrait on the chosen side and its term, with the dialog keys that the fight sets
+	/// (e.g. "{[wave]}"), and ends after its time, or at once on EndDialog; a time of zero or less
+	/// waits for EndDialog. Each ended line raises OnEnd once.
 	/// </summary>
 	public class DialogPanel : MonoBehaviour
 	{
@@ -29,6 +30,7 @@ namespace TorvaRio.DeadlyRage.UI
 		{
 			_canvasGroup = GetComponent<CanvasGroup>();
 			_canvasGroup.SetActive(false);
+			Context.Instance.Get<IEventManager>().AddListener<SetDialogKeyEventData>(data => _text.SetParameterValue(data.key, data.value, true), true);
 		}
 
 		public void Dialog(DialogData data)
@@ -40,6 +42,7 @@ namespace TorvaRio.DeadlyRage.UI
 
 			_timeLeft = data.time;
 			_speaking = true;
+			_canvasGroup.SetActive(true);
 		}
 
 		private void Update()
@@ -65,6 +68,7 @@ namespace TorvaRio.DeadlyRage.UI
 			}
 
 			_speaking = false;
+			_canvasGroup.SetActive(!_hide);
 			OnEnd?.Invoke();
 		}
 
