@@ -48,7 +48,7 @@ namespace Host
         // Frames run after each command so the game reacts.
         private const int ReactFrames = 5;
 
-        public static string TermsPath => Path.Combine(AppContext.BaseDirectory, "Content", "terms.json");
+        private static string TermsPath => Path.Combine(AppContext.BaseDirectory, "Content", "terms.json");
 
         public string Boot()
         {
@@ -123,7 +123,7 @@ namespace Host
             });
         }
 
-        public void Step()
+        private void Step()
         {
             Engine.Step();
             if (RealTime)
@@ -135,7 +135,7 @@ namespace Host
             }
         }
 
-        public void Run(float seconds)
+        private void Run(float seconds)
         {
             for (int i = (int)Math.Ceiling(seconds / Engine.FrameSeconds - 1e-4); i > 0; i--)
             {
@@ -143,14 +143,9 @@ namespace Host
             }
         }
 
-        // Runs the action in the next frame's Update, as a player's input is (directly before the first scene exists).
+        // Runs the action in the next frame's Update, as a player's input is.
         private void InFrame(Action action)
         {
-            if (Object.FindObjectOfType<PlayerInput>() == null)
-            {
-                action();
-                return;
-            }
             PlayerInput.Pending = action;
             Step();
             Exception error = PlayerInput.Error;
@@ -234,7 +229,7 @@ namespace Host
             return !go.activeSelf || canvas != null && !canvas.enabled || group != null && group.alpha == 0 && !group.blocksRaycasts;
         }
 
-        public static bool Shown(GameObject go)
+        private static bool Shown(GameObject go)
         {
             for (Transform t = go.transform; t != null; t = t.parent)
             {
@@ -352,7 +347,7 @@ namespace Host
             Step();
             if (delta != Vector2.zero)
             {
-                Input.SetTouches(new Touch { fingerId = 0, position = start + delta, deltaPosition = delta, phase = TouchPhase.Moved });
+                Input.SetTouches(new Touch { fingerId = 0, position = start + delta, phase = TouchPhase.Moved });
                 Step();
             }
             Input.SetTouches(new Touch { fingerId = 0, position = start + delta, phase = TouchPhase.Ended });

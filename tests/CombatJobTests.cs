@@ -230,18 +230,24 @@ namespace Tests
             Assert.Equal(hearts - 1, _fight.Progress.Heart);
         }
 
-        // Job 9: survival waves step in (spawn effect) and grow (hp 60, then 80), kills score, and the hero's death sends the score and shows the wave.
+        // Job 9: survival waves step in (spawn effect) and grow (hp 60, then 80) under a line with their number, kills score,
+        // and the hero's death sends the score and shows the wave.
         [Fact]
         public void SurvivalWavesScoreAndReportOnDeath()
         {
             _fight.FromMap("Survival1", "tap HeartCounter", "tap BuyHeart", "tap Close");
             Assert.Equal(3, _fight.Enemies.Length);
             Assert.All(_fight.Enemies, e => Assert.NotNull(e.GetEffect("SpawnEffect")));
+            // Each wave's line shows its number (the survival's dialog keys) while it is spoken, outside a cut scene.
+            Assert.Contains("Text: \"Wave 1! Here they come!\"", _fight.Screen());
             _fight.Do("wait 3");
+            Assert.DoesNotContain("Here they come!", _fight.Screen());
             Assert.All(_fight.Enemies, e => Assert.Null(e.GetEffect("SpawnEffect")));
             Assert.All(_fight.Enemies, e => Assert.Equal((60, 60), (e.Hp, e.HpMax)));
             _fight.KillEnemies();
-            _fight.Do("wait 3");
+            _fight.Do("wait 1.5");
+            Assert.Contains("Text: \"Wave 2! Here they come!\"", _fight.Screen());
+            _fight.Do("wait 1.5");
             Assert.Equal(3, _fight.Enemies.Length);
             Assert.All(_fight.Enemies, e => Assert.Equal((80, 80), (e.Hp, e.HpMax)));
             string screen = _fight.Screen();
@@ -251,19 +257,6 @@ namespace Tests
             Assert.Contains("[PlayGames] Report 30 to board_survival", output);
             Assert.Contains("[shown] SurvivalWindow", output);
             Assert.Contains("Survived 2 waves", _fight.Screen());
-        }
-
-        // Job 9: each wave's line shows its number (the survival's dialog keys) while it is spoken, outside a cut scene.
-        [Fact]
-        public void SurvivalWaveLineShowsItsWaveNumberWhileSpoken()
-        {
-            _fight.FromMap("Survival1", "tap HeartCounter", "tap BuyHeart", "tap Close");
-            Assert.Contains("Text: \"Wave 1! Here they come!\"", _fight.Screen());
-            _fight.Do("wait 2");
-            Assert.DoesNotContain("Here they come!", _fight.Screen());
-            _fight.KillEnemies();
-            _fight.Do("wait 1.5");
-            Assert.Contains("Text: \"Wave 2! Here they come!\"", _fight.Screen());
         }
     }
 }

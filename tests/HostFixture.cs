@@ -40,12 +40,11 @@ namespace Tests
         public string Screen() => Game.Screen();
 
         // whileClosed runs between the quit and the new boot, as time passing with the game closed.
-        public string Restart(Action whileClosed = null)
+        public void Restart(Action whileClosed = null)
         {
-            string quit = Game.Quit();
+            Game.Quit();
             whileClosed?.Invoke();
             Start();
-            return quit + BootOutput;
         }
 
         // From the map: the level's point, Start, the loading screen's tap (after the given commands on the map).

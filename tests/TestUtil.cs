@@ -1,5 +1,4 @@
-using System;
-using System.Reflection;
+using Host;
 using TorvaRio;
 using TorvaRio.BehaviourTree;
 using UnityEngine;
@@ -9,41 +8,15 @@ using UnityEngine;
 namespace Tests
 {
     /// <summary>
-    /// Sets serialized fields as a scene or asset would, and builds trees with the tree's own API.
+    /// Sets serialized fields as a scene or asset would, and builds trees with the tree's own API (through the host's kit).
     /// </summary>
     public static class TestUtil
     {
-        public static T Set<T>(this T target, string field, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return target;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
+        public static T Set<T>(this T target, string field, object value) => Kit.Set(target, (field, value));
 
-        public static object Get(this object target, string field)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                    return info.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
+        public static object Get(this object target, string field) => Kit.Get(target, field);
 
-        public static T Node<T>(this BehaviourTreeData tree, BranchNode parent = null) where T : ActionNode
-        {
-            var node = (T)tree.CreateNode(typeof(T));
-            tree.AddElement(node, parent);
-            return node;
-        }
+        public static T Node<T>(this BehaviourTreeData tree, BranchNode parent = null) where T : ActionNode => Kit.Node<T>(tree, parent);
 
         public static Context NewContext()
         {

@@ -1,5 +1,5 @@
 // Stand-in for I2 Localization's I2.Loc.LocalizationManager: terms per language loaded from a JSON data file
-// ({ "languages": [...], "terms": { "Term": [text per language] } }) given by LoadData or the I2_DATA_PATH environment variable.
+// ({ "languages": [...], "terms": { "Term": [text per language] } }) given by LoadData.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,16 +85,8 @@ namespace I2.Loc
             {
                 return;
             }
-            var path = Environment.GetEnvironmentVariable("I2_DATA_PATH");
-            if (!string.IsNullOrEmpty(path))
-            {
-                LoadData(path);
-            }
-            else
-            {
-                _languages = new List<string>();
-                _terms = new Dictionary<string, string[]>();
-            }
+            _languages = new List<string>();
+            _terms = new Dictionary<string, string[]>();
         }
 
         private class LocalizationData

@@ -60,10 +60,6 @@ namespace UnityEngine
             var found = new List<T>();
             foreach (GameObject go in Engine.LiveObjects())
             {
-                if (go is T t && go.activeInHierarchy)
-                {
-                    found.Add(t);
-                }
                 if (!go.activeInHierarchy)
                 {
                     continue;

@@ -21,8 +21,6 @@ namespace UnityEngine
         {
         }
 
-        public static Vector3 zero => new Vector3(0f, 0f, 0f);
-
         public static Vector3 one => new Vector3(1f, 1f, 1f);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);

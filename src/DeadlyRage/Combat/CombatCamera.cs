@@ -106,13 +106,15 @@ namespace TorvaRio.DeadlyRage.Combat
 				{
 					continue;
 				}
-				// A border the camera stopped at lies on the side it came from.
+				// A border the camera stands at lies on the side it last moved toward; before any
+				// move it bounds neither side.
 				float borderX = border.Position.x;
-				if(borderX < X || borderX == X && _lastMove < 0)
+				float side = borderX == X ? _lastMove : borderX - X;
+				if(side < 0)
 				{
 					left = Mathf.Max(left, borderX);
 				}
-				else
+				else if(side > 0)
 				{
 					right = Mathf.Min(right, borderX);
 				}

@@ -168,8 +168,8 @@ namespace TorvaRio.DeadlyRage.UI
 			}
 			else
 			{
-				// _currentPanel must be set here; the market is reachable only from the top panel,
-				// which is shown with the lose or reborn window.
+				// _currentPanel must be set here; the market is reachable only from the top panel
+				// or the buy buttons of the lose or reborn window, which is then the current one.
 				_currentPanel.CloseWithoutNotification();
 				SetCurrentWindow(_marketPanel);
 				_marketPanel.CurrentTap = marketTap;

@@ -39,14 +39,6 @@ namespace Firebase.Database
 
         internal void Write(string path, string json)
         {
-            lock (_handlers)
-            {
-                WriteLocked(path, json);
-            }
-        }
-
-        private void WriteLocked(string path, string json)
-        {
             var value = string.IsNullOrEmpty(json) ? null : JToken.Parse(json);
             var root = Load();
             var old = Find(root, path);
@@ -94,22 +86,16 @@ namespace Firebase.Database
 
         internal void AddHandler(string path, EventHandler<ValueChangedEventArgs> handler)
         {
-            lock (_handlers)
-            {
-                _handlers.TryGetValue(path, out var handlers);
-                _handlers[path] = handlers + handler;
-                handler?.Invoke(this, new ValueChangedEventArgs(Read(path)));
-            }
+            _handlers.TryGetValue(path, out var handlers);
+            _handlers[path] = handlers + handler;
+            handler?.Invoke(this, new ValueChangedEventArgs(Read(path)));
         }
 
         internal void RemoveHandler(string path, EventHandler<ValueChangedEventArgs> handler)
         {
-            lock (_handlers)
+            if (_handlers.TryGetValue(path, out var handlers))
             {
-                if (_handlers.TryGetValue(path, out var handlers))
-                {
-                    _handlers[path] = handlers - handler;
-                }
+                _handlers[path] = handlers - handler;
             }
         }
 
