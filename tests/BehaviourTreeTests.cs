@@ -247,6 +247,8 @@ namespace Tests
             Assert.Same(copy, copy.AllNodes[3].Tree);
             Assert.Equal(2, root.Children.Count);
             Assert.Empty(ScriptableObject.CreateInstance<BehaviourTreeData>().Copy().RootNodes);
+            var lone = _tree.Node<Repeat>();
+            Assert.False(lone.Add(lone));
         }
     }
 }

@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
 using Spine.Unity;
+using Host;
 using TorvaRio;
+using TorvaRio.BehaviourTree;
 using TorvaRio.DeadlyRage;
+using TorvaRio.DeadlyRage.AI;
 using TorvaRio.DeadlyRage.Combat;
 using TorvaRio.DeadlyRage.Effects;
 using TorvaRio.DeadlyRage.Skills;
+using TorvaRio.Utilities;
 using UnityEngine;
 using Xunit;
 
@@ -21,11 +25,11 @@ namespace Tests
 
         public void Dispose() => _fight.Dispose();
 
-        // An enemy of the hero (group 2), facing right.
-        private IPerson Spawn(string data, float x)
+        // An enemy of the hero (group 2) unless another group is given, facing right; an empty id is made up.
+        private IPerson Spawn(string data, float x, int groupId = 2, string id = "")
         {
             IPerson person = Context.Instance.Get<ICombatManager>().Spawn(_fight.Game.Content.Find<PersonData>(data),
-                new PersonInitData(string.Empty) { x = x, groupId = 2, direction = Direction.Right });
+                new PersonInitData(id) { x = x, groupId = groupId, direction = Direction.Right });
             person.AI.Active = false;
             return person;
         }
@@ -155,6 +159,95 @@ namespace Tests
             _fight.Do("wait 2.5");
             Assert.Equal(PersonState.NotInit, raider.State);
             Assert.Null(_fight.Person(raider.Id));
+        }
+
+        // Effects that end take back what they did: a brave effect its damage bonus (also one raised while it held), a root
+        // area its roots (also when it ends before it lets go). A spawn without a speed curve, and a root area put on a
+        // person (no area), run through.
+        [Fact]
+        public void EffectsThatEndTakeBackWhatTheyDid()
+        {
+            IPerson raider = Spawn("Raider", 20);
+            float damage = raider.Damage;
+            var brave = ScriptableObject.CreateInstance<BraveEffect>().Set("duration", -1f).Set("aiStateName", "Idle").Set("modifierDamageMultiplier", 0.5f);
+            raider.AttachEffect(brave, From(20));
+            brave.ChangeModifierDamageMultiplier(0.5f);
+            brave.Dispel();
+            Assert.Equal(damage, raider.Damage);
+
+            raider.AttachEffect(SpawnEffect.Create(0.5f), From(20));
+            _fight.Do("wait 1");
+            Assert.Equal(PersonState.Stand, raider.State);
+
+            EffectContainer area = EffectContainer.Create("RootArea", new Vector2(20, 0));
+            area.AttachEffect(RootAreaEffect.Create(0.5f, 0.1f, 2f, 3f, RootEffect.Create(-1, null), null), From(19));
+            _fight.Do("wait 0.3");
+            Assert.NotNull(raider.GetEffect("RootEffect"));
+            _fight.Do("wait 0.5");
+            Assert.Null(raider.GetEffect("RootEffect"));
+
+            raider.AttachEffect(RootAreaEffect.Create(1f, 0.1f, 2f, 3f, RootEffect.Create(-1, null), null), From(19));
+            Assert.DoesNotContain("Exception", _fight.Do("wait 0.5"));
+        }
+
+        // The rage's unlimited shield goes when the rage is cut short before its blow; an upgrade's shield time keeps it on
+        // past the rage's end.
+        [Fact]
+        public void RageShieldEndsWithTheRageUnlessAnUpgradeTimesIt()
+        {
+            IPerson knight = Spawn("KnightPerson", 20);
+            knight.ChangeFury(100);
+            Assert.True(knight.CastSkill("KnightRage", Direction.Right));
+            _fight.Do("wait 0.2");
+            knight.GetSkill("KnightRage").Interrupt();
+            Assert.Null(knight.GetEffect("RageImmortal"));
+
+            knight.AttachEffect(ScriptableObject.CreateInstance<PlayerSkill5Upgrade>().Set("duration", -1f)
+                .Set("skillName", knight.GetSkill("KnightRage")).Set("modifierImmortalEffectDuration", 2f), From(20));
+            knight.ChangeFury(100);
+            Assert.True(knight.CastSkill("KnightRage", Direction.Right));
+            _fight.Do("wait 2");
+            Assert.NotNull(knight.GetEffect("RageImmortal"));
+        }
+
+        // A restoration cut short while walking to its companion still comes to its heal when cast again in the same frame
+        // where it can't walk; the dead ally in its reach (waiting to be reborn), not the companion, is the one it revives.
+        [Fact]
+        public void RestorationRevivesTheDeadAllyAfterAnInterruptedWalk()
+        {
+            IPerson caster = Spawn("Raider", 1, 0);
+            Spawn("Raider", 8, 0, "Companion");
+            var restoration = ScriptableObject.CreateInstance<Player3Skill2>().Set("_personName", "Companion").Set("_moveSpeed", 2f)
+                .Set("_moveAnimationNames", new[] { "move" }).Set("_stopRange", 1f).Set("_impactTime", 0.2f).Set("_impactRange", 3f)
+                .Set("_duration", 0.5f).Set("_heal", 10);
+            IPerson fallen = Spawn("Raider", 2, 0);
+            fallen.AttachEffect(_fight.Game.Content.Find<Effect>("SoulWard").Copy(-1), From(2));
+            fallen.ApplyDamage(1000, From(3));
+            _fight.Do("wait 0.1");
+            var revivals = Listen<PersonRebornEventData>();
+
+            restoration.Init(Context.Instance, caster);
+            restoration.Cast(Direction.Right);
+            restoration.Process(0.1f);
+            restoration.Process(0.1f);
+            restoration.Interrupt();
+            caster.CanMove = false;
+            restoration.Cast(Direction.Right);
+            for (int i = 0; i < 10; i++) restoration.Process(0.1f);
+            Assert.False(restoration.IsCast);
+            Assert.Equal(fallen.Id, Assert.Single(revivals).personId);
+        }
+
+        // An AI's distance check counts nobody found behind it as far away.
+        [Fact]
+        public void DistanceToNobodyBehindIsFarAway()
+        {
+            IPerson raider = Spawn("Raider", 30);
+            BehaviourTreeData tree = Kit.Tree("Check");
+            var check = Kit.Node<IsDistance>(tree, null, ("_targetType", BehaviorAITargetType.Enemy), ("_distance", -3f), ("_compareType", CompareType.More));
+            tree.Init(raider.AI, Context.Instance);
+            tree.FixedUpdate();
+            Assert.Equal(StatusType.Success, check.Status.type);
         }
 
         // A potion is refused at full hp (drinking one is the hero's job in CombatJobTests).

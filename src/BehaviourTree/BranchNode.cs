@@ -48,13 +48,14 @@ namespace TorvaRio.BehaviourTree
         }
 
         /// <summary>
-        /// Refuses null, nodes from another tree, and any branch already above this node, because
-        /// adding that branch would close a cycle.
+        /// Refuses null, nodes from another tree, this node itself, and any branch already above this
+        /// node, because adding that branch would close a cycle.
         /// </summary>
         public virtual bool CanAddNode(ActionNode newChild)
         {
             return newChild != null
                 && newChild.Tree == Tree
+                && newChild != this
                 && (!(newChild is BranchNode) || !IsAncestor(newChild as BranchNode))
             ;
         }

@@ -49,6 +49,10 @@ namespace TorvaRio.BehaviourTree
         {
             if (newChildren.Count == 1 && CanAddNode(newChildren[0]))
             {
+                if (child != null)
+                {
+                    child.Parent = null;
+                }
                 child = newChildren[0];
                 child.Parent = this;
                 return true;

@@ -123,8 +123,9 @@ namespace TorvaRio.DeadlyRage.AI
                 skill.OnInterruptEvent -= OnSkillInterrupt;
                 skill.OnEndEvent -= OnSkillEnd;
                 // Leaving the node early (e.g. a higher-priority branch aborts it) also stops a
-                // still-running interruptible skill.
-                if (skill.IsInterruptible)
+                // still-running interruptible skill; a fire-and-forget cast runs on, and an ended or
+                // interrupted one is left alone.
+                if (_waitForEnd && _state == CastSkillState.Cast && skill.IsInterruptible)
                 {
                     skill.Interrupt();
                 }

@@ -113,8 +113,9 @@ namespace TorvaRio.DeadlyRage.AI
             else
             {
                 // A negative _distance means "behind": distance -4 flips to 4 and passes
-                // LessAndEquals against -5, while a target ahead becomes negative and fails.
-                if (_distance < 0)
+                // LessAndEquals against -5, while a target ahead becomes negative and fails. Nothing
+                // found stays infinitely far.
+                if (_distance < 0 && distance != float.MaxValue)
                 {
                     distance *= -1;
                 }

@@ -18,6 +18,8 @@ namespace TorvaRio.DeadlyRage.Effects
         [SerializeField] private bool offShild;
         [SerializeField] private float modifierDamageMultiplier;
 
+        private float _addedDamageMultiplier;
+
         #endregion
         
         #region Methods
@@ -26,7 +28,8 @@ namespace TorvaRio.DeadlyRage.Effects
         {
             // The state change on attach is unconditional, but restoring it on detach is optional.
             _target.AI.ChangeState(aiStateName);
-            _target.ChangeDamageMultiplier(modifierDamageMultiplier);
+            _addedDamageMultiplier = modifierDamageMultiplier;
+            _target.ChangeDamageMultiplier(_addedDamageMultiplier);
             if (offControll)
             {
                 _target.ConrollOn = false;
@@ -57,9 +60,9 @@ namespace TorvaRio.DeadlyRage.Effects
                 }
             }
 
-            // Removes the same delta that attach added. ChangeModifierDamageMultiplier is called
-            // while attached, so it must keep attach and detach in balance.
-            _target.ChangeDamageMultiplier(-modifierDamageMultiplier);
+            // Removes the same delta that attach added, even if ChangeModifierDamageMultiplier was
+            // called while attached.
+            _target.ChangeDamageMultiplier(-_addedDamageMultiplier);
             if (offControll)
             {
                 _target.ConrollOn = true;

@@ -9,8 +9,8 @@ namespace TorvaRio.DeadlyRage.Effects
 
         protected override void OnAttach(Context context)
         {
-            // Detach sets CanHeal back to true unconditionally, so another active no-heal source
-            // is also lifted when this one ends.
+            // The person counts the bans, so detach lifts only this one; another active no-heal
+            // source stays.
             _target.CanHeal = false;
         }
 

@@ -44,8 +44,7 @@ namespace TorvaRio.DeadlyRage.Effects
 
         protected override void OnUpdate(float deltaTime)
         {
-            // The cooldown is clamped at zero because OnNotify tests for exactly zero before
-            // triggering.
+            // The cooldown counts down to zero; OnNotify ignores hits while it is above zero.
             if (_cooldownTime > 0)
             {
                 _cooldownTime = Mathf.Max(0, _cooldownTime - deltaTime);
@@ -102,7 +101,7 @@ namespace TorvaRio.DeadlyRage.Effects
             if (eventData.personId == _target.Id)
             {
                 // While the cooldown is running, the hit is ignored before the chance is rolled.
-                if (_cooldownTime != 0)
+                if (_cooldownTime > 0)
                 {
                     return;
                 }

@@ -41,8 +41,8 @@ namespace TorvaRio.DeadlyRage.Effects
 
 		protected override void OnAttach(Context context)
 		{
-			// Without a container, no targets manager or list is set up, so the update would throw
-			// on a null reference.
+			// Without a container there is no area: nothing is set up, and the update and detach
+			// do nothing.
 			if (_container == null)
 			{
 				return;
@@ -60,7 +60,7 @@ namespace TorvaRio.DeadlyRage.Effects
 			switch (_phase)
 			{
 				case 0:
-					if (_totalTime >= actTime)
+					if (_container != null && _totalTime >= actTime)
 					{
 						var targets = _targetsManager.GetEnemiesInZone(_container.X, range, _sourceInfo.groupId);
 
@@ -102,7 +102,14 @@ namespace TorvaRio.DeadlyRage.Effects
 
 		protected override void OnDetach()
 		{
-
+			// Roots still held when the area ends early are released with it.
+			if (_attachedEffects != null)
+			{
+				foreach (var attachedEffect in _attachedEffects)
+				{
+					attachedEffect.Dispel();
+				}
+			}
 		}
 	}
 }

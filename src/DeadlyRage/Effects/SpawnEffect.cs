@@ -17,7 +17,7 @@ namespace TorvaRio.DeadlyRage.Effects
         public bool StateAnimationLoop => false;
         public EffectPersonState State => EffectPersonState.Spawn;
         /// <summary>
-        /// The curve is read on every update, so callers supply one whenever the effect is updated.
+        /// Without a speed curve the person adds no velocity while spawning.
         /// </summary>
         public static SpawnEffect Create(float time, AnimationCurve speed = null)
         {
@@ -50,7 +50,7 @@ namespace TorvaRio.DeadlyRage.Effects
             _target.ChangeEffectVelocity(-_oldSpeedValue);
             
             // The curve gives speed by elapsed time, and the sign follows the facing direction.
-            float newSpeedValue =  _speed.Evaluate(_totalTime) * _target.Direction.GetInt();
+            float newSpeedValue = _speed != null ? _speed.Evaluate(_totalTime) * _target.Direction.GetInt() : 0f;
             
             _target.ChangeEffectVelocity(newSpeedValue);
             

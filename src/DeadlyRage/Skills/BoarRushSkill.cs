@@ -120,8 +120,10 @@ namespace TorvaRio.DeadlyRage.Skills
 
                 // With no fixed push time, the push lasts until the charge ends, and the distance
                 // is scaled to match. For example, distance 4, end 1.0 s, now 0.75 s gives 0.25 s
-                // and 1 unit.
+                // and 1 unit. One caught as the charge ends is not pushed.
                 var pushDuration = _pushDuration > 0 ? _pushDuration : _endMoveTime - _totalTime;
+                if (pushDuration <= 0)
+                    continue;
                 var pushDistance = _pushDuration > 0 ? _pushDistance : (_pushDistance * pushDuration / _endMoveTime);
                 var speed = pushDistance / pushDuration * _source.Direction.GetInt();
                 var moveEffect=DropEffect.Create(pushDuration,speed);

@@ -120,6 +120,11 @@ namespace TorvaRio.DeadlyRage.Skills
 				// With _dropTime 0 the enemy is carried until the rush ends: 0.3 s left of a 0.5 s
 				// move with _dropRange 4 gives range 2.4 and speed 8, matching the caster.
 				float time = _dropTime != 0 ? _dropTime : _moveEndTime - _totalTime;
+				// One caught as the rush ends is hit but not carried.
+				if (time <= 0)
+				{
+					continue;
+				}
 				float dropRange = _dropTime != 0 ? _dropRange : _dropRange * time / _moveTime;
 				float speed = dropRange / time * _source.Direction.GetInt();
 				Effect effect = DropEffect.Create(time, speed);

@@ -122,12 +122,12 @@ namespace TorvaRio.DeadlyRage.Skills
                         foreach (IPerson person in persons)
                         {
                             // An ally waiting to be revived is not healed; instead a revive event
-                            // is sent for _personName.
+                            // is sent for that ally.
                             if (person.State == PersonState.Effect && person.StateEffect.State == EffectPersonState.CanRebornDead)
                             {
                                 _eventManager.TriggerEvent(new PersonRebornEventData()
                                 {
-                                    personId = _personName
+                                    personId = person.Id
                                 });
                             }
                             else
@@ -272,6 +272,7 @@ namespace TorvaRio.DeadlyRage.Skills
 			if (_phase == 2 && _moveEffect != null)
 			{
 				_moveEffect.Dispel();
+				_moveEffect = null;
 			}
 
 			if (_immortal)

@@ -199,7 +199,7 @@ namespace TorvaRio.DeadlyRage.Skills
         protected override void OnInterrupt()
         {
             // Phase 3 covers the window with slowed time and, with an unlimited shield, a live
-            // shield, so both are undone on interrupt.
+            // shield, so both are undone on interrupt; before the blow (phase 2) only the shield is.
             if (_phase == 3)
             {
                 _combatManager.SetTimeScale(1f);
@@ -207,6 +207,10 @@ namespace TorvaRio.DeadlyRage.Skills
                 {
                     _attachedImmortalEffect.Dispel();
                 }
+            }
+            else if (_phase == 2 && _immortalEffectDuration == 0)
+            {
+                _attachedImmortalEffect.Dispel();
             }
         }
 

@@ -49,9 +49,10 @@ namespace TorvaRio.DeadlyRage.Triggers
                     var button = targetObject.GetComponent<Button>();
                     if(button == null)
                         return Status.Error(id, "targetButton is null");
-                    // Listeners are only added, never removed. Each run of this node adds one
-                    // more, so a node that runs twice sends the message twice per click.
-                    button.onClick.AddListener(() => _eventManager.TriggerEvent(new TriggerEvent() {msg = _msg}));
+                    // Taken off first, so a node that runs twice still sends the message once per
+                    // click.
+                    button.onClick.RemoveListener(MsgButtonPress);
+                    button.onClick.AddListener(MsgButtonPress);
                     break;
                 case SetMsgPressTargetType.Toggle:
                     var toggle = targetObject.GetComponent<Toggle>();
@@ -59,6 +60,7 @@ namespace TorvaRio.DeadlyRage.Triggers
                         return Status.Error(id, "targetToggle is null");
                     // Toggles send the message only when switched on (see MsgTogglePress).
                     // Switching off sends nothing.
+                    toggle.onValueChanged.RemoveListener(MsgTogglePress);
                     toggle.onValueChanged.AddListener(MsgTogglePress);
                     break;
             }
@@ -66,6 +68,11 @@ namespace TorvaRio.DeadlyRage.Triggers
             // Succeeds immediately. The message is sent later, whenever the user presses the
             // element.
             return Status.Success;
+        }
+
+        private void MsgButtonPress()
+        {
+            _eventManager.TriggerEvent(new TriggerEvent() {msg = _msg});
         }
 
         private void MsgTogglePress(bool value)

@@ -8,6 +8,8 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => Add(call);
 
+        public void RemoveListener(UnityAction call) => Remove(call);
+
         public void Invoke()
         {
             foreach (Delegate listener in Listeners)

@@ -318,6 +318,7 @@ namespace TorvaRio.DeadlyRage.Combat.Managers
         public void AllowOnlyMove( Action action )
         {
             _allowedActionType = PlayerActionType.Move;
+            _fixedDirection = false;
 
             if ( action != null )
             {

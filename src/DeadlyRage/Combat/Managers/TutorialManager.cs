@@ -84,16 +84,16 @@ namespace TorvaRio.DeadlyRage.Combat.Managers
         }
 
         /// <summary>
-        /// The order matters: time and input are restored before the callback runs, so the callback
-        /// can start the next Wait step, which would then be cleared by the null assignment that
-        /// follows.
+        /// The order matters: time and input are restored and the step is cleared before the
+        /// callback runs, so the callback can start the next Wait step.
         /// </summary>
         private void AllowAllActions()
         {
             _combatManager.SetTimeScale(1f);
             _playerController.AllowAll();
-            _action();
+            System.Action action = _action;
             _action = null;
+            action();
         }
     }
 }
