@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using Firebase.Database;
 using TorvaRio;
@@ -213,6 +214,25 @@ namespace Tests
             Levels.CompleteLevel(Level("Level1"));
             LevelReward second = Menu.GetLevelReward(Level("Level1"));
             Assert.Equal((44, 0), (second.gold, second.skull));
+        }
+    }
+
+    public class LoadingSceneTests : ManagerRules
+    {
+        [Fact]
+        public void EscapeInACutSceneWhileTheInitWorkRunsActivatesTheScenesOnceLoaded()
+        {
+            bool done = false;
+            IEnumerator Work() { while (!done) yield return null; }
+            IEnumerator Open()
+            {
+                yield return null;
+                Context.Instance.Get<IGameManager>().LoadMainMenu(new MainMenuInitData { LoadCutScene = "CutScene1End", LoadProcess = Work });
+            }
+            ((MonoBehaviour)Context.Instance.Get<IGameManager>()).StartCoroutine(Open());
+            _host.Do("wait 1", "key Escape", "wait 3");
+            done = true;
+            Assert.Contains("[scene] MainMenu loaded", _host.Do("wait 1"));
         }
     }
 

@@ -265,6 +265,31 @@ namespace Tests
         }
 
         [Fact]
+        public void ASlotOrHeroIconSetFromCodeToItsOwnValueStillReportsThePlayersPick()
+        {
+            TestUtil.NewContext();
+            var picks = new List<string>();
+            Widget<TorvaRio.DeadlyRage.Managers.EventManager>("Events").AddListener<HeroSelectEventData>(e => picks.Add("hero"));
+            var item = Widget<ItemSlot>("Item", typeof(Toggle));
+            item.OnSelect = slot => picks.Add("item");
+            var product = Inactive<ProductSlot>("Product", typeof(Toggle));
+            product.Set("_image", Widget<Image>("Icon")).Set("_usedPanel", new GameObject("Used")).Set("_extraPanel", new GameObject("Extra"))
+                .Set("_qualityImage", Widget<Image>("Quality")).Set("_numberPanel", new GameObject("Number")).Set("_numberText", Widget<Text>("Count"));
+            product.gameObject.SetActive(true);
+            product.Init(new ProductSlotInitData { available = true, onSelect = slot => picks.Add("product") });
+            var hero = Widget<HeroIcon>("Hero", typeof(Toggle));
+
+            item.Selected = false;
+            product.Selected = false;
+            hero.Selected = false;
+            foreach (Component widget in new Component[] { item, product, hero })
+            {
+                widget.GetComponent<Toggle>().OnPointerClick(null);
+            }
+            Assert.Equal(new[] { "item", "product", "hero" }, picks);
+        }
+
+        [Fact]
         public void PlayerBarsHideThePotionPanelForAHeroWithoutAPotion()
         {
             var context = TestUtil.NewContext();

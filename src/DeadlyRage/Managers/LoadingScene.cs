@@ -50,6 +50,8 @@ namespace TorvaRio.DeadlyRage.Managers
         private float _totalTime;
 
         private float _skipTextTime;
+
+        private bool _faded;
         
         
         protected override void OnInit(Context context)
@@ -93,9 +95,11 @@ namespace TorvaRio.DeadlyRage.Managers
                 yield return StartCoroutine(_initData.process());
             }
             
+            // A fade that ended while the init work ran lets the scene activate at once.
             _loading = _gameManager.LoadScenes(new MultiSceneLoading()
             {
-                Scenes = _initData.scenes
+                Scenes = _initData.scenes,
+                AllowSceneActivation = _faded
             });
             // On the first transition the scene activates as soon as loading ends, while later
             // loads wait for the player to press the end button.
@@ -185,8 +189,13 @@ namespace TorvaRio.DeadlyRage.Managers
         {
             _slider.gameObject.SetActive(false);
             _helpPanel.SetActive(false);
-            // The scene does not switch until activation is allowed here.
-            _loading.AllowSceneActivation = true;
+            // The scene does not switch until activation is allowed here, or, while the init work
+            // still runs, once the loading starts.
+            _faded = true;
+            if (_loading != null)
+            {
+                _loading.AllowSceneActivation = true;
+            }
         }
     }
 }

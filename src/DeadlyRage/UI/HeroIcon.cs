@@ -41,10 +41,11 @@ namespace TorvaRio.DeadlyRage.UI
 			get => _selected;
 			set
 			{
-				// _force hides the event for the toggle change that follows; OnSelect always
-				// resets it.
+				// _force hides the event for the toggle change that follows; it is reset here too,
+				// since a toggle already at the value raises no change.
 				_force = true;
 				_toggle.isOn = value;
+				_force = false;
 			}
 		}
 		

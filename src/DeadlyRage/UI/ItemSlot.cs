@@ -61,9 +61,11 @@ namespace TorvaRio.DeadlyRage.UI
             set
             {
                 // Marks the change as coming from code, so OnSelected updates state without
-                // calling _onSelect.
+                // calling _onSelect; reset here too, since a toggle already at the value raises no
+                // change.
                 _force = true;
                 _toggle.isOn = value;
+                _force = false;
             }
         }
 
@@ -191,8 +193,6 @@ namespace TorvaRio.DeadlyRage.UI
         private void OnDisable()
         {
             Selected = false;
-            // Reset here as well, because setting Selected to its current value raises no toggle
-            // event and would leave _force set.
             _force = false;
             _onSelect = null;
             CanSelect = true;

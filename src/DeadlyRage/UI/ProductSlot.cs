@@ -63,6 +63,7 @@ namespace TorvaRio.DeadlyRage.UI
             {
                 _force = true;
                 _toggle.isOn = value;
+                _force = false;
             }
         }
         
