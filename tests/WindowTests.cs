@@ -290,6 +290,44 @@ namespace Tests
         }
 
         [Fact]
+        public void AFadeEndsOnItsTargetAndANewScreenFadeStopsTheOneRunning()
+        {
+            TestUtil.NewContext();
+            var events = Widget<TorvaRio.DeadlyRage.Managers.EventManager>("Events");
+            var fader = Widget<ScreenFader>("Fader", typeof(Image));
+            var ends = new List<string>();
+            events.TriggerEvent(new StartFade { onEnd = () => ends.Add("first") });
+            Engine.Step();
+            events.TriggerEvent(new StartFade { onEnd = () => ends.Add("second"), fromBlack = true });
+            var panel = Widget<CanvasGroup>("Panel");
+            fader.StartCoroutine(UIUtility.FadeTo(panel, 0f, 0.5f));
+            for (int i = 0; i < 300; i++)
+            {
+                Engine.Step();
+            }
+            Assert.Equal(new[] { "second" }, ends);
+            Assert.Equal(0f, panel.alpha);
+        }
+
+        [Fact]
+        public void AnOkOnlyDialogShowsWithoutACancelButtonAndItsHandlersCanOpenTheNextDialog()
+        {
+            UseTerms(TestUtil.NewContext());
+            var dialog = Inactive<DialogHint>("Dialog", typeof(CanvasGroup), typeof(Animator));
+            dialog.Set("_dialogText", NewLocalizedText("Text", "")).Set("_okButtonText", NewLocalizedText("OkLabel", ""));
+            dialog.gameObject.SetActive(true);
+            var answers = new List<string>();
+            Action third = () => dialog.Show(new ShowDialogEventData { onOk = () => answers.Add("ok") });
+            Action second = () => dialog.Show(new ShowDialogEventData { onCancel = third });
+
+            dialog.Show(new ShowDialogEventData { okOnly = true, onOk = second });
+            dialog.Ok();
+            dialog.Cancel();
+            dialog.Ok();
+            Assert.Equal(new[] { "ok" }, answers);
+        }
+
+        [Fact]
         public void PlayerBarsHideThePotionPanelForAHeroWithoutAPotion()
         {
             var context = TestUtil.NewContext();

@@ -18,5 +18,10 @@ namespace UnityEngine
             }
             return Coroutines.Start(this, routine);
         }
+
+        public void StopAllCoroutines()
+        {
+            Coroutines.Stop(this);
+        }
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine.Serialization;
 namespace TorvaRio.DeadlyRage.UI
 { 
 	/// <summary>
-	/// Confirmation popup. Callbacks are added per Show and cleared after a button press, so each
+	/// Confirmation popup. Callbacks are added per Show and cleared on a button press, so each
 	/// dialog fires only its own handlers.
 	/// </summary>
 	public class DialogHint : MonoBehaviour
@@ -45,17 +45,20 @@ namespace TorvaRio.DeadlyRage.UI
 		public void Ok()
 		{
 			// Close runs before the callback so a handler that opens a new dialog is not hidden
-			// straight away; Clear runs afterwards to drop this dialog's handlers.
+			// straight away; Clear drops this dialog's handlers before they run, so the handlers
+			// of a dialog that they open are kept.
 			Close();
-			OnOk?.Invoke();
+			Action onOk = OnOk;
 			Clear();
+			onOk?.Invoke();
 		}
 		
 		public void Cancel()
 		{
 			Close();
-			OnCancel?.Invoke();
+			Action onCancel = OnCancel;
 			Clear();
+			onCancel?.Invoke();
 		}
 		
 		public void Show(ShowDialogEventData data)
@@ -107,8 +110,8 @@ namespace TorvaRio.DeadlyRage.UI
 				OnCancel += data.onCancel;
 			}
 			
-			// okOnly assumes a cancel button exists; the other branch checks for null.
-			if (data.okOnly)
+			// Both branches allow a dialog without a cancel button.
+			if (data.okOnly && _cancelButton != null)
 			{
 				_cancelButton.SetActive(false);
 			}

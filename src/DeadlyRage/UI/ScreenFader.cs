@@ -41,8 +41,9 @@ namespace TorvaRio.DeadlyRage.UI
 
         private void StartFade(StartFade data)
         {
-            // A second StartFade replaces this callback, so any fade still running calls the
-            // newest one.
+            // A second StartFade stops the fade still running and replaces its callback, so only
+            // the newest fade runs and calls it once.
+            StopAllCoroutines();
             _onEnd = data.onEnd;
             if (data.fromBlack)
             {

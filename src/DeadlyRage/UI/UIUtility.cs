@@ -17,13 +17,13 @@ namespace TorvaRio.DeadlyRage.UI
             }
             float alpha = target.alpha;
             // The step is the frame time divided by the duration, so t reaches 1 after about aTime
-            // seconds; the loop stops before t reaches 1, so the last value set is not exactly the
-            // target.
+            // seconds; the loop stops before t reaches 1, so the target is set after it.
             for (float t = 0f; t < 1f; t += Time.deltaTime / aTime)
             {
                 target.alpha = Mathf.Lerp(alpha, value, t);
                 yield return null;
             }
+            target.alpha = value;
             if (value == 1)
             {
                 target.blocksRaycasts = true;
