@@ -20,8 +20,10 @@ namespace TorvaRio
 
         public new void Remove(T item)
         {
-            base.Remove(item);
-            OnRemove?.Invoke(item);
+            if (base.Remove(item))
+            {
+                OnRemove?.Invoke(item);
+            }
         }
     }
 }

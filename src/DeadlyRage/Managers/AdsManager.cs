@@ -30,6 +30,8 @@ namespace TorvaRio.DeadlyRage.Managers
             string id = null;
             #if UNITY_ANDROID
             id = _androidGameId;
+            #elif UNITY_IOS
+            id = _iosGameId;
             #endif
             if (Advertisement.isSupported && !Advertisement.isInitialized && _enable)
             {

@@ -178,8 +178,9 @@ namespace TorvaRio.DeadlyRage.Managers
 			{
 				Debug.LogFormat("User signed in successfully: {0} ({1})", user.DisplayName, user.UserId);
 				_userSaveRef = _database.RootReference.Child("users").Child(user.UserId);
-				// The "currentSurvival" listener stays attached only while a user is set; it is
-				// detached when the user becomes null.
+				// The "currentSurvival" listener stays attached only while a user is set, once
+				// also when one user follows another; it is detached when the user becomes null.
+				_currentSurvivalRef.ValueChanged -= CurrentSurvivalRefChange;
 				_currentSurvivalRef.ValueChanged += CurrentSurvivalRefChange;
 			}
 			else
@@ -232,9 +233,10 @@ namespace TorvaRio.DeadlyRage.Managers
 			if (IsAuthenticatedGoogle)
 			{
 				_playGamesPlatform.SignOut();
-				_currentTask = new GameTask(_user.UnlinkAsync(PlayGamesProviderId));
-				// Reports success at once, without waiting for the unlink task to finish.
-				callback?.Invoke(true);
+				var unlinkTask = _user.UnlinkAsync(PlayGamesProviderId);
+				// Reports the unlink's result once its task finishes.
+				unlinkTask.ContinueWith(task => callback?.Invoke(!task.IsCanceled && !task.IsFaulted), TaskContinuationOptions.ExecuteSynchronously);
+				_currentTask = new GameTask(unlinkTask);
 			}
 			else
 			{

@@ -617,7 +617,7 @@ namespace TorvaRio.DeadlyRage.UI
 		{
 			if (item1.ItemData == null)
 			{
-				return 1;
+				return item2.ItemData == null ? 0 : 1;
 			}
 
 			if (item2.ItemData == null)
