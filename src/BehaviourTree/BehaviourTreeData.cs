@@ -276,10 +276,10 @@ namespace TorvaRio.BehaviourTree
                 return new List<ActionNode>(elements);
             }
 
-            var tempHashSet = new List<ActionNode>(elements);
-            tempHashSet.RemoveAll(g => ActionNode.IsChildOf(g, elements));
+            var result = new List<ActionNode>(elements);
+            result.RemoveAll(g => ActionNode.IsChildOf(g, elements));
 
-            return tempHashSet;
+            return result;
         }
 
         public void AddElements(IList<ActionNode> elements, BranchNode parent = null, int insertPosition = -1)

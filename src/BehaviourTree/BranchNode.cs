@@ -63,7 +63,7 @@ namespace TorvaRio.BehaviourTree
         public override ActionNode Copy(BehaviourTreeData newOwner)
         {
             ActionNode newNode = base.Copy(newOwner);
-            if (newNode is BranchNode brnach)
+            if (newNode is BranchNode branch)
             {
                 // Each child is copied with the same newOwner. A child whose Copy returns null is
                 // dropped, so the clone can end up with fewer children.
@@ -76,7 +76,7 @@ namespace TorvaRio.BehaviourTree
                         clones.Add(clone);
                     }
                 }
-                brnach.SetChildren(clones);
+                branch.SetChildren(clones);
             }
             return newNode;
         }

@@ -37,9 +37,9 @@ namespace TorvaRio.BehaviourTree
         public override ActionNode Copy(BehaviourTreeData owner)
         {
             // The clone takes message.Copy() rather than this node's own message field.
-            Log cln = (Log)base.Copy(owner);
-            cln.message = message.Copy();
-            return cln;
+            Log clone = (Log)base.Copy(owner);
+            clone.message = message.Copy();
+            return clone;
         }
 
         /// <summary>

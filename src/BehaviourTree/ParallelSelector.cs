@@ -19,7 +19,7 @@ namespace TorvaRio.BehaviourTree
         [SerializeField]
         protected string name = "ParallelSelector";
 
-        bool fineshed = false;
+        bool finished = false;
 
         public ParallelSelector()
         {
@@ -29,7 +29,7 @@ namespace TorvaRio.BehaviourTree
 
         public override void Init(Context context)
         {
-            fineshed = true;
+            finished = true;
         }
 
         public override Status Update()
@@ -41,7 +41,7 @@ namespace TorvaRio.BehaviourTree
 
             for (int i = 0; i < Children.Count; i++)
             {
-                if (fineshed || Children[i].Status == StatusType.Running || Children[i].Status == StatusType.Success)
+                if (finished || Children[i].Status == StatusType.Running || Children[i].Status == StatusType.Success)
                 {
                     Children[i].OnTick();
                     Status childStatus = Children[i].Status;
@@ -60,11 +60,11 @@ namespace TorvaRio.BehaviourTree
                 }
             }
 
-            if (fineshed)
+            if (finished)
             {
                 // After the first pass, failed children are skipped until End or OnValidate sets
-                // fineshed again.
-                fineshed = false;
+                // finished again.
+                finished = false;
             }
 
             return result ? Status.Failure : Status.Running;
@@ -72,12 +72,12 @@ namespace TorvaRio.BehaviourTree
 
         public override void End()
         {
-            fineshed = true;
+            finished = true;
         }
 
         public override void OnValidate()
         {
-            fineshed = true;
+            finished = true;
         }
     }
 }

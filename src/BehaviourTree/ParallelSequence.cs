@@ -19,7 +19,7 @@ namespace TorvaRio.BehaviourTree
         [SerializeField]
         protected string name = "ParallelSequence";
 
-        bool fineshed = false;
+        bool finished = false;
 
         public ParallelSequence()
         {
@@ -29,7 +29,7 @@ namespace TorvaRio.BehaviourTree
 
         public override void Init(Context context)
         {
-            fineshed = true;
+            finished = true;
         }
 
         public override Status Update()
@@ -41,7 +41,7 @@ namespace TorvaRio.BehaviourTree
 
             for (int i = 0; i < Children.Count; i++)
             {
-                if (fineshed || Children[i].Status == StatusType.Running || Children[i].Status == StatusType.Failure)
+                if (finished || Children[i].Status == StatusType.Running || Children[i].Status == StatusType.Failure)
                 {
                     Children[i].OnTick();
                     Status childStatus = Children[i].Status;
@@ -60,11 +60,11 @@ namespace TorvaRio.BehaviourTree
                 }
             }
 
-            if (fineshed)
+            if (finished)
             {
                 // After the first pass, succeeded children are skipped until End or OnValidate
-                // sets fineshed again.
-                fineshed = false;
+                // sets finished again.
+                finished = false;
             }
 
             return result ? Status.Success : Status.Running;
@@ -72,12 +72,12 @@ namespace TorvaRio.BehaviourTree
 
         public override void End()
         {
-            fineshed = true;
+            finished = true;
         }
 
         public override void OnValidate()
         {
-            fineshed = true;
+            finished = true;
         }
     }
 }

@@ -82,10 +82,10 @@ namespace TorvaRio.BehaviourTree
 
         public override ActionNode Copy(BehaviourTreeData owner)
         {
-            Repeat cln = (Repeat)base.Copy(owner);
+            Repeat clone = (Repeat)base.Copy(owner);
             // The clone takes times.Copy() rather than this node's own times field.
-            cln.times = times.Copy();
-            return cln;
+            clone.times = times.Copy();
+            return clone;
         }
 
         public override void OnValidate()

@@ -34,19 +34,19 @@ namespace TorvaRio.BehaviourTree
         /// <summary>
         /// Compares only the type, so code can test status == StatusType.Success directly.
         /// </summary>
-        public static bool operator ==(Status obj, StatusType obj2)
+        public static bool operator ==(Status status, StatusType statusType)
         {
-            return obj.type == obj2;
+            return status.type == statusType;
         }
 
-        public static bool operator !=(Status obj, StatusType obj2)
+        public static bool operator !=(Status status, StatusType statusType)
         {
-            return !(obj.type == obj2);
+            return !(status.type == statusType);
         }
 
-        public static explicit operator Status(StatusType obj)
+        public static explicit operator Status(StatusType statusType)
         {
-            switch (obj)
+            switch (statusType)
             {
                 case StatusType.Ready:
                     return Ready;
@@ -76,8 +76,8 @@ namespace TorvaRio.BehaviourTree
         {
             if (!(obj is Status)) return false;
 
-            var eq = (Status) obj;
-            return type == eq.type;
+            var other = (Status) obj;
+            return type == other.type;
         }
 
         public override int GetHashCode()
