@@ -64,7 +64,7 @@ namespace TorvaRio.BehaviourTree {
         }
 
         public object GenericValue {
-            get => (object) Value;
+            get => Value;
             // Throws if the object is not a T; null throws for value-type T.
             set => Value = (T) value;
         }
@@ -130,8 +130,7 @@ namespace TorvaRio.BehaviourTree {
                 case VariableState.Constant:
                     return (S) this;
                 case VariableState.Variable:
-                    S variable = tree.GetVariable<S>(Name);
-                    return variable;
+                    return tree.GetVariable<S>(Name);
                 default:
                     return null;
             }

@@ -217,8 +217,7 @@ namespace TorvaRio.BehaviourTree
 
         public ActionNode CreateNode(Type type)
         {
-            var node = ActionNode.CreateInstance(type, this, GetNewUniqueID());
-            return node;
+            return ActionNode.CreateInstance(type, this, GetNewUniqueID());
         }
 
         private void RemoveElement(ActionNode element)

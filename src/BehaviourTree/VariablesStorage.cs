@@ -74,7 +74,7 @@ namespace TorvaRio.BehaviourTree {
         }
         
         void ISerializationCallbackReceiver.OnAfterDeserialize() {
-            UnitySerializationUtility.DeserializeUnityObject(this, ref this.serializationData, (DeserializationContext) null);
+            UnitySerializationUtility.DeserializeUnityObject(this, ref this.serializationData, null);
         }
 
         void ISerializationCallbackReceiver.OnBeforeSerialize() {
