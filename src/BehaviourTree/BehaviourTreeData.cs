@@ -441,7 +441,7 @@ namespace TorvaRio.BehaviourTree
         }
 
         /// <summary>
-        /// Gets the parent GetNode hierarchy of an Element.
+        /// Gets the parent node hierarchy of an Element.
         /// </summary>
         public IList<int> GetAncestors(int id)
         {
@@ -473,9 +473,9 @@ namespace TorvaRio.BehaviourTree
         }
 
         /// <summary>
-        /// GetNode depth-first search excluding leaf GetNodes.
+        /// Node depth-first search excluding leaf nodes.
         /// </summary>
-        /// <returns>list of depth-first GetNode IDs excluding leaf GetNodes</returns>
+        /// <returns>list of depth-first node IDs excluding leaf nodes</returns>
         private IList<int> GetParentsBelowStackBased(ActionNode searchFromThis)
         {
             // Includes the start node if it has children. Leaves are left out. Children are pushed
