@@ -136,14 +136,14 @@ namespace Tests
             P.Medal = 1;
             Shop.UpgradeTrader();
             Assert.Equal(0, Shop.TraderLevel);
-            Assert.Equal(new[] { Item("HealthPotion") }, Shop.GetAvailablePositions());
+            Assert.Equal(new[] { Item("HealthPotion") }, Shop.GetAvailablePotions());
 
             P.Medal = 10;
             Shop.UpgradeTrader();
             Shop.UpgradeTrader();
             Shop.UpgradeTrader();
             Assert.Equal((2, 3), (Shop.TraderLevel, P.Medal));
-            Assert.Equal(new[] { Item("HealthPotion"), Item("FuryPotion") }, Shop.GetAvailablePositions());
+            Assert.Equal(new[] { Item("HealthPotion"), Item("FuryPotion") }, Shop.GetAvailablePotions());
         }
 
         [Fact]

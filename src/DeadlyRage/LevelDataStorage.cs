@@ -42,18 +42,18 @@ namespace TorvaRio.DeadlyRage
 
         public bool async = true;
 
-        public bool CompleatAsyncLoad
+        public bool CompleteAsyncLoad
         {
             get
             {
-                return compleatAsyncLoad;
+                return completeAsyncLoad;
             }
         }
 
         public float Progress { get { return progress; } }
 
         public float progress = 0f;
-        public bool compleatAsyncLoad = false;
+        public bool completeAsyncLoad = false;
         public Action endAsyncLoad;
 
     }

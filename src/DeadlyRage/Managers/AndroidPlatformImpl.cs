@@ -64,7 +64,7 @@ namespace TorvaRio.DeadlyRage.Managers
 
 		public event Action<string> OnCurrentSurvivalChange;
 
-		public IEnumerator AuthenticateAsinc()
+		public IEnumerator AuthenticateAsync()
 		{
 			if (IsAuthenticated)
 			{
@@ -99,7 +99,7 @@ namespace TorvaRio.DeadlyRage.Managers
 				{
 					if (!success)
 					{
-						// Completed and faulted, so that AuthenticateAsinc moves on to anonymous
+						// Completed and faulted, so that AuthenticateAsync moves on to anonymous
 						// sign-in.
 						_currentTask = new GameTaskDummy(true, true);
 						Debug.Log("Authentication failed " + error);

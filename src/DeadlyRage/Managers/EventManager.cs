@@ -48,11 +48,11 @@ namespace TorvaRio.DeadlyRage.Managers
 
 			if (autoClear)
 			{
-				triggerTest.autoClearEven.AddListener(listener);
+				triggerTest.autoClearEvent.AddListener(listener);
 			}
 			else
 			{
-				triggerTest.manualClearEven.AddListener(listener);
+				triggerTest.manualClearEvent.AddListener(listener);
 			}
 		}
 		public void RemoveListener<T>(UnityAction<T> listener) where T : struct
@@ -60,8 +60,8 @@ namespace TorvaRio.DeadlyRage.Managers
 			if (_eventDictionary.TryGetValue(typeof(T), out IEntryEvent entryEvent))
 			{
 				EntryEvent<T> triggerTest = (EntryEvent<T>)entryEvent;
-				triggerTest.autoClearEven.RemoveListener(listener);
-				triggerTest.manualClearEven.RemoveListener(listener);
+				triggerTest.autoClearEvent.RemoveListener(listener);
+				triggerTest.manualClearEvent.RemoveListener(listener);
 			}
 		}
 		public void TriggerEvent<T>(T eventData) where T : struct
@@ -72,8 +72,8 @@ namespace TorvaRio.DeadlyRage.Managers
 			{
 				EntryEvent<T> triggerTest = (EntryEvent<T>)entryEvent;
 				// Auto-clear listeners always run before manual ones for the same event.
-				triggerTest.autoClearEven?.Invoke(eventData);
-				triggerTest.manualClearEven?.Invoke(eventData);
+				triggerTest.autoClearEvent?.Invoke(eventData);
+				triggerTest.manualClearEvent?.Invoke(eventData);
 				if (_logEvent)
 				{
 					Debug.Log("Event: " + eventData);
@@ -88,12 +88,12 @@ namespace TorvaRio.DeadlyRage.Managers
 
 		private class EntryEvent<T> : IEntryEvent
 		{
-			public UnityEvent<T> autoClearEven = new CustomEvent<T>();
-			public UnityEvent<T> manualClearEven = new CustomEvent<T>();
+			public UnityEvent<T> autoClearEvent = new CustomEvent<T>();
+			public UnityEvent<T> manualClearEvent = new CustomEvent<T>();
 
 			public void AutoClear()
 			{
-				((UnityEventBase)autoClearEven).RemoveAllListeners();
+				((UnityEventBase)autoClearEvent).RemoveAllListeners();
 			}
 		}
 		private interface IEntryEvent

@@ -256,7 +256,7 @@ namespace TorvaRio.DeadlyRage.Managers
 						}
 					}
 				}
-				_loadingProgress.compleatAsyncLoad = true;
+				_loadingProgress.completeAsyncLoad = true;
 				_loadingProgress.endAsyncLoad?.Invoke();
 				while (!_loadingProgress.AllowSceneActivation)
 				{

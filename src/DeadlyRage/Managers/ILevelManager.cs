@@ -17,7 +17,7 @@ namespace TorvaRio.DeadlyRage
 		Level GetLevel(LevelData levelData);
 		Level GetFirstLevel();
 		Level GetCurrentLevelOnPoint(string pointName);
-		bool IsFirstLevelComplite();
+		bool IsFirstLevelComplete();
 		string GetCurrentLocationBack();
 	}
 }

@@ -25,7 +25,7 @@ namespace TorvaRio.DeadlyRage
 		/// <summary>
 		/// The potions on sale.
 		/// </summary>
-		List<ItemData> GetAvailablePositions();
+		List<ItemData> GetAvailablePotions();
 		void UpdateAvailableItem();
 		void OpenHero(HeroData heroData);
 

@@ -12,7 +12,7 @@ namespace TorvaRio.DeadlyRage
 		bool IsAuthenticated { get; }
 		IGameTask CurrentTask { get; }
 		event Action<string> OnCurrentSurvivalChange;
-		IEnumerator AuthenticateAsinc();
+		IEnumerator AuthenticateAsync();
 		void LoadData();
 		void SaveData(string saveData);
 		void LoadCurrentSurvivalData();

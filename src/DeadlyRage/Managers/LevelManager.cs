@@ -431,7 +431,7 @@ namespace TorvaRio.DeadlyRage.Managers
 		}
 
 
-        public bool IsFirstLevelComplite()
+        public bool IsFirstLevelComplete()
         {
             Level level = GetFirstLevel();
             return level.Completed;

@@ -166,7 +166,7 @@ namespace TorvaRio.DeadlyRage.Managers
         {
             // Taps only show the skip hint once async loading has completed, before that they are
             // ignored.
-            if (_loading == null || !_loading.CompleatAsyncLoad) return;
+            if (_loading == null || !_loading.CompleteAsyncLoad) return;
             _tapToSkipText.gameObject.SetActive(true);
             _skipTextTime = _skipTextDuration;
         }

@@ -155,7 +155,7 @@ namespace TorvaRio.DeadlyRage.Managers
 			}
 		}
 
-		public List<ItemData> GetAvailablePositions()
+		public List<ItemData> GetAvailablePotions()
 		{
 			var potions = new List<ItemData>();
 			foreach (ItemData itemData in _dataStorage.Items)

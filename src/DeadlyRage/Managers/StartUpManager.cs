@@ -60,7 +60,7 @@ namespace TorvaRio.DeadlyRage.Managers
 
 		private IEnumerator LoadProcess()
 		{
-			yield return _platformManager.AuthenticateAsinc();
+			yield return _platformManager.AuthenticateAsync();
 			yield return _progress.LoadPlatformSave(ApplyProgress);
 			yield return _levelManager.LoadCurrentSurvival();
 		}

@@ -158,7 +158,7 @@ namespace TorvaRio.DeadlyRage.UI
 
             // The map is only opened directly when asked to and the first level is done; otherwise
             // privacy consent comes before the start screen.
-            if (data.LoadMap && _levelManager.IsFirstLevelComplite())
+            if (data.LoadMap && _levelManager.IsFirstLevelComplete())
             {
                 StartGame();
             }

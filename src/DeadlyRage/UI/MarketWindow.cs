@@ -660,7 +660,7 @@ namespace TorvaRio.DeadlyRage.UI
         {
             _productSlider.Clear();
             _sliderElements.Clear();
-            List<ItemData> itemDatas = _marketManager.GetAvailablePositions();
+            List<ItemData> itemDatas = _marketManager.GetAvailablePotions();
             int slideCount = Mathf.Max(_minItemCount, itemDatas.Count);
             
             for (int j = 0; j < slideCount; j++)

@@ -290,7 +290,7 @@ namespace TorvaRio.DeadlyRage.Combat.Managers
                 _scoreManager.EndCombat();
                 // Hearts are only taken when enough are held and once the first level has been
                 // completed.
-                if (_progress.Heart >= _progress.HeartInGame && _levelManager.IsFirstLevelComplite())
+                if (_progress.Heart >= _progress.HeartInGame && _levelManager.IsFirstLevelComplete())
                 {
                     _progress.Heart -= _progress.HeartInGame;
                 }
