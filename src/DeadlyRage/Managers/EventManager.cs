@@ -35,33 +35,33 @@ namespace TorvaRio.DeadlyRage.Managers
 		public void AddListener<T>(UnityAction<T> listener, bool autoClear = true) where T : struct
 		{
 			IEntryEvent entryEvent;
-			EntryEvent<T> triggerTest;
+			EntryEvent<T> entry;
 			if (_eventDictionary.TryGetValue(typeof(T), out entryEvent))
 			{
-				triggerTest = (EntryEvent<T>)entryEvent;
+				entry = (EntryEvent<T>)entryEvent;
 			}
 			else
 			{
-				triggerTest = new EntryEvent<T>();
-				_eventDictionary.Add(typeof(T), triggerTest);
+				entry = new EntryEvent<T>();
+				_eventDictionary.Add(typeof(T), entry);
 			}
 
 			if (autoClear)
 			{
-				triggerTest.autoClearEvent.AddListener(listener);
+				entry.autoClearEvent.AddListener(listener);
 			}
 			else
 			{
-				triggerTest.manualClearEvent.AddListener(listener);
+				entry.manualClearEvent.AddListener(listener);
 			}
 		}
 		public void RemoveListener<T>(UnityAction<T> listener) where T : struct
 		{
 			if (_eventDictionary.TryGetValue(typeof(T), out IEntryEvent entryEvent))
 			{
-				EntryEvent<T> triggerTest = (EntryEvent<T>)entryEvent;
-				triggerTest.autoClearEvent.RemoveListener(listener);
-				triggerTest.manualClearEvent.RemoveListener(listener);
+				EntryEvent<T> entry = (EntryEvent<T>)entryEvent;
+				entry.autoClearEvent.RemoveListener(listener);
+				entry.manualClearEvent.RemoveListener(listener);
 			}
 		}
 		public void TriggerEvent<T>(T eventData) where T : struct
@@ -70,10 +70,10 @@ namespace TorvaRio.DeadlyRage.Managers
 			// logged.
 			if (_eventDictionary.TryGetValue(typeof(T), out IEntryEvent entryEvent))
 			{
-				EntryEvent<T> triggerTest = (EntryEvent<T>)entryEvent;
+				EntryEvent<T> entry = (EntryEvent<T>)entryEvent;
 				// Auto-clear listeners always run before manual ones for the same event.
-				triggerTest.autoClearEvent?.Invoke(eventData);
-				triggerTest.manualClearEvent?.Invoke(eventData);
+				entry.autoClearEvent?.Invoke(eventData);
+				entry.manualClearEvent?.Invoke(eventData);
 				if (_logEvent)
 				{
 					Debug.Log("Event: " + eventData);
@@ -93,7 +93,7 @@ namespace TorvaRio.DeadlyRage.Managers
 
 			public void AutoClear()
 			{
-				((UnityEventBase)autoClearEvent).RemoveAllListeners();
+				autoClearEvent.RemoveAllListeners();
 			}
 		}
 		private interface IEntryEvent

@@ -91,7 +91,7 @@ namespace TorvaRio.DeadlyRage.Managers
 				IManager manager = _initManagers[i];
 				try
 				{
-					if (!(manager).IsInit)
+					if (!manager.IsInit)
 					{
 						manager.Init(_context);
 					}

@@ -311,13 +311,13 @@ namespace TorvaRio.DeadlyRage.Managers
 
 			// Quests already available use up slots and block their map points before any new
 			// quest is drawn.
-			int getNewQuests = _levelDataStorage.MaxQuestAvailable;
+			int newQuestNumber = _levelDataStorage.MaxQuestAvailable;
 			foreach (Level level in levels)
 			{
 				if (level.Data.type == LevelType.Quest && level.Available)
 				{
 					SetQuestAvailable(level, questsWeights);
-					getNewQuests--;
+					newQuestNumber--;
 				}
 				else if (level.Data.type == LevelType.Survival && level.Available)
 				{
@@ -325,7 +325,7 @@ namespace TorvaRio.DeadlyRage.Managers
 				}
 			}
 
-			for (int i = 0; i < getNewQuests; i++)
+			for (int i = 0; i < newQuestNumber; i++)
 			{
 				int questIndForAvailable = RandomUtils.GetRandomIndexFor(questsWeights);
 				// A result of -1 means every remaining weight is zero, so fewer quests than the

@@ -62,8 +62,8 @@ namespace TorvaRio.DeadlyRage.Managers
             _tutorial.Init(this, context);
             if(_gameManager.TransitionNumber > 1)
                 _eventManager.TriggerEvent(new StartFade(){fromBlack = true});
-            IAudioManager _audioManager = context.Get<IAudioManager>();
-            _audioManager.PlayBackgroundMusic(_backgroundMusic);
+            IAudioManager audioManager = context.Get<IAudioManager>();
+            audioManager.PlayBackgroundMusic(_backgroundMusic);
             CutSceneManager cutSceneManager = context.GetOrNull<CutSceneManager>();
             if (cutSceneManager != null)
                 cutSceneManager.PlayBackgroundAnimation();
