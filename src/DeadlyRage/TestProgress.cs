@@ -83,11 +83,10 @@ namespace TorvaRio.DeadlyRage
                 newSave.items[i] = item.Save();
             }
             
-            var tempHeroesProgress = heroesProgress;
-            newSave.heroes = new HeroProgressSave[tempHeroesProgress.Count];
-            for (var i = 0; i < tempHeroesProgress.Count; i++)
+            newSave.heroes = new HeroProgressSave[heroesProgress.Count];
+            for (var i = 0; i < heroesProgress.Count; i++)
             {
-                var hero = tempHeroesProgress[i];
+                var hero = heroesProgress[i];
                 newSave.heroes[i] = hero.Save();
             }
 

@@ -114,24 +114,21 @@ namespace TorvaRio.DeadlyRage.Items
 			ItemData itemData = dataStorage.GetItemData(save.name);
 			if (itemData == null) throw new ArgumentException("Not loaded.");
 
-			var item = new Item(itemData)
+			return new Item(itemData)
 						{
 							_number = save.number, 
 							_upgradeLevel = save.upgradeLevel
 						};
-
-			return item;
 		}
 
 		public ItemProgressSave Save()
 		{
-			var save = new ItemProgressSave
+			return new ItemProgressSave
 			{
 				name = _data.name,
 				number = _number, 
 				upgradeLevel = _upgradeLevel
 			};
-			return save;
 		}
 	}
 }

@@ -205,8 +205,7 @@ namespace TorvaRio.DeadlyRage.Managers
 		public string GetLoadResult()
 		{
 			var task = _currentTask.Task as Task<DataSnapshot>;
-			var snapshot = task.Result;
-			return snapshot.GetRawJsonValue();
+			return task.Result.GetRawJsonValue();
 		}
 		public void SaveData(string saveData)
 		{

@@ -433,8 +433,7 @@ namespace TorvaRio.DeadlyRage.Managers
 
         public bool IsFirstLevelComplete()
         {
-            Level level = GetFirstLevel();
-            return level.Completed;
+            return GetFirstLevel().Completed;
         }
 
         public Level GetFirstLevel()

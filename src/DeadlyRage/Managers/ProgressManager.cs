@@ -335,7 +335,7 @@ namespace TorvaRio.DeadlyRage.Managers
 				// Loading opens every saved level, so closed ones are left out.
 				if (level.Open) levels.Add(level.Save());
 			}
-			var save = new UserSave
+			return new UserSave
 			{
 				version = SaveVersion,
 				gold = _gold,
@@ -359,7 +359,6 @@ namespace TorvaRio.DeadlyRage.Managers
 				traderSlots = _traderSlots.ConvertAll(slot => new TraderSlotSave { item = slot.item != null ? slot.item.name : string.Empty }).ToArray(),
 				traderRefreshTime = _traderRefreshTime.Ticks
 			};
-			return save;
 		}
 
 		/// <summary>
