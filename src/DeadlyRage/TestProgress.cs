@@ -58,7 +58,7 @@ namespace TorvaRio.DeadlyRage
         {
             var newSave = new UserSave();
             // Save format number; must match what the loader expects for this layout.
-            newSave.version = 3;
+            newSave.version = ProgressManager.SaveVersion;
             newSave.gold = gold;
             newSave.skull = skull;
             newSave.soulStone = soulStone;

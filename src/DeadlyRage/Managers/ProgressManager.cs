@@ -14,7 +14,7 @@ namespace TorvaRio.DeadlyRage.Managers
 	public class ProgressManager : Manager<IProgressManager>, IProgressManager
 	{
 		private const string SaveKey = "UserSave";
-		private const int SaveVersion = 3;
+		public const int SaveVersion = 3;
 
 		[SerializeField] private UserDataStorage _userData;
 		[SerializeField] private LevelDataStorage _levelDataStorage;
