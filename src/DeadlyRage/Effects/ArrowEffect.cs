@@ -138,14 +138,14 @@ namespace TorvaRio.DeadlyRage.Effects
                                     }
                                 break;
                                 case ArrowTargetType.Enemy:
-                                    Direction direct = _container.MoveSpeed >= 0 ? Direction.Right : Direction.Left;
+                                    Direction direction = _container.MoveSpeed >= 0 ? Direction.Right : Direction.Left;
                                     // The search starts at the rear edge of the projectile and
                                     // reaches explosionRange past its front edge. For example, X
                                     // 10, width 2, moving Right, range 3 gives a search from 9
                                     // over length 4.
-                                    IPerson target2 = _targetsManager.GetEnemyInDirection(_container.X - width / 2 * direct.GetInt(), direct,
+                                    IPerson enemy = _targetsManager.GetEnemyInDirection(_container.X - width / 2 * direction.GetInt(), direction,
                                         explosionRange + width / 2, action.groupId);
-                                    ApplyExplosion(target2);
+                                    ApplyExplosion(enemy);
                                 break;
                                 default:
                                     throw new Exception("Not supported ArrowTargetType");
@@ -200,10 +200,10 @@ namespace TorvaRio.DeadlyRage.Effects
             };
             if (damage != 0 || damageHpPct != 0|| pushDuration != 0 || explosionOnHit || attachEffect != null)
             {
-                Direction direct = _container.MoveSpeed >= 0 ? Direction.Right : Direction.Left;
+                Direction direction = _container.MoveSpeed >= 0 ? Direction.Right : Direction.Left;
                 // An on-hit explosion skips normal contact damage entirely and only advances the
                 // timer so the explosion fires this update.
-                if (explosionOnHit && explosionTargetType == ArrowTargetType.Enemy && _targetsManager.GetEnemyInDirection(_container.X - width / 2 * direct.GetInt(), direct,
+                if (explosionOnHit && explosionTargetType == ArrowTargetType.Enemy && _targetsManager.GetEnemyInDirection(_container.X - width / 2 * direction.GetInt(), direction,
                         explosionRange + width / 2, _sourceInfo.groupId) != null)
                 {
                     _totalTime = explosionTime;

@@ -14,10 +14,10 @@ namespace TorvaRio.DeadlyRage.Effects
         /// </summary>
         protected override void OnAttach(Context context)
         {
-            int oldHpValue = _target.HpMax;
+            int oldHpMax = _target.HpMax;
             _target.ChangeHpMultiplier(modifierHpMultiplier);
             _target.ChangeHpMax(modifierHp, false);
-            _target.ChangeHp(_target.HpMax - oldHpValue);
+            _target.ChangeHp(_target.HpMax - oldHpMax);
         }
 
         protected override void OnUpdate(float deltaTime)

@@ -38,11 +38,11 @@ namespace TorvaRio.DeadlyRage.Triggers
             switch (_targetType)
             {
                 case BehaviorTargetType.Person:
-                    var person2 = _targetsManager.GetPerson(_targetId);
-                    if (person2 == null)
+                    var targetPerson = _targetsManager.GetPerson(_targetId);
+                    if (targetPerson == null)
                         return Status.Error(id, $"Person({_targetId}) not found");
 
-                    pointX = person2.Position.x;
+                    pointX = targetPerson.Position.x;
                     break;
                 case BehaviorTargetType.Point:
                     var point = _targetsManager.GetPoint(_targetId);

@@ -53,10 +53,10 @@ namespace TorvaRio.DeadlyRage.Triggers
             }
             else
             {
-                var groupPoint = _targetsManager.GetPoint(_pointId);
-                if (groupPoint == null)
+                var point = _targetsManager.GetPoint(_pointId);
+                if (point == null)
                     return Status.Error(id, $"Point({_pointId}) not found");
-                pointX = groupPoint.X;
+                pointX = point.X;
             }
             // Offset applies in both modes, after the base x is chosen.
             pointX += _offset;

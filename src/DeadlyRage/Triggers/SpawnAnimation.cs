@@ -37,12 +37,12 @@ namespace TorvaRio.DeadlyRage.Triggers
                 return Status.Error(id, "Field(positionVar) is invalid");
 
             // The prefab is not checked here, so a missing prefab is left to the pool to handle.
-            var o = _objectPool.Spawn(_prefab);
+            var spawned = _objectPool.Spawn(_prefab);
             // With worldPositionStays set to false, the spawned object's local position and
             // rotation stay as in the prefab, relative to the new parent, rather than keeping its
             // world placement.
-            o.transform.SetParent(_positionVar.GetValue(Owner).transform, false);
-            o.name = _spawnName;
+            spawned.transform.SetParent(_positionVar.GetValue(Owner).transform, false);
+            spawned.name = _spawnName;
 
             return Status.Success;
         }
