@@ -50,7 +50,7 @@ namespace TorvaRio.DeadlyRage.Combat
         bool CanCast { get; set; }
         bool Shield { get; set; }
         bool CanShield { get; set; }
-        bool CanHeavyHeat { get; set; }
+        bool CanHeavyHit { get; set; }
         bool CanTurn { get; }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace TorvaRio.DeadlyRage.Combat
         /// <summary>
         /// The member name is spelled this way, and implementations must match it exactly.
         /// </summary>
-        bool ConrollOn { get; set; }
+        bool ControlOn { get; set; }
         int GroupId { get; }
         string Tag { get; set; }
 

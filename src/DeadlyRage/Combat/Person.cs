@@ -94,24 +94,24 @@ namespace TorvaRio.DeadlyRage.Combat
         public bool CanHeal { get => _banHeal == 0; set => Count(ref _banHeal, value); }
         public bool CanUseItem { get => _banUseItem == 0; set => Count(ref _banUseItem, value); }
         public bool CanShield { get => _banShield == 0; set => Count(ref _banShield, value); }
-        public bool CanHeavyHeat { get => _banHeavyHeat == 0; set => Count(ref _banHeavyHeat, value); }
+        public bool CanHeavyHit { get => _banHeavyHeat == 0; set => Count(ref _banHeavyHeat, value); }
         public bool Visible { get => _invisible == 0; set => Count(ref _invisible, value); }
 
         /// <summary>
         /// Taking the hero's control away hands it to its AI (forced state) until control comes
         /// back; the player's controller hears of both changes.
         /// </summary>
-        public bool ConrollOn
+        public bool ControlOn
         {
             get => _controlOff == 0;
             set
             {
-                bool old = ConrollOn;
+                bool old = ControlOn;
                 Count(ref _controlOff, value);
-                if (old != ConrollOn && Id == _combatManager.PlayerName)
+                if (old != ControlOn && Id == _combatManager.PlayerName)
                 {
-                    AI.Active = !ConrollOn;
-                    _eventManager.TriggerEvent(new ChangePersonControllEvent { active = ConrollOn });
+                    AI.Active = !ControlOn;
+                    _eventManager.TriggerEvent(new ChangePersonControllEvent { active = ControlOn });
                 }
             }
         }
@@ -569,7 +569,7 @@ namespace TorvaRio.DeadlyRage.Combat
                     Dead(front);
                 }
             }
-            else if ((!_data.heavy || actionInfo.heavy) && CanHeavyHeat && !IsBusy())
+            else if ((!_data.heavy || actionInfo.heavy) && CanHeavyHit && !IsBusy())
             {
                 AttachEffect(HitEffect.Create(_data.hitTime), actionInfo);
             }

@@ -32,7 +32,7 @@ namespace TorvaRio.DeadlyRage.Effects
             _target.ChangeDamageMultiplier(_addedDamageMultiplier);
             if (offControll)
             {
-                _target.ConrollOn = false;
+                _target.ControlOn = false;
             }
 
             if (offShild)
@@ -65,7 +65,7 @@ namespace TorvaRio.DeadlyRage.Effects
             _target.ChangeDamageMultiplier(-_addedDamageMultiplier);
             if (offControll)
             {
-                _target.ConrollOn = true;
+                _target.ControlOn = true;
             }
 
             if (offShild)

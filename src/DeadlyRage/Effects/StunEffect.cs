@@ -13,7 +13,7 @@ namespace TorvaRio.DeadlyRage.Effects
             _target.CanCast = false;
             _target.CanMove = false;
             _target.CanShield = false;
-            _target.CanHeavyHeat = false;
+            _target.CanHeavyHit = false;
         }
         
         protected override void OnUpdate(float deltaTime)
@@ -28,7 +28,7 @@ namespace TorvaRio.DeadlyRage.Effects
             _target.CanMove = true;
             _target.CanCast = true;
             _target.CanShield = true;
-            _target.CanHeavyHeat = true;
+            _target.CanHeavyHit = true;
         }
     }
 }
