@@ -30,11 +30,9 @@ namespace TorvaRio.DeadlyRage.Effects
 
             // Facing right blocks sources at or to the right of the target; facing left blocks
             // those at or to the left; a source at the same x is blocked either way.
-            var result = _target.Direction == Direction.Right
+            return _target.Direction == Direction.Right
                 ? effect.SourceInfo.sourcePosition >= _target.Position.x
                 : effect.SourceInfo.sourcePosition <= _target.Position.x;
-
-            return result;
         }
 
         protected override void OnAttach(Context context)

@@ -24,8 +24,7 @@ namespace TorvaRio.DeadlyRage.Triggers
 		private string _personTag = string.Empty;
 		
 		/// <summary>
-		/// Passed to the lookups to choose which persons count; the shown code does not say how it
-		/// filters.
+		/// Passed to the lookups to choose which persons count.
 		/// </summary>
 		[FormerlySerializedAs("alive"), SerializeField]
 		private bool _alive;
@@ -39,10 +38,9 @@ namespace TorvaRio.DeadlyRage.Triggers
 		private ITargetsManager _targetsManager;
 		
 		/// <summary>
-		/// The label reads the group id only when the enum value is 0 and the tag otherwise, so it
-		/// relies on the enum order.
+		/// The label reads the group id for ByGroupId and the tag otherwise.
 		/// </summary>
-		public override string Name => $"[D]Is person count {_selectType}({((int) _selectType == 0 ? _groupId.ToString() : _personTag)}) {_compareType.ToPrettyString()} {_value.ToPrettyString()}";
+		public override string Name => $"[D]Is person count {_selectType}({(_selectType == PersonsSelectType.ByGroupId ? _groupId.ToString() : _personTag)}) {_compareType.ToPrettyString()} {_value.ToPrettyString()}";
 
 		public override void Init(Context context)
 		{
