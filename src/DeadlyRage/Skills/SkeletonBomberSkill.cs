@@ -47,7 +47,7 @@ namespace TorvaRio.DeadlyRage.Skills
         private ITargetsManager _targetsManager;
         private Effect _moveEffect;
         private float _targetPosition;
-        private float _startExplodionTime;
+        private float _startExplosionTime;
         private float _maxMoveDuration;
 
         #endregion
@@ -106,13 +106,13 @@ namespace TorvaRio.DeadlyRage.Skills
                     {
                         // Explosion timings below are measured from this moment, not from cast
                         // start, since walk time varies.
-                        _startExplodionTime = _totalTime;
+                        _startExplosionTime = _totalTime;
                         _source.View.SetAnimation(_animationNames[2], false, 0);
                         _phase++;
                     }
                     break;
                 case 4:
-                    if (_totalTime - _startExplodionTime >= _damageTime)
+                    if (_totalTime - _startExplosionTime >= _damageTime)
                     {
                         // Passing the bomber's own id as the last argument appears to exclude the
                         // bomber itself from those damaged.
@@ -134,7 +134,7 @@ namespace TorvaRio.DeadlyRage.Skills
                     }
                     break;
                 case 5:
-                    if (_totalTime - _startExplodionTime >= _duration)
+                    if (_totalTime - _startExplosionTime >= _duration)
                     {
                         _source.SetImmortal(false);
 
