@@ -126,8 +126,8 @@ namespace TorvaRio.DeadlyRage.Skills
                     continue;
                 var pushDistance = _pushDuration > 0 ? _pushDistance : (_pushDistance * pushDuration / _endMoveTime);
                 var speed = pushDistance / pushDuration * _source.Direction.GetInt();
-                var moveEffect=DropEffect.Create(pushDuration,speed);
-                person.AttachEffect(moveEffect,ActionInfo);
+                var dropEffect=DropEffect.Create(pushDuration,speed);
+                person.AttachEffect(dropEffect,ActionInfo);
             }
         }
 

@@ -96,8 +96,8 @@ namespace TorvaRio.DeadlyRage.Skills {
                                 // Each target gets its own random distance, turned into a speed.
                                 // For example, a distance of 2 over 0.5 s gives 4 per second,
                                 // signed by facing.
-                                var distance = Random.Range(_pushDistance.x, _pushDistance.y) / _pushDuration * _source.Direction.GetInt();
-                                person.AttachEffect(DropEffect.Create(_pushDuration, distance), ActionInfo);
+                                var speed = Random.Range(_pushDistance.x, _pushDistance.y) / _pushDuration * _source.Direction.GetInt();
+                                person.AttachEffect(DropEffect.Create(_pushDuration, speed), ActionInfo);
                             }
                         }
                         

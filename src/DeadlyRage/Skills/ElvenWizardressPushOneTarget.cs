@@ -106,8 +106,8 @@ namespace TorvaRio.DeadlyRage.Skills
                             {
                                 // DropEffect takes a signed speed, not a distance. For example, a
                                 // distance of 2 over 0.5 s while facing right gives 4 per second.
-                                float pushDistance = UnityEngine.Random.Range(_pushDistance.x, _pushDistance.y) / _pushDuration * _source.Direction.GetInt();
-                                enemy.AttachEffect(DropEffect.Create(_pushDuration, pushDistance), ActionInfo);
+                                float pushSpeed = UnityEngine.Random.Range(_pushDistance.x, _pushDistance.y) / _pushDuration * _source.Direction.GetInt();
+                                enemy.AttachEffect(DropEffect.Create(_pushDuration, pushSpeed), ActionInfo);
                             }
                         }
 

@@ -84,8 +84,8 @@ namespace TorvaRio.DeadlyRage.Skills
                         // shifted element.
                         for (int i = 0; i < _spawnPersonIds.Count; i++)
                         {
-                            IPerson spawnPersonId = _targetsManager.GetPerson(_spawnPersonIds[i]);
-                            if (spawnPersonId == null || spawnPersonId.IsDead())
+                            IPerson spawnPerson = _targetsManager.GetPerson(_spawnPersonIds[i]);
+                            if (spawnPerson == null || spawnPerson.IsDead())
                             {
                                 _spawnPersonIds.RemoveAt(i--);
                             }

@@ -58,8 +58,8 @@ namespace TorvaRio.DeadlyRage.Skills
 					var owner = _targetsManager.GetPerson(_personName);
 					if (_source.BanMove == false)
 					{
-						float order = _source.GetDistanceTovard(owner.Position.x, true);
-						if (order > 0)
+						float distance = _source.GetDistanceTovard(owner.Position.x, true);
+						if (distance > 0)
 						{
 							// A duration of -1 keeps the move effect on until it is dispelled in
 							// phase 2 or on interrupt.
@@ -152,11 +152,11 @@ namespace TorvaRio.DeadlyRage.Skills
 								{
 									// Enemies are pushed away from the caster; an enemy at the
 									// same x is pushed toward negative x.
-									int order = _source.Position.x - person.Position.x < 0 ? 1 : -1;
+									int direction = _source.Position.x - person.Position.x < 0 ? 1 : -1;
 									// Speed equals distance over time; for example a 3 unit roll
-									// over 0.5 s gives a force of 6 in the push direction.
-									float force = Random.Range(_pushDistance.x, _pushDistance.y) / _pushDuration * order;
-									var dropEffect = DropEffect.Create(_pushDuration, force);
+									// over 0.5 s gives a speed of 6 in the push direction.
+									float pushSpeed = Random.Range(_pushDistance.x, _pushDistance.y) / _pushDuration * direction;
+									var dropEffect = DropEffect.Create(_pushDuration, pushSpeed);
 									person.AttachEffect(dropEffect, ActionInfo);
 								}
 								if (_debuff != null)
@@ -223,14 +223,14 @@ namespace TorvaRio.DeadlyRage.Skills
             _debuffDuration += value;
         }
 
-        public void SetAnimationName(string name)
+        public void SetAnimationName(string value)
         {
-            if(string.IsNullOrEmpty(name))
+            if(string.IsNullOrEmpty(value))
             {
                 return;
             }
 
-            _animationName = name;
+            _animationName = value;
         }
 
         public void SetMoveAnimationNames(string[] animationNames)

@@ -119,8 +119,8 @@ namespace TorvaRio.DeadlyRage.Skills
                                 // Push distance is a random pick in the range, turned into speed
                                 // over the push time, e.g. 3 units over 0.5 s gives 6 units per
                                 // second; a zero _pushDuration would divide by zero.
-                                float force = Random.Range(_pushDistance.x, _pushDistance.y) / _pushDuration * direction;
-                                person.AttachEffect(DropEffect.Create(_pushDuration, force), ActionInfo);
+                                float pushSpeed = Random.Range(_pushDistance.x, _pushDistance.y) / _pushDuration * direction;
+                                person.AttachEffect(DropEffect.Create(_pushDuration, pushSpeed), ActionInfo);
 
                                 if (_debuff != null)
                                 {
