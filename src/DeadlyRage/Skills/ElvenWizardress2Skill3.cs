@@ -75,7 +75,7 @@ namespace TorvaRio.DeadlyRage.Skills {
                     // Until _meteorIndependentTime the meteor depends on the caster. An interrupt
                     // before that point cancels it, and after it the meteor persists.
                     if (_totalTime >= _meteorIndependentTime) {
-                        _phase++;;
+                        _phase++;
                     }
 
                     break;

@@ -139,7 +139,7 @@ namespace TorvaRio.DeadlyRage.Skills
                             _source.PlaySound(_crySounds[_cryIndex - 1], priority: true);
                             // Cry sounds rotate independently of the combo step and wrap back to 1
                             // after the last clip.
-                            _cryIndex = _cryIndex == _crySounds.Length ? 1 : ++_cryIndex;
+                            _cryIndex = _cryIndex == _crySounds.Length ? 1 : _cryIndex + 1;
                         }
 
                         if (!string.IsNullOrEmpty(_comboAdditionalAnimation))

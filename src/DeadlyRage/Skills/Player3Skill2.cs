@@ -91,9 +91,8 @@ namespace TorvaRio.DeadlyRage.Skills
                 case 2:
 					if (_moveEffect != null)
 					{
-						var owner1 = _targetsManager.GetPerson(_personName);
 						// Movement stops once the caster is within _stopRange of the companion.
-						if (owner1.GetDistance(_source.Position.x) <= _stopRange)
+						if (_targetsManager.GetPerson(_personName).GetDistance(_source.Position.x) <= _stopRange)
 						{
 							_moveEffect.Dispel();
 							_moveEffect = null;
@@ -115,8 +114,7 @@ namespace TorvaRio.DeadlyRage.Skills
                     break;
 
                 case 3:
-					var diff = _totalTime - _startHealTime;
-                    if (diff >= _impactTime)
+                    if (_totalTime - _startHealTime >= _impactTime)
                     {
                         var persons = _targetsManager.GetPersonsInZone(_source.Position.x, _impactRange, _source.GroupId, PersonSelectType.Ally, null, false);
                         foreach (IPerson person in persons)
@@ -181,8 +179,7 @@ namespace TorvaRio.DeadlyRage.Skills
                 case 4:
 					// _duration is measured from the start of the heal, not from the start of the
 					// cast.
-					var diff1 = _totalTime - _startHealTime;
-                    if (diff1 >= _duration)
+                    if (_totalTime - _startHealTime >= _duration)
                     {
 						if (_immortal)
 						{

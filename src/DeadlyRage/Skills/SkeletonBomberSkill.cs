@@ -155,7 +155,7 @@ namespace TorvaRio.DeadlyRage.Skills
                 float distance = _source.GetDistanceTovard(target.Position.x);
                 if (distance >= 0 && distance <= _maxRange)
                 {
-                    return _targetPosition = target.Position.x;
+                    return target.Position.x;
                 }
             }
             // With no reachable target the bomber aims for its full max range in the facing
