@@ -90,9 +90,9 @@ namespace TorvaRio.DeadlyRage.Combat
 			_interpolatedTransform.SaveState();
 		}
 
-		void ICanInterpolte.Interpolte(float interpolationFactor)
+		void ICanInterpolte.Interpolate(float interpolationFactor)
 		{
-			_interpolatedTransform.Interpolte(interpolationFactor);
+			_interpolatedTransform.Interpolate(interpolationFactor);
 		}
 
 		void ICanInterpolte.ReturnNormalState()

@@ -12,7 +12,7 @@ namespace TorvaRio.DeadlyRage.Combat
         /// <summary>
         /// Shows the object between its last two recorded positions: 0 the older, 1 the newer.
         /// </summary>
-        void Interpolte(float interpolationFactor);
+        void Interpolate(float interpolationFactor);
         /// <summary>
         /// Puts the object back on its last recorded position before the next fixed step.
         /// </summary>

@@ -28,10 +28,7 @@ namespace TorvaRio.DeadlyRage.Combat
         /// result, so check the implementation before relying on its sign.
         /// </summary>
         float GetDistance(float x, bool direction = false, bool returnAbsoluteIfZero = false);
-        /// <summary>
-        /// The member name is spelled this way, and implementations must match it exactly.
-        /// </summary>
-        float GetDistanceTovard(float x, bool returnAbsoluteIfZero = false);
+        float GetDistanceToward(float x, bool returnAbsoluteIfZero = false);
 
         Vector2 Position { get; }
         float Velocity { get; }
@@ -116,9 +113,6 @@ namespace TorvaRio.DeadlyRage.Combat
         void PlaySound(AudioClip clip, float delay = 0f, bool priority = false, bool loop = false);
         void PlayOneShotSound(AudioClip clip);
 
-        /// <summary>
-        /// The member name is spelled this way, and implementations must match it exactly.
-        /// </summary>
         bool ControlOn { get; set; }
         int GroupId { get; }
         string Tag { get; set; }

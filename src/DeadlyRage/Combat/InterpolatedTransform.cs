@@ -28,7 +28,7 @@ namespace TorvaRio.DeadlyRage.Combat
         /// <summary>
         /// With the steps at x 1 and x 2, a factor of 0.25 draws the transform at x 1.25.
         /// </summary>
-        public void Interpolte(float interpolationFactor)
+        public void Interpolate(float interpolationFactor)
         {
             _transform.position = _previousPosition + (_currentPosition - _previousPosition) * interpolationFactor;
         }

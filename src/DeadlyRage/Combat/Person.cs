@@ -56,7 +56,7 @@ namespace TorvaRio.DeadlyRage.Combat
         private int _banHeal;
         private int _banUseItem;
         private int _banShield;
-        private int _banHeavyHeat;
+        private int _banHeavyHit;
         private int _invisible;
         private int _controlOff;
         private int _immortal;
@@ -94,7 +94,7 @@ namespace TorvaRio.DeadlyRage.Combat
         public bool CanHeal { get => _banHeal == 0; set => Count(ref _banHeal, value); }
         public bool CanUseItem { get => _banUseItem == 0; set => Count(ref _banUseItem, value); }
         public bool CanShield { get => _banShield == 0; set => Count(ref _banShield, value); }
-        public bool CanHeavyHit { get => _banHeavyHeat == 0; set => Count(ref _banHeavyHeat, value); }
+        public bool CanHeavyHit { get => _banHeavyHit == 0; set => Count(ref _banHeavyHit, value); }
         public bool Visible { get => _invisible == 0; set => Count(ref _invisible, value); }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace TorvaRio.DeadlyRage.Combat
             _interpolatedTransform = new InterpolatedTransform(transform);
             Turn(initData.direction);
 
-            _banMove = _banCast = _banHeal = _banUseItem = _banShield = _banHeavyHeat = 0;
+            _banMove = _banCast = _banHeal = _banUseItem = _banShield = _banHeavyHit = 0;
             _invisible = _controlOff = _immortal = 0;
             CanReborn = Shield = _moveRequested = false;
             _moveSpeedBonus = _effectVelocity = _walkVelocity = _deadTimer = 0;
@@ -369,7 +369,7 @@ namespace TorvaRio.DeadlyRage.Combat
         /// <summary>
         /// The distance to x along the facing: positive ahead, negative behind.
         /// </summary>
-        public float GetDistanceTovard(float x, bool returnAbsoluteIfZero = false)
+        public float GetDistanceToward(float x, bool returnAbsoluteIfZero = false)
         {
             return -GetDistance(x, true, returnAbsoluteIfZero) * Direction.GetInt();
         }
@@ -780,9 +780,9 @@ namespace TorvaRio.DeadlyRage.Combat
             _interpolatedTransform.SaveState();
         }
 
-        void ICanInterpolte.Interpolte(float interpolationFactor)
+        void ICanInterpolte.Interpolate(float interpolationFactor)
         {
-            _interpolatedTransform.Interpolte(interpolationFactor);
+            _interpolatedTransform.Interpolate(interpolationFactor);
         }
 
         void ICanInterpolte.ReturnNormalState()

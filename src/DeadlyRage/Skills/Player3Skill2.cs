@@ -58,7 +58,7 @@ namespace TorvaRio.DeadlyRage.Skills
 					var owner = _targetsManager.GetPerson(_personName);
 					if (_source.BanMove == false)
 					{
-						float distance = _source.GetDistanceTovard(owner.Position.x, true);
+						float distance = _source.GetDistanceToward(owner.Position.x, true);
 						if (distance > 0)
 						{
 							// A duration of -1 keeps the move effect on until it is dispelled in

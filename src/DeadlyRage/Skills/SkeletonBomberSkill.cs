@@ -152,7 +152,7 @@ namespace TorvaRio.DeadlyRage.Skills
             IPerson target = _targetsManager.GetEnemyInDirection(_source.Position.x, _source.Direction, 1000000f, _source.GroupId);
             if (target != null)
             {
-                float distance = _source.GetDistanceTovard(target.Position.x);
+                float distance = _source.GetDistanceToward(target.Position.x);
                 if (distance >= 0 && distance <= _maxRange)
                 {
                     return target.Position.x;
