@@ -77,10 +77,10 @@ namespace TorvaRio.DeadlyRage.AI
                 case BehaviorAITargetType.EnemyNotTarget:
                 case BehaviorAITargetType.AllNotTarget:
                 case BehaviorAITargetType.Enemy:
-                    var personDistance = GetPersonDistance(person, out distance);
-                    if (personDistance == StatusType.Error)
+                    var personDistanceStatus = GetPersonDistance(person, out distance);
+                    if (personDistanceStatus == StatusType.Error)
                     {
-                        return personDistance;
+                        return personDistanceStatus;
                     }
                     break;
                 case BehaviorAITargetType.Point:

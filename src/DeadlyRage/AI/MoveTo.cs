@@ -81,12 +81,12 @@ namespace TorvaRio.DeadlyRage.AI
                     targetPosX = target.GetDistance(person.Position.x, true, true);
                     break;
                 case BehaviorAITargetType.Person:
-                    var person2 = _targetsManager.GetPerson(_targetId);
-                    if (person2 == null)
+                    var targetPerson = _targetsManager.GetPerson(_targetId);
+                    if (targetPerson == null)
                     {
                         return Status.Error(id, $"Person({_targetId}) not found");
                     }
-                    targetPosX = person2.GetDistance(person.Position.x, true, true);
+                    targetPosX = targetPerson.GetDistance(person.Position.x, true, true);
                     break;
                 case BehaviorAITargetType.Point:
                     var point = _targetsManager.GetPoint(_targetId);

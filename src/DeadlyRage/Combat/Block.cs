@@ -25,7 +25,7 @@ namespace TorvaRio.DeadlyRage.Combat
 		public Vector2 Position => transform.position;
 		public bool LeftBlock => _leftBlock;
 		public bool RightBlock => _rightBlock;
-		public int GetGroupId => _groupId;
+		public int GroupId => _groupId;
 
 		private void Awake()
 		{

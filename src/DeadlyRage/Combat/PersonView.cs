@@ -100,11 +100,11 @@ namespace TorvaRio.DeadlyRage.Combat
             return result;
         }
 
-        public void AddAnimationName(string animationName, string animationName2)
+        public void AddAnimationName(string animationName, string replacementName)
         {
             var entry = new StringStringEntry();
             entry.key = animationName;
-            entry.value = animationName2;
+            entry.value = replacementName;
             _animationNames.Add(entry);
 
             foreach (var track in _skeletonComponent.AnimationState.Tracks.Items)
@@ -118,7 +118,7 @@ namespace TorvaRio.DeadlyRage.Combat
                 // away. Non-looping tracks finish unchanged.
                 if (track.Animation.Name == animationName && track.Loop)
                 {
-                    SetAnimation(animationName2, true, track.TrackIndex);
+                    SetAnimation(replacementName, true, track.TrackIndex);
                 }
             }
         }
@@ -127,13 +127,13 @@ namespace TorvaRio.DeadlyRage.Combat
         /// Only the first matching key/value pair is removed. Affected looping tracks revert to the
         /// original name.
         /// </summary>
-        public void RemoveAnimationName(string animationName, string name2)
+        public void RemoveAnimationName(string animationName, string replacementName)
         {
             for (int i = 0; i < _animationNames.Count; i++)
             {
                 var entry = _animationNames[i];
 
-                if (entry.key == animationName && entry.value == name2)
+                if (entry.key == animationName && entry.value == replacementName)
                 {
                     _animationNames.RemoveAt(i);
 
@@ -144,7 +144,7 @@ namespace TorvaRio.DeadlyRage.Combat
                             continue;
                         }
 
-                        if (track.Animation.Name == name2 && track.Loop)
+                        if (track.Animation.Name == replacementName && track.Loop)
                         {
                             SetAnimation(animationName, true, track.TrackIndex);
                         }

@@ -168,11 +168,11 @@ namespace TorvaRio.DeadlyRage.Combat.Managers
             // clears it.
             _progress.HeartInGame = _initData.Level.levelCost;
 
-            var playBackgroundMusic = GameObject.FindGameObjectWithTag("BackgroundMusic");
-            if (playBackgroundMusic != null)
+            var backgroundMusicObject = GameObject.FindGameObjectWithTag("BackgroundMusic");
+            if (backgroundMusicObject != null)
             {
-                var bacgroundMusic = playBackgroundMusic.GetComponent<AudioSource>().clip;
-                _audioManager.PlayBackgroundMusic(bacgroundMusic);
+                var backgroundMusic = backgroundMusicObject.GetComponent<AudioSource>().clip;
+                _audioManager.PlayBackgroundMusic(backgroundMusic);
             }
             else
             {
