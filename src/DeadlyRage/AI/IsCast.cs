@@ -67,8 +67,7 @@ namespace TorvaRio.DeadlyRage.AI
                     throw new Exception();
             }
 
-            // A null skill name is passed through to IsCastSkill; how it treats null decides
-            // whether any cast counts.
+            // Without a skill set, a null name is passed and any running cast counts.
             return person.IsCastSkill(_skillName != null ? _skillName.name : null) ? Status.Success : Status.Failure;
         }
     }

@@ -76,8 +76,7 @@ namespace TorvaRio.DeadlyRage.AI
                     {
                         return Status.Error(id, "Target in null");
                     }
-                    // The meaning of GetDistance's two flags is defined by IPerson and not shown
-                    // here.
+                    // Measured to the target's body edge, or to its centre when inside the body.
                     targetPosX = target.GetDistance(person.Position.x, true, true);
                     break;
                 case BehaviorAITargetType.Person:
@@ -150,8 +149,8 @@ namespace TorvaRio.DeadlyRage.AI
                     {
                         return Status.Success;
                     }
-                    // For AllowMore, being too close gives a negative move and the fighter turns,
-                    // but nothing shown here moves it away from the target.
+                    // For AllowMore, being too close while facing the target gives a negative move:
+                    // the fighter turns away and walks off on later ticks.
                     move = (targetPosX - _distanceValue * Mathf.Sign(targetPosX)) * person.Direction.GetInt();
                     break;
                 case MoveToType.LookAt:

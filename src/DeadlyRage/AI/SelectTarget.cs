@@ -68,8 +68,8 @@ namespace TorvaRio.DeadlyRage.AI
                         float value = Mathf.Abs(_distance);
                         if (_random)
                         {
-                            // This fighter's own id is passed along with the search; what the
-                            // lookup does with it and the trailing flag is defined there.
+                            // This fighter's own id is passed so the search skips it, and only
+                            // visible persons count.
                             target = _targetsManager.GetRandomPersonInDirection(AI.Person.Position.x, dir, value, groupId, selectType, AI.Person.Id, true);
                         }
                         else

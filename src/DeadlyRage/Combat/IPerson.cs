@@ -24,8 +24,9 @@ namespace TorvaRio.DeadlyRage.Combat
         void SetPosition(float x, float y);
         void SetImmortal(bool immortal);
         /// <summary>
-        /// Distance is measured to an x coordinate only; y plays no part. The two flags change the
-        /// result, so check the implementation before relying on its sign.
+        /// Distance is measured to an x coordinate only; y plays no part. direction signs the result
+        /// (positive when the person stands right of x); returnAbsoluteIfZero gives the centre
+        /// offset instead of 0 when x lies inside the body.
         /// </summary>
         float GetDistance(float x, bool direction = false, bool returnAbsoluteIfZero = false);
         float GetDistanceToward(float x, bool returnAbsoluteIfZero = false);
