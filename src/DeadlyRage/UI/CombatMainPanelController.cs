@@ -1,21 +1,10 @@
 using System;
 using System.Collections.Generic;
 using TorvaRio.DeadlyRage.Combat;
+using TorvaRio.DeadlyRage.Skills;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using Color = UnityEngine.Color;
-using Mathf = UnityEngine.Mathf;
-using Object = UnityEngine.Object;
-using Vector2 = UnityEngine.Vector2;
-using Vector3 = UnityEngine.Vector3;
-using Skill = TorvaRio.DeadlyRage.Skills.Skill;
-using Item = TorvaRio.DeadlyRage.Items.Item;
-using IPerson = TorvaRio.DeadlyRage.Combat.IPerson;
-using ICombatManager = TorvaRio.DeadlyRage.Combat.ICombatManager;
-using ITargetsManager = TorvaRio.DeadlyRage.Combat.ITargetsManager;
-using IPlayerController = TorvaRio.DeadlyRage.Combat.IPlayerController;
-using ICombatCutsceneManager = TorvaRio.DeadlyRage.Combat.ICombatCutsceneManager;
 
 namespace TorvaRio.DeadlyRage.UI
 {

@@ -4,7 +4,6 @@ using TorvaRio.DeadlyRage.Items;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace TorvaRio.DeadlyRage.UI
 {

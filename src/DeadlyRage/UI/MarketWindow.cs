@@ -8,7 +8,6 @@ using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace TorvaRio.DeadlyRage.UI
 {
