@@ -7,7 +7,7 @@ namespace TorvaRio.DeadlyRage
 		/// <summary>
 		/// The order of a hero's equipment slots; it holds every ItemType.
 		/// </summary>
-		public static readonly ItemType[] ItemTypesOlder = { ItemType.Weapon, ItemType.Armor, ItemType.Accessories, ItemType.Potion };
+		public static readonly ItemType[] ItemTypesOrder = { ItemType.Weapon, ItemType.Armor, ItemType.Accessories, ItemType.Potion };
 
 		/// <summary>
 		/// Text on light map plates.

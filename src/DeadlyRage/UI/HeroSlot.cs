@@ -75,10 +75,10 @@ namespace TorvaRio.DeadlyRage.UI
             
             _rectTransform = GetComponent<RectTransform>();
 
-            // Slot i always stands for Constants.ItemTypesOlder[i]. OnSlotSelect, GetSlot and
+            // Slot i always stands for Constants.ItemTypesOrder[i]. OnSlotSelect, GetSlot and
             // UpdateHeroSlots all depend on this index match, so the array order fixes the slot
             // order.
-            _heroSlots = new ItemSlot[Constants.ItemTypesOlder.Length];
+            _heroSlots = new ItemSlot[Constants.ItemTypesOrder.Length];
 
             var pool = context.Get<ObjectPool>();
             
@@ -110,7 +110,7 @@ namespace TorvaRio.DeadlyRage.UI
                 
                 if (index != -1)
                 {
-                    _itemSlotAction.Invoke(Constants.ItemTypesOlder[index]);
+                    _itemSlotAction.Invoke(Constants.ItemTypesOrder[index]);
                 }
             }
         }
@@ -180,7 +180,7 @@ namespace TorvaRio.DeadlyRage.UI
             for (int i = 0; i < _heroSlots.Length; i++)
             {
                 var slot = _heroSlots[i];
-                var item = _heroProgress.GetItem(Constants.ItemTypesOlder[i]);
+                var item = _heroProgress.GetItem(Constants.ItemTypesOrder[i]);
 
                 // Re-shows the slots in case InitNPS hid them.
                 slot.gameObject.SetActive(true);
@@ -196,7 +196,7 @@ namespace TorvaRio.DeadlyRage.UI
                 // placeholder icon is not overwritten.
                 if (item == null)
                 {
-                    slot.Icon = _dataStorage.GetEmptySlotIcon(Constants.ItemTypesOlder[i]);
+                    slot.Icon = _dataStorage.GetEmptySlotIcon(Constants.ItemTypesOrder[i]);
                 }
             }
             if (updateSkins)
@@ -236,9 +236,9 @@ namespace TorvaRio.DeadlyRage.UI
         /// <returns>Слот снаряжения.</returns>
         public ItemSlot GetSlot(ItemType type)
         {
-            // A type missing from ItemTypesOlder gives index -1, and the array access then throws
+            // A type missing from ItemTypesOrder gives index -1, and the array access then throws
             // IndexOutOfRangeException.
-            return _heroSlots[Array.IndexOf(Constants.ItemTypesOlder, type)];
+            return _heroSlots[Array.IndexOf(Constants.ItemTypesOrder, type)];
         }
 
         public void SetAllTogglesOff()
