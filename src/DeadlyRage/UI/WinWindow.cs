@@ -38,7 +38,7 @@ namespace TorvaRio.DeadlyRage.UI
 		protected override void ShowAction()
 		{
 			// Only the minutes and seconds parts are shown, so hours are dropped.
-			var ts = _scoreManager.CombatTime;
+			var combatTime = _scoreManager.CombatTime;
 
 			var levelData = _scoreManager.LevelData;
 
@@ -55,7 +55,7 @@ namespace TorvaRio.DeadlyRage.UI
 				}
 				case LevelType.Quest:
 				{
-					_timeText.text = $"{ts.Minutes:D2}:{ts.Seconds:D2}";
+					_timeText.text = $"{combatTime.Minutes:D2}:{combatTime.Seconds:D2}";
 					_killsText.text = _scoreManager.Kills.ToString();
 					_hpLoseText.text = _scoreManager.HpLose.ToString();
 					_rebornText.text = _scoreManager.Reborns.ToString();
@@ -63,7 +63,7 @@ namespace TorvaRio.DeadlyRage.UI
 				}
 				case LevelType.Survival:
 				{
-					_timeText.text = $"{ts.Minutes:D2}:{ts.Seconds:D2}";
+					_timeText.text = $"{combatTime.Minutes:D2}:{combatTime.Seconds:D2}";
 					_killsText.text = _scoreManager.Kills.ToString();
 					_hpLoseText.text = _scoreManager.HpLose.ToString();
 					_killScoreText.text = _scoreManager.KillScore.ToString();
@@ -79,15 +79,13 @@ namespace TorvaRio.DeadlyRage.UI
 			var reward = _scoreManager.GetLevelReward();
 			
 			// Only gold, soul stone, skull and medal are passed to the reward line.
-			var reward1 = new CurrencyData()
+			_rewardLine.Init(new CurrencyData()
 			{
 				gold = reward.gold,
 				soulStone = reward.soulStone,
 				skull = reward.skull,
 				medal = reward.medal
-			};
-			
-			_rewardLine.Init(reward1);
+			});
 		}
 
 		public void BackMenu()
