@@ -232,22 +232,21 @@ namespace TorvaRio.DeadlyRage.UI
 				return;
 			}
 
-			int idx = _allowedHeroes.IndexOf(_selectHero);
-			int idx2;
+			int index = _allowedHeroes.IndexOf(_selectHero);
+			int nextIndex;
 			// Wraps around: with three heroes the index goes 0, 1, 2, 0.
-			if (idx == _allowedHeroes.Count - 1)
+			if (index == _allowedHeroes.Count - 1)
 			{
-				idx2 = 0;
+				nextIndex = 0;
 			}
 			else
 			{
-				idx2 = idx + 1;
-				idx = idx2;
+				nextIndex = index + 1;
 			}
 
-			idx = idx2;
+			index = nextIndex;
 
-			HeroData newHero = _allowedHeroes[idx];
+			HeroData newHero = _allowedHeroes[index];
 			
 			SelectHero(newHero);
 		}
@@ -642,21 +641,21 @@ namespace TorvaRio.DeadlyRage.UI
 		
 		private int SortItems(ItemData item1, ItemData item2)
 		{
-			int zero;
+			int result;
 			// Sorts by quality and then by gold cost, both descending, and then by name ascending,
 			// so the order is stable.
-			zero = item2.QualityType.CompareTo(item1.QualityType);
+			result = item2.QualityType.CompareTo(item1.QualityType);
 					
-			if (zero != 0)
+			if (result != 0)
 			{
-				return zero;
+				return result;
 			}
 					
-			zero = item2.CostGold.CompareTo(item1.CostGold);
+			result = item2.CostGold.CompareTo(item1.CostGold);
 					
-			if (zero != 0)
+			if (result != 0)
 			{
-				return zero;
+				return result;
 			}
 
 			return item1.name.CompareTo(item2.name);

@@ -222,21 +222,20 @@ namespace TorvaRio.DeadlyRage.UI
 				return;
 			}
 
-			int idx = _allowedHeroes.IndexOf(_selectHero);
-			int idx2;
-			if (idx == _allowedHeroes.Count - 1)
+			int index = _allowedHeroes.IndexOf(_selectHero);
+			int nextIndex;
+			if (index == _allowedHeroes.Count - 1)
 			{
-				idx2 = 0;
+				nextIndex = 0;
 			}
 			else
 			{
-				idx2 = idx + 1;
-				idx = idx2;
+				nextIndex = index + 1;
 			}
 
-			idx = idx2;
+			index = nextIndex;
 
-			HeroData newHero = _allowedHeroes[idx];
+			HeroData newHero = _allowedHeroes[index];
 			
 			SelectHero(newHero);
 		}

@@ -185,7 +185,7 @@ namespace TorvaRio.DeadlyRage.UI
         
         public void SetParameterValue(string paramKey, string paramValue, bool localize = false)
         {
-            bool find = false;
+            bool found = false;
             // Unlike GetParameterValue, this expects _textParams to exist.
             for (int i = 0, imax = _textParams.Count; i < imax; ++i)
             {
@@ -197,12 +197,12 @@ namespace TorvaRio.DeadlyRage.UI
                     // type is a struct.
                     _textParams[i] = entry;
 
-                    find = true;
+                    found = true;
                     break;
                 }
             }
 
-            if (!find)
+            if (!found)
             {
                 _textParams.Add(new StringStringEntry()
                 {

@@ -170,13 +170,13 @@ namespace TorvaRio.DeadlyRage.UI
 		private void ShowNotEnoughCurrencyHint(ShowNotEnoughCurrencyHint data)
 		{
 			// Only these four currencies have a hint. Any other type, Medal included, throws.
-			ShowHindEventData hindData;
+			ShowHindEventData hintData;
 			
 			switch(data.currencyType)
 			{
 				case CurrencyType.Gold:
 				{
-					hindData = new ShowHindEventData()
+					hintData = new ShowHindEventData()
 					{
 						position = _goldHintAnchor.position,
 						text = _notEnoughGoldKey,
@@ -186,7 +186,7 @@ namespace TorvaRio.DeadlyRage.UI
 					break;
 				case CurrencyType.SoulStone:
 				{
-					hindData = new ShowHindEventData()
+					hintData = new ShowHindEventData()
 					{
 						position = _soulStoneHintAnchor.position,
 						text = _notEnoughSoulStoneKey,
@@ -196,7 +196,7 @@ namespace TorvaRio.DeadlyRage.UI
 					break;
 				case CurrencyType.Skull:
 				{
-					hindData = new ShowHindEventData()
+					hintData = new ShowHindEventData()
 					{
 						position = _skullHintAnchor.position,
 						text = _notEnoughSkullKey,
@@ -206,7 +206,7 @@ namespace TorvaRio.DeadlyRage.UI
 					break;
 				case CurrencyType.Heart:
 				{
-					hindData = new ShowHindEventData()
+					hintData = new ShowHindEventData()
 					{
 						position = _heartHintAnchor.position,
 						text = _notEnoughHeartKey,
@@ -219,7 +219,7 @@ namespace TorvaRio.DeadlyRage.UI
 			}
 
 			// The hint is placed at the anchor's world position, with the chosen term as its text.
-			_eventManager.TriggerEvent(hindData);
+			_eventManager.TriggerEvent(hintData);
 		}
 
 		private void SetGoldValue(int gold)
