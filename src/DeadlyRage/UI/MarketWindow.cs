@@ -86,11 +86,6 @@ namespace TorvaRio.DeadlyRage.UI
         readonly List<StringStringEntry> _descriptionParamsList = new List<StringStringEntry>();
         bool _combat = default;
 
-        public MarketWindow()
-        {
-            
-        }
-        
         /// <summary>
         /// Ignored while the window is open. Set it before opening; ShowAction reads it to pick the
         /// first tab.

@@ -20,8 +20,6 @@ namespace TorvaRio.DeadlyRage.UI
 		public event Action OnBuySoulStone;
 		public event Action OnCancelReborn;
 
-		public RebornWindow () { }
-
 		protected override void OnInit(Context context)
 		{
 			_dataStorage = context.Get<DataStorage>();

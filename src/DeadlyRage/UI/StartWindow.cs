@@ -17,9 +17,6 @@ namespace TorvaRio.DeadlyRage.UI
 		public event Action OnLoadGame;
 		public event Action OnOption;
 		public event Action OnAbout;
-		
-
-		public StartWindow() { }
 
 		protected override void OnInit(Context context)
 		{

@@ -27,8 +27,6 @@ namespace TorvaRio.DeadlyRage.UI
 
 		public event Action OnBackMenu;
 
-		public WinWindow() { }
-
 		protected override void OnInit(Context context)
 		{
 			_scoreManager = context.Get<IScoreManager>();

@@ -24,8 +24,6 @@ namespace TorvaRio.DeadlyRage.UI
 
 		public event Action OnClose;
 
-		protected WindowController() { }
-
 		private void Awake()
 		{
 			Load(Context.Instance);
