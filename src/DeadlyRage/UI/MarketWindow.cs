@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using TorvaRio.DeadlyRage.Items;
-using TorvaRio.DeadlyRage.UI;
 using I2.Loc;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using TorvaRio.DeadlyRage.UI;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
