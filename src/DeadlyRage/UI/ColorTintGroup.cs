@@ -156,8 +156,8 @@ namespace TorvaRio.DeadlyRage.UI
 				for (var i = 0; i < _elements.Count; i++)
 				{
 					var element = _elements[i];
-					var itemsRenderer = element.renderer;
-					var value = itemsRenderer.GetColor();
+					var canvasRenderer = element.renderer;
+					var value = canvasRenderer.GetColor();
 					
 					// A color other than the tinted one and the saved original is a new base color
 					// set from outside; it is taken as the new original and tinted.
@@ -170,7 +170,7 @@ namespace TorvaRio.DeadlyRage.UI
 							_elements[i] = element;
 						}
 						
-						itemsRenderer.SetColorRGB(element.currentColor);
+						canvasRenderer.SetColorRGB(element.currentColor);
 					}
 				}
 			}
@@ -264,9 +264,9 @@ namespace TorvaRio.DeadlyRage.UI
 			}
 			
 			var renderers = gameObject.GetComponents<CanvasRenderer>();
-			foreach (var itemsRenderer in renderers)
+			foreach (var canvasRenderer in renderers)
 			{
-				_elements.Add(new ColorTintElement { renderer = itemsRenderer });
+				_elements.Add(new ColorTintElement { renderer = canvasRenderer });
 			}
 			
 			for (var i = 0; i < gameObject.transform.childCount; i++)
@@ -287,10 +287,10 @@ namespace TorvaRio.DeadlyRage.UI
 			for (var i = 0; i < _elements.Count; i++)
 			{
 				var element = _elements[i];
-				var itemsRenderer = element.renderer;
-				element.originColor = itemsRenderer.GetColor().ToRGB();
+				var canvasRenderer = element.renderer;
+				element.originColor = canvasRenderer.GetColor().ToRGB();
 				element.currentColor = element.originColor * _tintMaterial.color;
-				itemsRenderer.SetColorRGB(element.currentColor);
+				canvasRenderer.SetColorRGB(element.currentColor);
 				_elements[i] = element;
 			}
 		}
