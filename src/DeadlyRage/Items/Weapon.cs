@@ -21,7 +21,7 @@ namespace TorvaRio.DeadlyRage.Items
 		{
 			// The same upgraded damage is also added to an attached pet effect, if there is one.
 			target.ChangeDamage(GetDamage(upgradeLevel));
-			PetEffect petEffect = target.GetEffect("PetEffect") as PetEffect;
+			PetEffect petEffect = target.GetEffect(PetEffect.PetEffectName) as PetEffect;
 			if (petEffect != null)
 			{
 				petEffect.ChangeDamage(GetDamage(upgradeLevel));

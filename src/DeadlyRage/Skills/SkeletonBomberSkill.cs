@@ -114,7 +114,7 @@ namespace TorvaRio.DeadlyRage.Skills
                 case 4:
                     if (_totalTime - _startExplosionTime >= _damageTime)
                     {
-                        // Passing the bomber's own id as the last argument appears to exclude the
+                        // Passing the bomber's own id as the last argument excludes the
                         // bomber itself from those damaged.
                         List<IPerson> persons = _targetsManager.GetPersonsInZone(_source.Position.x, _range, -1, PersonSelectType.Enemy, _source.Id);
                         int damage = MathUtils.GetPercentInt(_source.Damage, _damagePct);
